@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class LocationStartupState : IState 
+{
+	bool isSuccess;
+	bool isError;
+
+	public void Enter( StateMachine runner )
+	{
+		MatchMasks.Initialize();
+		MatchLayers.Initialize();
+		
+		GameObject.Instantiate( Resources.Load( "LocationStartup" ) as GameObject );
+		Singleton<LocationStartup>.EnsureExists();
+		Singleton<LocationStartup>.Instance.OnSuccess = handleSuccess;
+		Singleton<LocationStartup>.Instance.OnError = handleError;
+		Singleton<LocationStartup>.Instance.Initialize();
+	}
+	
+	void handleSuccess() 
+	{
+		isSuccess = true;
+	}
+
+	void handleError()
+	{
+        GameStateMachine.HideSplash();
+	}
+
+	public void Exit()
+	{
+	}
+
+	public int Update( float delta )
+	{
+		if ( isSuccess )
+			return (int)State.INITIALIZING_GPS;
+		if ( isError )
+			return (int)State.EXITING;
+		return 0;
+	}
+
+}

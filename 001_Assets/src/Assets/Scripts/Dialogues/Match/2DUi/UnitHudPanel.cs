@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UnitHudPanel : Singleton<UnitHudPanel>
+{
+    // Scripts
+    public tk2dCamera mCamera;
+
+    // Prefabs
+    public GameObject progressbarPrefab;
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PopupDataCredits : PopupDataBase
+{
+    public PopupDataCredits()
+    {
+        prefabName = "PopupCredits";
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PopupDataDownloadMapTiles : PopupDataBase
+{
+    public PopupDataDownloadMapTiles()
+    {
+        prefabName = "PopupDownloadMapTiles";
+    }
+}

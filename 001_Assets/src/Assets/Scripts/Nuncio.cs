@@ -1,0 +1,7 @@
+using DarkTonic.MasterAudio;
+using UnityEngine;
+
+public class Nuncio : MonoBehaviour 
+{
+	public Renderer scannerRenderer;
+}

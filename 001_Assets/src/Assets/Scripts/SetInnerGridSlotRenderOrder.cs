@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SetInnerGridSlotRenderOrder : SetRendererSortingLayerAndSortingOrder
+{
+	protected override void OnEnable ()
+	{
+		sortOrder = 26;
+		base.OnEnable();
+	}
+}

@@ -1,0 +1,4 @@
+public static class EdcArrayUpgradeTypeWrapper
+{
+    public static int LastValue = 10;
+}

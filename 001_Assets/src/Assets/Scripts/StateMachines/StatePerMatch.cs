@@ -1,0 +1,89 @@
+using UnityEngine;
+
+public class TacticalLoadState : IState
+{
+	private bool isDone;
+
+    public void Enter(StateMachine runner)
+	{
+        isDone = true;
+	}
+
+ 	public void Exit() {}
+ 
+    public int Update(float delta)
+	{
+	    if (isDone)
+	    {
+	        return 2;
+        }
+		
+		return 0;
+	}
+}
+
+public class WaitForInputState : IState
+{
+    private int gotoNextState;
+
+	public void Enter(StateMachine runner)
+	{
+        gotoNextState = 0;
+        EventManager.TriggerShowEdcArrayDetails(false, 0, false, null);
+		Singleton<InputManager>.Instance.OnMouseUp = HandleMouseUp;
+	}
+
+ 	public void Exit()
+    {
+        Singleton<InputManager>.Instance.OnMouseUp = null;
+    }
+
+	private void HandleMouseUp()
+	{
+        if (Singleton<Match>.Instance.SelectedEdcArray == null)
+		{
+			Singleton<Match>.Instance.SelectedEdcArray = Singleton<Match>.Instance.RaycastEdcArray();
+			if (Singleton<Match>.Instance.SelectedEdcArray)
+			{
+				Singleton<Match>.Instance.SelectedPulsar = Singleton<Match>.Instance.SelectedEdcArray.pulsarOwner;
+                gotoNextState = 4;
+				return;
+			}
+		}
+		if (Singleton<Match>.Instance.SelectedGrid == null)
+		{
+			Singleton<Match>.Instance.SelectedGrid = Singleton<Match>.Instance.RaycastGrid();
+			if (Singleton<Match>.Instance.SelectedGrid)
+			{
+				Singleton<Match>.Instance.SelectedPulsar = Singleton<Match>.Instance.SelectedGrid.pulsarOwner;
+                gotoNextState = 4;
+				return;
+			}
+		}
+        var portal = Singleton<Match>.Instance.RaycastNavitaPortal();
+        if (portal != null && portal.IsVisible())
+        {
+            portal.ToggleFocused();
+            return;
+        }
+		if (Singleton<Match>.Instance.SelectedPulsar == null)
+        {
+            Singleton<Match>.Instance.SelectedPulsar = Singleton<Match>.Instance.RaycastPulsar();
+            if (Singleton<Match>.Instance.SelectedPulsar)
+            {
+                gotoNextState = 4;
+                return;
+            }
+        }
+	}
+ 
+    public int Update(float delta)
+	{   
+		if (Input.GetKeyDown(KeyCode.Z))
+        {
+            gotoNextState = 3;
+        }
+        
+        return gotoNextState;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ClickShieldOverlay : MonoBehaviour {
+
+    private void DismissNotification() {
+        
+    }
+}

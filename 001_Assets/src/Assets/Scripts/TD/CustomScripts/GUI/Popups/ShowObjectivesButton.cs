@@ -1,0 +1,7 @@
+using UnityEngine;
+
+#pragma warning disable 649 // Never assigned to warning
+
+public class ShowObjectivesButton : GuiButton {
+
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+public static class GameSaveUpdates
+{
+	public static void Update(DataAccount accountData, List<GameSave> gameSaves, int updateToVersionNumber)
+	{
+		if (accountData.saveFileVersion < updateToVersionNumber)
+		{
+			Type typeFromHandle = typeof(GameSaveUpdates);
+			foreach (GameSave current in gameSaves)
+			{
+				for (int i = accountData.saveFileVersion; i < updateToVersionNumber; i++)
+				{
+					string name = string.Format("UpdateTo{0}", i + 1);
+					MethodInfo method = typeFromHandle.GetMethod(name);
+					if (method == null)
+					{
+						Debug.LogError("GameSaveUpdates - attempting to update from version [{0}] to version [{1}] but no function exists to handle that update", new object[]
+						{
+							accountData.saveFileVersion,
+							updateToVersionNumber
+						});
+					}
+					method.Invoke(null, new object[]
+					{
+						current
+					});
+				}
+			}
+			accountData.saveFileVersion = updateToVersionNumber;
+		}
+	}
+
+	public static void UpdateTo2(GameSave gameSave)
+	{
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+
+[Serializable]
+public class DefAttackPriority : DefBase
+{
+	public int defId
+	{
+		get;
+		private set;
+	}
+
+	public string name
+	{
+		get;
+		private set;
+	}
+}

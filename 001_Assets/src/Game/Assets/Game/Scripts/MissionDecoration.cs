@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class MissionDecoration : MonoBehaviour
+{
+
+	void Start()
+	{
+	
+	}
+	
+	void Update()
+	{
+	
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AmbientParticle : MonoBehaviour 
+{
+	public ParticleSystem particle;
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class SpriteYoYoAlphaTweener : MonoBehaviour {
+	public tk2dBaseSprite yoyoSprite;
+	private Tweener xTween;
+	public float tweenMinAlpha = 0;
+	public float tweenMaxAlpha = 1f;
+	public float duration = 1f;
+	public Ease ease = Ease.InOutQuad;
+	
+	void OnEnable() {	
+		currColor = yoyoSprite.color;
+		currColor.a = tweenMaxAlpha;
+		yoyoSprite.color = currColor;
+		if(xTween == null) {
+			xTween = DOTween.To(() => currAlpha, x => currAlpha = x, tweenMinAlpha, duration)
+				.SetEase(ease)
+				.SetLoops(-1, LoopType.Yoyo)
+				.ChangeStartValue(tweenMaxAlpha)
+				.OnUpdate(UpdateColor);
+		}
+		
+		xTween.Restart();
+		xTween.Play();
+	}
+	
+	Color currColor = Color.white;
+	float currAlpha;
+	
+	void UpdateColor()
+	{
+		currColor.a = currAlpha;
+		yoyoSprite.color = currColor;
+	}
+	
+	void OnDisable() {
+		currColor.a = 1;
+		yoyoSprite.color = currColor;
+		xTween.Kill();
+		xTween = null;
+	}
+}

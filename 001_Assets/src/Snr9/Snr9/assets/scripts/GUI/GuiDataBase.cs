@@ -1,0 +1,4 @@
+public class GuiDataBase : IGuiData
+{
+    public string prefabName { get; set; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DialogDataBase : GuiDataBase
+{
+    public UiTransitionType transitionType = UiTransitionType.UseDefault;
+}

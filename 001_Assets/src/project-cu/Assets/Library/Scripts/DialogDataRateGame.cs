@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DialogDataRateGame : DialogDataBase
+{
+    
+	public DialogDataRateGame()
+	{
+		this.prefabName = "DialogRateGame";
+	}
+
+}

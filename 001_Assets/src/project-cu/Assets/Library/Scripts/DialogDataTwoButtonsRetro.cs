@@ -1,0 +1,24 @@
+using UnityEngine;
+
+
+public class DialogDataTwoButtonsRetro : DialogDataBase
+{
+    public string text;
+    public EventManager.VoidDelegate buttonOneClicked;
+    public EventManager.VoidDelegate buttonTwoClicked;
+    public string buttonOneText;
+    public string buttonTwoText;
+    public bool centered;
+
+
+    public DialogDataTwoButtonsRetro(string text, EventManager.VoidDelegate buttonOneClicked, EventManager.VoidDelegate buttonTwoClicked, string buttonOneText, string buttonTwoText, bool centered = true)
+    {
+        this.prefabName = "DialogTwoButtonsRetro";
+        this.text = text;
+        this.buttonOneClicked = buttonOneClicked;
+        this.buttonTwoClicked = buttonTwoClicked;
+        this.buttonOneText = buttonOneText;
+        this.buttonTwoText = buttonTwoText;
+        this.centered = centered;
+    }
+}
