@@ -1,5 +1,5 @@
 using UnityEngine;
-using Debug = Debug;
+//using Debug = Debug;
 
 /// <summary>
 /// Categories of methods used to extend Unity or tk2d classes as a matter of convenience

@@ -419,7 +419,7 @@ public class NarrativeManager : Singleton<NarrativeManager>
 			SoundEffect.Play("ui_text_message");
 		}
 		
-		if (GameStateMachine.Instance.currentStateType == States.Story && audioFound)
+		if (GameStateMachine.Instance.currentStateType == GameStateType.ARNarrative && audioFound)
 		{
 		}
 		else if (!Match.MatchRunning())
@@ -447,4 +447,9 @@ public class NarrativeManager : Singleton<NarrativeManager>
 			UnityEngine.Object.Destroy(Singleton<NarrativeManager>.Instance.textMessageObject.gameObject);
 		}
 	}
+}
+
+public enum MissionType
+{
+	CommandCenter = 1, ECOS = 2
 }

@@ -134,3 +134,8 @@ public class ActorStats
 
     List<float> mStats;
 }
+
+public enum ActorStatType
+{
+    CurHp, MaxHp, Armor, MoveSpeed, Damage1, Damage2, AttackDelay1, AttackDelay2, Range1, Range2
+}

@@ -60,3 +60,8 @@ public static class BuffTypeWrapper
 {
 	public static int LastValue = 6;
 }
+
+public enum BuffType
+{
+	None, NULL = None, MaxHp, Armor, AttackDelay, Damage, RangeRadius, MoveSpeed
+}

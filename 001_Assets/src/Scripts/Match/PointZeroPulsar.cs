@@ -182,7 +182,7 @@ public class PointZeroPulsar : Pulsar
             }
             if(!complete)
             {
-                Singleton<TutorialManager>.Instance.StartTutorial(TutorialManager.TutorialType.FIX_BROKEN_CHAIN);
+                Singleton<TutorialManager>.Instance.StartTutorial(TutorialConstants.TUTORIAL_FIX_BROKEN_CHAIN);
             }
             else
             {

@@ -480,7 +480,7 @@ public class Operations : Singleton<Operations> {
 		GameStateMachine.Instance.selectedFile = selectedFile;
 		GameStateMachine.Instance.matchDef = matchDef;
 		GameStateMachine.Instance.missionOrigin = selectedMatch.transform.parent.position;
-		GameStateMachine.Instance.Goto(GameState.Enum.ReviewLoadout);
+		GameStateMachine.Instance.Goto(GameStateType.Tactical);
 
 		// ground and level camera to game start position.
 		Vector3 gameCamGround = Camera.main.transform.position - Vector3.up * 75f;

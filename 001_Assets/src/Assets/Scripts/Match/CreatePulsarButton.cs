@@ -67,11 +67,11 @@ public class CreatePulsarButton : MonoBehaviour
                 if (Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.TUTORIAL_BUILD_PULSAR_COMPLETE) == false)
                     Singleton<TutorialManager>.Instance.StartPulsarTutorial();
                 
-                TacticalStateMachine.Instance.Goto(TacticalState.PLACE_PULSAR);   
+                TacticalStateMachine.Instance.Goto(TacticalStateType.PlacingPulsarState);   
             }
             else
             {
-                TacticalStateMachine.Instance.Goto(TacticalState.NORMAL);                  
+                TacticalStateMachine.Instance.Goto(TacticalStateType.WaitForInputState);                  
             }
         }
     }

@@ -123,7 +123,7 @@ public partial class OperationsHud : MonoBehaviour
     void BackToSaveSelectClicked()
     {
         DarkTonic.MasterAudio.PlaylistController.Instances[0].ChangePlaylist("TitleScreen", true);
-        GameStateMachine.Instance.Goto(GameState.SAVE_SELECT);
+        GameStateMachine.Instance.Goto(GameStateType.SaveSlotSelect);
     }
 
     void EditLoadoutButtonClicked()
@@ -144,7 +144,7 @@ public partial class OperationsHud : MonoBehaviour
     {
         switch(newMode)
         {
-        case GameModeType.OPERATIONS:
+        case GameModeType.Operations:
             
             break;
         default:

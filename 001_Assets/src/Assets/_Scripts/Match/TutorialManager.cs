@@ -104,7 +104,7 @@ public class TutorialManager : Singleton<TutorialManager>
     {
         if (TutorialRunning() == false && Singleton<Match>.Instance.matchRunning && MatchNearEnd() == false && !Singleton<NotificationManager>.Instance.HasActiveNotifications())
         {
-            if (TacticalStateMachine.Instance.currentStateType != TacticalState.Type.RECON || tutorialIndex == TutorialConstants.TUTORIAL_USE_AR_ABILITY)
+            if (TacticalStateMachine.Instance.currentStateType != TacticalStateType.ARState || tutorialIndex == TutorialConstants.TUTORIAL_USE_AR_ABILITY)
                 {
                 current = tutorialIndex;
                 OnStart();
@@ -496,18 +496,18 @@ public class TutorialManager : Singleton<TutorialManager>
     ///  so the first criteria that is neither false will be the selectedTutorial
     /// </summary>
     /// <returns></returns>
-    public TutorialName SelectTutorial()
+    public int SelectTutorial()
     {
-        TutorialName selectedTutorial = TutorialName.None;
+        int selectedTutorial = TutorialConstants.TUTORIAL_NONE;
         if (!Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE))
         {
-            selectedTutorial = TutorialName.BuildArray;
+            selectedTutorial = TutorialConstants.TUTORIAL_BUILD_ARRAY;
         }
         else if (!Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE)
             && Singleton<Match>.Instance.dataStats.ReadValue(GameStatType.MATCH_PLAYTIME) > 15f)
         {
 			Singleton<Match>.Instance.ModifyAuricEnergy(Singleton<DefDataManager>.Instance.matchConstants.PulsarCost);  //Give them extra auric energy to make sure the can build a pulsar
-            selectedTutorial = TutorialName.PulsarButton;
+            selectedTutorial = TutorialConstants.TUTORIAL_PULSAR_BUTTON;
         }
         else if (!Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.TUTORIAL_ENTER_AR_COMPLETE) &&
                 Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.RECON_ABILITY_ONE_UNLOCKED) &&
@@ -515,7 +515,7 @@ public class TutorialManager : Singleton<TutorialManager>
                 Singleton<Match>.Instance.IsVisibleNavitaCloseToPosition(Singleton<LocationService>.Instance.playerMarker.transform.position, ENTER_AR_TUTORIAL_DISTANCE) &&
                 Singleton<Match>.Instance.inArRange)
         {
-            selectedTutorial = TutorialName.EnterAr;
+            selectedTutorial = TutorialConstants.TUTORIAL_ENTER_AR;
         }
         return selectedTutorial;
     }

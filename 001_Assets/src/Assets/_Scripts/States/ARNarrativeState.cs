@@ -526,9 +526,9 @@ public class ARNarrativeState : IState
 
         if (isComplete || isSkipped)
         {
-            return StateMachine.STATE_HOME;
+            return GameStateType.Operations;
         }
 
-        return StateMachine.STATE_NULL;
+        return GameStateType.None;
     }
 }

@@ -88,6 +88,6 @@ public class ARTestingState : IState
     /// <returns>choose next dog state</returns>
     public int Update(float delta)
     {
-        return StateMachine.STATE_NULL;
+        return GameStateType.None;
     }
 }

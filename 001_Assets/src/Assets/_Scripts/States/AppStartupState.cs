@@ -95,9 +95,9 @@ public class AppStartupState : IState
     {
         if (isInitialized)
         {
-            return StateMachine.STATE_GAMEINTRO;
+            return GameStateType.TitleScreen;
         }
 
-        return StateMachine.STATE_NULL;
+        return GameStateType.None;
     }
 }

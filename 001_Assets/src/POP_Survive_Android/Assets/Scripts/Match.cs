@@ -649,7 +649,7 @@ public class Match : Singleton<Match>
 		}
 
 		mPointZeroPulsar.transform.MoveCameraToTransform();
-		TacticalStateMachine.Instance.Goto(TacticalStates.IDLE);
+		TacticalStateMachine.Instance.Goto(TacticalStateType.WaitForInputState);
 
 		foreach (string coroutine in mCoroutines )
 		{
@@ -736,8 +736,8 @@ public class Match : Singleton<Match>
 	{
 		if (TutorialManager.Instance.TutorialRunning() == false && matchRunning == true)
 		{
-			TutorialName tutorialToRun = TutorialManager.Instance.SelectTutorial();
-			if (tutorialToRun != TutorialName.TUTORIAL_NONE)
+			int tutorialToRun = TutorialManager.Instance.SelectTutorial();
+			if (tutorialToRun != TutorialConstants.TUTORIAL_NONE)
 			{
 				TutorialManager.Instance.StartTutorial(tutorialToRun);
 			}
@@ -749,9 +749,9 @@ public class Match : Singleton<Match>
 
 	public void QuitGame(tk2dUIItem obj)
 	{
-		if (TacticalStateMachine.Instance.currentStateType != TacticalStates.IDLE)
+		if (TacticalStateMachine.Instance.currentStateType != TacticalStateType.WaitForInputState)
 		{
-		TacticalStateMachine.Instance.Goto(TacticalStates.IDLE);
+		TacticalStateMachine.Instance.Goto(TacticalStateType.WaitForInputState);
 		}
 		Time.timeScale = 1f;
 		GameManager.Instance.AllowDeviceSleep(true);
@@ -767,11 +767,11 @@ public class Match : Singleton<Match>
 			PlayerDataManager.Instance.SetFlag(FlagType.END_OF_GAME_NUNCIO_AR_OUTRO_READY);
 			PlayerDataManager.Instance.SaveData();
 			PropboxManager.Instance.ClearPropbox();
-			GameStateMachine.Instance.Goto(GameModeType.TheEnd);
+			GameStateMachine.Instance.Goto(GameStateType.ARNarrative);
 		}
 		else
 		{
-			GameStateMachine.Instance.Goto(GameModeType.World);
+			GameStateMachine.Instance.Goto(GameStateType.Operations);
 		}
 	}
 
@@ -1020,9 +1020,9 @@ public class Match : Singleton<Match>
 
 		GameManager.Instance.AllowDeviceSleep(true);
 
-		if (TacticalStateMachine.Instance.currentStateType == TacticalStates.GAMEOVER)
+		if (TacticalStateMachine.Instance.currentStateType == TacticalStateType.None)
 		{
-			TacticalStateMachine.Instance.Goto(TacticalStates.IDLE);
+			TacticalStateMachine.Instance.Goto(TacticalStateType.WaitForInputState);
 		}
 
 		int nanosFromCompletion = 0;

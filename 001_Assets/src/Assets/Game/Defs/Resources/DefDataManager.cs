@@ -462,6 +462,7 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 
 		XDocument xdoc = XDocument.Parse( fileContents );
 		XNamespace docNamespace = DOC_NAMESPACE;
+		mDefData = new DefData();
 
 		foreach( var worksheet in xdoc.Element( docNamespace + "Workbook" ).Elements( docNamespace + "Worksheet" ) )
 		{

@@ -330,7 +330,7 @@ public class AreaSelectState : IState
 		}
 
 		if (isInitialized)
-			return (int)State.PREPARING_MAP;
+			return (int)GameStateType.MapDownload;
 
 		return 0;
 	}

@@ -40,7 +40,7 @@ public class DeviceBeingHackedState : IState
 	public int Update( float delta )
 	{
 		if ( mFinished )
-			return (int)State.PREPARING_MAP;
+			return (int)GameStateType.MapDownload;
 		return 0;
 	}
 }

@@ -34,9 +34,9 @@ public class LocationStartupState : IState
 	public int Update( float delta )
 	{
 		if ( isSuccess )
-			return (int)State.INITIALIZING_GPS;
+			return (int)GameStateType.AppStartup;
 		if ( isError )
-			return (int)State.EXITING;
+			return (int)GameStateType.Dead;
 		return 0;
 	}
 

@@ -124,7 +124,7 @@ public class MapDownloadState : IState
 	public int Update( float delta )
 	{
 		if (isNeedToSelectArea)
-			return (int)State.PLAY;
+			return (int)GameStateType.AreaSelect;
         if (downloadingHadErrors || !isReadyToDownload)
         {
 			return 0;
@@ -143,7 +143,7 @@ public class MapDownloadState : IState
             }
         }
 		if ( isInitialized )
-			return (int)State.MAP_PREPARED;
+			return (int)GameStateType.ARNarrative;
 		return 0;
 	}
 

@@ -53,7 +53,7 @@ public class NoGyroWarningState : IState
 		}
 		else if ( mFinished )
 		{
-			return (int)State.LOCATION_STARTUP;
+			return (int)GameStateType.LocationStartup;
 		}
 		return 0;
 	}

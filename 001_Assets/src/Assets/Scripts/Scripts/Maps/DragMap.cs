@@ -57,7 +57,7 @@ public class DragMap : Singleton<DragMap>
                 if (OnCancelDrag())
                     return;
 
-            if (Singleton<ClandestineMap>.Instance.Mode == NewMapViewMode.UO)
+            if (Singleton<ClandestineMap>.Instance.Mode == ZoomType.Tactical)
                 HandleZoom();
 
             if (!mZoomed)

@@ -29,7 +29,7 @@ public class RadialPanel : GuiBase
 
     void HandleOnMapZoomed()
     {
-        TacticalStateMachine.Instance.Goto(TacticalStateMachine.State.TheatreMode);
+        TacticalStateMachine.Instance.Goto(TacticalStateType.WaitForInputState);
     }
 
 	public virtual void UpdateButtons(tk2dCamera cam, Vector3 worldPosition)

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-[SelectionBase]
-public class GuiDataBase {
-
-	public string prefabName;
-
-	public GuiDataBase(){
-	}
-}
 
 
 

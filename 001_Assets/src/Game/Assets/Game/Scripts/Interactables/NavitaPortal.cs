@@ -178,11 +178,11 @@ public class NavitaPortal : MatchActor
         {
             if (focused)
             {
-                Singleton<TutorialManager>.Instance.ShowPreCompletionMessage(TutorialId.TUT_NAVITA_PORTAL_FOCUS);
+                Singleton<TutorialManager>.Instance.ShowPreCompletionMessage(TutorialConstants.TUTORIAL_FOCUS_PORTAL);
             }
             else
             {
-                Singleton<TutorialManager>.Instance.StartTutorial(TutorialId.TUT_NAVITA_PORTAL_FOCUS);
+                Singleton<TutorialManager>.Instance.StartTutorial(TutorialConstants.TUTORIAL_FOCUS_PORTAL);
             }
         }
 

@@ -362,7 +362,7 @@ public class ARHud : MonoBehaviour
         if (Singleton<TutorialManager>.Instance.TutorialRunning())
             Singleton<TutorialManager>.Instance.AbortCurrentTutorial();
 
-        TacticalStateMachine.Instance.Goto( TacticalStateMachine.eTacticalState.Map );
+        TacticalStateMachine.Instance.Goto( TacticalStateType.WaitForInputState );
     }
     
     void PauseButtonClicked()
@@ -389,7 +389,7 @@ public class ARHud : MonoBehaviour
     {
         if (pause) 
         {   
-            TacticalStateMachine.Instance.Goto( TacticalStateMachine.eTacticalState.Map );
+            TacticalStateMachine.Instance.Goto( TacticalStateType.WaitForInputState );
             PauseButtonClicked();
         }
     }
@@ -528,7 +528,7 @@ public class ARHud : MonoBehaviour
         // Pop up ability tutorials if there is one - can only have 1 at a time.
         if ( !Singleton<PlayerDataManager>.Instance.FlagIsSet( FlagType.TUTORIAL_USE_AR_ABILITY_COMPLETE ) && Singleton<PlayerDataManager>.Instance.FlagIsSet( FlagType.RECON_ABILITY_ONE_UNLOCKED ) )
         {
-            Singleton<TutorialManager>.Instance.StartTutorial( TutorialManager.TutorialType.TUTORIAL_USE_AR_ABILITY );
+            Singleton<TutorialManager>.Instance.StartTutorial( TutorialConstants.TUTORIAL_USE_AR_ABILITY );
         }
     }
 

@@ -629,7 +629,7 @@ public partial class Navita : MatchActor
 
     private void CheckNavitaIntros()
     {
-        if (TacticalStateMachine.Instance.currentStateType == TacticalStateType.MapMove ||
+        if (TacticalStateMachine.Instance.currentStateType == TacticalStateType.None ||
             Singleton<NotificationManager>.Instance.HasActiveNotifications())
         {
             return;

@@ -1,0 +1,4 @@
+public interface IDefinition
+{
+	void SetProperty(string name, object value);
+}

@@ -1,0 +1,6 @@
+public interface IDamageable
+{
+    float curHp { get; }
+    bool IsDead();
+    bool TakeDamage(float damage);
+}

@@ -1,0 +1,4 @@
+public enum NarrativeDismissType
+{
+	Timed, Trigger, Click
+}

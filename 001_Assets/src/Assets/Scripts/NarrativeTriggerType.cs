@@ -1,0 +1,4 @@
+public enum NarrativeTriggerType
+{
+	Intro, OnStart, OnUnlock, OnPreComplete, OnComplete
+}

@@ -1,0 +1,4 @@
+public enum ProjectileType
+{
+	STRIKE_MISSILE = 1
+}

@@ -1,0 +1,4 @@
+public enum EdcArrayButtonState
+{
+    Active, Unselected, Disabled, Selected
+}

@@ -1,0 +1,4 @@
+public enum Operator
+{
+	LessThan, GreaterThan, Equal
+}

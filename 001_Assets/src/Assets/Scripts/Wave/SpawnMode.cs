@@ -1,0 +1,4 @@
+public enum SpawnMode
+{
+	Chance, Exactly, AllocateStrength
+}

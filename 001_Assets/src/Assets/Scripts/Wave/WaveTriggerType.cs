@@ -1,0 +1,4 @@
+public enum WaveTriggerType
+{
+	None, Time, Condition
+}

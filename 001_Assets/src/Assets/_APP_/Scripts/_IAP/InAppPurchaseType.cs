@@ -1,0 +1,4 @@
+public static class InAppPurchaseType
+{
+    public const string UnlockSpitfire = "com.example.clandestine.unlockspitfire";
+}

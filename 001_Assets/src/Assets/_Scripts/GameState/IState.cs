@@ -1,0 +1,5 @@
+public interface IState {
+	void Enter(StateMachine runner);
+	void Exit();
+	int Update(float delta);
+}

@@ -1,0 +1,4 @@
+public enum ZoomType
+{
+	Operation, Tactical, AreaSelection
+}

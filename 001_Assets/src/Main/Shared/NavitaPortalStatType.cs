@@ -1,0 +1,4 @@
+public enum NavitaPortalStatType
+{
+    CurHp = ActorStatType.CurHp, MaxHp = ActorStatType.MaxHp, Armor = ActorStatType.Armor
+}

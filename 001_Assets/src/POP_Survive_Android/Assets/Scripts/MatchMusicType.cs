@@ -1,0 +1,4 @@
+public enum MatchMusicType
+{
+	NotSet, Normal, PortalDiscover, PortalLowHp, MatchWin, MatchLose
+}

@@ -1,0 +1,4 @@
+public enum UiTransitionType
+{
+    UseDefault, None, SlideRightToLeft, SlideLeftToRight, Grow
+}

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate void TweenDelegate(Vector3 position, Vector3 direction);

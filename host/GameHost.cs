@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+// The Unity player's part: folders, the scenes the build would hold (as the objects the code finds there),
+// the player loop and the player's acts, typed one a line. Tests start the game through this class too.
+public static class GameHost
+{
+	public static TextWriter Out = Console.Out;
+
+	// Sets the stand-in's folders and loads the first scene.
+	public static void Boot(string dataFolder)
+	{
+		Prepare(dataFolder);
+		FirstScene();
+	}
+
+	// A clean player: saves and caches under dataFolder, the project folder as the working folder, the scenes known.
+	public static void Prepare(string dataFolder)
+	{
+		PlayerLoop.Reset();
+		Directory.CreateDirectory(System.IO.Path.Combine(dataFolder, "persistent"));
+		Directory.CreateDirectory(System.IO.Path.Combine(dataFolder, "cache"));
+		Application.SetFolders(null, System.IO.Path.Combine(dataFolder, "persistent"), System.IO.Path.Combine(dataFolder, "cache"));
+		Directory.SetCurrentDirectory(Application.projectFolder);
+		Application.scenes["Startup"] = FirstScene;
+		Application.scenes["GameStartup"] = GameStartupScene;
+	}
+
+	// Scene 1: the splash and the object that holds Startup.
+	static void FirstScene()
+	{
+		Create("Startup", "Startup", "HandleAndroidObb");
+		Create("SplashQuad", "SplashQuad");
+	}
+
+	// "GameStartup": the state machine, the cameras and the audio the code finds there.
+	static void GameStartupScene()
+	{
+		Create("Main Camera", "UnityEngine.Camera").tag = "MainCamera";
+		Create("MapCamera", "UnityEngine.Camera").tag = "MapCamera";
+		Create("UICamera", "UnityEngine.Camera", "tk2dCamera").tag = "MainUiCamera";
+		Create("tk2dUIManager", "tk2dUIManager");
+		Create("PlaylistController", "DarkTonic.MasterAudio.PlaylistController");
+		Create("GameStateMachine", "GameStateMachine");
+	}
+
+	static GameObject Create(string name, params string[] types)
+	{
+		GameObject go = new GameObject(name);
+		foreach (string typeName in types) {
+			Type type = FindType(typeName);
+			if (type == null) {
+				Log("missing class " + typeName);
+			} else {
+				go.AddComponent(type);
+			}
+		}
+		return go;
+	}
+
+	public static Type FindType(string name)
+	{
+		foreach (Assembly assembly in new[] { Assembly.Load("Assembly-CSharp"), typeof(GameObject).Assembly }) {
+			Type type = assembly.GetType(name);
+			if (type != null) {
+				return type;
+			}
+		}
+		return null;
+	}
+
+	static void Log(string line)
+	{
+		Out.WriteLine(line);
+	}
+
+	// Runs one typed line; false once the game has quit.
+	public static bool Execute(string line)
+	{
+		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) {
+			return true;
+		}
+		string rest = line.Trim().Substring(words[0].Length).Trim();
+		switch (words[0]) {
+		case "wait":
+			PlayerLoop.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+			break;
+		case "tap":
+			GameObject button = FindActive(rest);
+			if (button == null || !tk2dUIItem.Press(button)) {
+				Log("no button " + rest);
+			}
+			PlayerLoop.Step();
+			break;
+		case "click":
+			Vector3 point = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
+			Input.SetMouse(point, true);
+			PlayerLoop.Step();
+			Input.SetMouse(point, false);
+			PlayerLoop.Step();
+			break;
+		case "key":
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+			Input.SetKey(key, true);
+			PlayerLoop.Step();
+			Input.SetKey(key, false);
+			PlayerLoop.Step();
+			break;
+		case "gps":
+			Input.SetLocation(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+			break;
+		case "heading":
+			Input.SetHeading(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+			break;
+		case "show":
+			Show();
+			break;
+		case "spawn":
+			Create(rest, rest);
+			PlayerLoop.Step();
+			break;
+		case "quit":
+			Application.Quit();
+			break;
+		default:
+			Log("unknown command " + words[0]);
+			break;
+		}
+		return !Application.quitRequested;
+	}
+
+	// The active object of that name or path ("Popup/Bg/Close").
+	public static GameObject FindActive(string nameOrPath)
+	{
+		GameObject found = GameObject.Find(nameOrPath);
+		if (found != null) {
+			return found;
+		}
+		string last = nameOrPath.Split('/').Last();
+		return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+			.FirstOrDefault(go => go.activeInHierarchy && go.name == last && PathOf(go.transform).EndsWith(nameOrPath));
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	// What a player would see: the state, then the active texts and buttons.
+	public static void Show()
+	{
+		Type machine = FindType("GameStateMachine");
+		object instance = machine == null ? null : Object.FindObjectOfType(machine);
+		object state = instance == null ? null : machine.GetProperty("currentState").GetValue(instance);
+		Log("time " + Time.time.ToString("0.0") + " state " + (state == null ? "none" : state.GetType().Name));
+		foreach (Transform t in Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).OrderBy(t => PathOf(t))) {
+			tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
+			if (text != null && !string.IsNullOrEmpty(text.text)) {
+				Log("  text " + PathOf(t) + ": " + text.text.Replace("\n", " "));
+			}
+			if (t.GetComponent<tk2dUIItem>() != null) {
+				Log("  button " + PathOf(t));
+			}
+		}
+	}
+}

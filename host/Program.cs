@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// dotnet run --project host [-- --data FOLDER] [--script FILE] [--frame SECONDS]
+// Reads the player's acts from standard input (or the script), one a line: wait, tap, click, key, gps, heading, show, spawn, quit.
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string data = Environment.GetEnvironmentVariable("CLANDESTINE_DATA") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "clandestine-host");
+		TextReader input = Console.In;
+		for (int i = 0; i + 1 < args.Length; i += 2) {
+			if (args[i] == "--data") {
+				data = args[i + 1];
+			} else if (args[i] == "--script") {
+				input = new StreamReader(args[i + 1]);
+			}
+		}
+		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + message);
+		GameHost.Boot(data);
+		PlayerLoop.Step();
+		string line;
+		while ((line = input.ReadLine()) != null) {
+			Console.WriteLine("> " + line);
+			if (!GameHost.Execute(line)) {
+				break;
+			}
+		}
+		return 0;
+	}
+}
