@@ -36,7 +36,7 @@ namespace UnityEngine
 		public bool isEnabledByUser = true;
 		public LocationServiceStatus status { get; internal set; }
 		public LocationInfo lastData { get; internal set; }
-		public void Start(float desiredAccuracyInMeters = 10f, float updateDistanceInMeters = 10f) { status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
+		public void Start(float desiredAccuracyInMeters = 10f, float updateDistanceInMeters = 10f) { status = !isEnabledByUser ? LocationServiceStatus.Failed : lastData.timestamp > 0 ? LocationServiceStatus.Running : LocationServiceStatus.Initializing; }
 		public void Stop() { status = LocationServiceStatus.Stopped; }
 	}
 
@@ -77,6 +77,7 @@ namespace UnityEngine
 		public static void SetLocation(float latitude, float longitude, float altitude = 0f, float accuracy = 5f)
 		{
 			location.lastData = new LocationInfo { latitude = latitude, longitude = longitude, altitude = altitude, horizontalAccuracy = accuracy, timestamp = 1.5e9 + Time.realtimeSinceStartup };
+			if (location.status == LocationServiceStatus.Initializing) location.status = LocationServiceStatus.Running;
 		}
 
 		internal static void EndFrame()

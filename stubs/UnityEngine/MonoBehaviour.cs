@@ -88,7 +88,11 @@ namespace UnityEngine
 			bool any = false;
 			if (go == null || !go.activeInHierarchy) return false;
 			foreach (Component c in go.mComponents.ToArray())
-				if (c is MonoBehaviour mb && !mb.mDestroyed) any |= mb.Message(name, arg);
+				if (c is MonoBehaviour mb && !mb.mDestroyed && mb.Message(name, arg, out object r))
+				{
+					any = true;
+					if (r is IEnumerator e) mb.StartCoroutine(e);
+				}
 			return any;
 		}
 

@@ -234,11 +234,7 @@ namespace UnityEngine
 
 		static void Send(Collider self, string message, Collider other)
 		{
-			GameObject g = self.gameObject;
-			if (g == null || !g.activeInHierarchy) return;
-			foreach (Component c in g.mComponents.ToArray())
-				if (c is MonoBehaviour mb && !mb.mDestroyed && g.activeInHierarchy && mb.Message(message, other, out object r) && r is IEnumerator e)
-					mb.StartCoroutine(e);
+			MonoBehaviour.InvokeMessage(self.gameObject, message, other);
 		}
 
 		internal static void Reset() { sPairs.Clear(); }

@@ -466,7 +466,7 @@ public partial class MatchHud : MonoBehaviour
   {
 		Session.Log("Quit match clicked on match HUD");
 
-    Singleton<Match>.Instance.QuitGame();
+    Singleton<Match>.Instance.QuitGame(null);
 		pauseButton.gameObject.SetActive(true);
   }
   

@@ -265,7 +265,7 @@ public class NarrativeManager : Singleton<NarrativeManager>
 		{
 			characterName = Singleton<NarrativeManager>.Instance.currentSequence.Dialogue[0].Character;
 			var popupData = new PopupDataPhoneCall(characterName, handlePhoneCallTerminated);
-			Singleton<NarrativeManager>.Instance.phoneCallPopup = Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupPhoneCall>(popupData, dimBackground: true, dimAlpha: 0.9f);
+			Singleton<NarrativeManager>.Instance.phoneCallPopup = Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupPhoneCall>(popupData, true, 0.9f);
 			Singleton<NarrativeManager>.Instance.phoneCallPopup.characterImage.SetSprite(Singleton<NarrativeManager>.Instance.currentSequence.Dialogue[0].PortraitSpriteName);
 
 			Singleton<NarrativeManager>.Instance.phoneCallCoroutine = Singleton<NarrativeManager>.Instance.phoneCall();
@@ -317,7 +317,7 @@ public class NarrativeManager : Singleton<NarrativeManager>
 	{
 		var characterName = dialogueSequence.Dialogue[0].Character;
 		var popupData = new PopupDataPhoneCallIncoming(characterName, handlePhoneCallAccepted);
-		var myPopup = Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupPhoneCallIncoming>(popupData, dimBackground: true, dimAlpha: 0.9f);
+		var myPopup = Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupPhoneCallIncoming>(popupData, true, 0.9f);
 		myPopup.characterImage.SetSprite(dialogueSequence.Dialogue[0].PortraitSpriteName);
 
 		while(Singleton<NarrativeManager>.Instance.currentSequence != null) {

@@ -498,6 +498,10 @@ public class Operations : Singleton<Operations> {
 		matchHighlight.SetActive(false);
 	}
 	
+	public void ShowPlayerLocation() {
+		Singleton<LocationService>.Instance.playerMarker.MoveCameraToTransform(0.3f);
+	}
+	
 	private void CloseSelectedMatchPanel() {
 	}
 	

@@ -15,7 +15,7 @@ public class MatchDataManager : Singleton<MatchDataManager>
     // get the w/h of the map region for a match
     public SerializedRect GetRegionDef(string matchId)
     {
-        return regionDefs[Path.GetFileNameWithoutExtension(matchId)];
+        return regionDefs[System.IO.Path.GetFileNameWithoutExtension(matchId)];
     }
 
     // load every match and parse its region

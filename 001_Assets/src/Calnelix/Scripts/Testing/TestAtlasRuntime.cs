@@ -25,7 +25,7 @@ public class TestAtlasRuntime : MonoBehaviour {
 			if (string.IsNullOrEmpty(www.error) && !www.text.Contains("404 Not Found")) {
 				Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, true);
 				www.LoadImageIntoTexture(texture);	
-				spritesToAtlas.Add(new AtlasSprite(Path.GetFileNameWithoutExtension(allTextures[i]),texture));
+				spritesToAtlas.Add(new AtlasSprite(System.IO.Path.GetFileNameWithoutExtension(allTextures[i]),texture));
 			}
 		}
 

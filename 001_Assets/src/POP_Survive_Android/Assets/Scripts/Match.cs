@@ -789,7 +789,7 @@ public class Match : Singleton<Match>
 		}
 		if (mPointZeroPulsar != null)
 		{
-			mPointZeroPulsar.GiveInfiniteHp();
+			mPointZeroPulsar.GiveInfiniteHp(MatchEffects.INFINITY);
 			mPointZeroPulsar.CheckAndPowerUpPulsars();
 		}
 	}

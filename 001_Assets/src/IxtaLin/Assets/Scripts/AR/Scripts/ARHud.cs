@@ -382,7 +382,7 @@ public class ARHud : MonoBehaviour
             Localization.Get( "DialogMatchPausedResume" ),
             true );           
         dialogData.transitionType = UiTransitionType.None;
-        Singleton<ModalDialogManager>.Instance.ShowDialog<DialogThreeButtons>( "AR HUD Pause Button Clicked", dialogData, overrideModal: true, waitUntilOpen: 0.7f );
+        Singleton<ModalDialogManager>.Instance.ShowDialog<DialogThreeButtons>( "AR HUD Pause Button Clicked", dialogData, true, 0.7f );
     }
     
     public void OnApplicationPause(bool pause) 

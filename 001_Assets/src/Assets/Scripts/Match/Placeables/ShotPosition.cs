@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks the point (and direction) an EdcArray's projectiles leave from.
+public class ShotPosition : MonoBehaviour
+{
+}

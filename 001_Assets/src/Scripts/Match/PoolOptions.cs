@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PoolOptions
+{
+    public GameObject prefab;
+    public int preLoad;
+}
