@@ -33,33 +33,23 @@ public static class GameHost
 	// Scene 1: the splash and the object that holds Startup.
 	static void FirstScene()
 	{
-		Create("Startup", "Startup", "HandleAndroidObb");
-		Create("SplashQuad", "SplashQuad");
+		GameObject startup = new GameObject("Startup");
+		startup.AddComponent<Startup>();
+		startup.AddComponent<HandleAndroidObb>();
+		new GameObject("SplashQuad").AddComponent<SplashQuad>();
 	}
 
 	// "GameStartup": the state machine, the cameras and the audio the code finds there.
 	static void GameStartupScene()
 	{
-		Create("Main Camera", "UnityEngine.Camera").tag = "MainCamera";
-		Create("MapCamera", "UnityEngine.Camera").tag = "MapCamera";
-		Create("UICamera", "UnityEngine.Camera", "tk2dCamera").tag = "MainUiCamera";
-		Create("tk2dUIManager", "tk2dUIManager");
-		Create("PlaylistController", "DarkTonic.MasterAudio.PlaylistController");
-		Create("GameStateMachine", "GameStateMachine");
-	}
-
-	static GameObject Create(string name, params string[] types)
-	{
-		GameObject go = new GameObject(name);
-		foreach (string typeName in types) {
-			Type type = FindType(typeName);
-			if (type == null) {
-				Log("missing class " + typeName);
-			} else {
-				go.AddComponent(type);
-			}
-		}
-		return go;
+		new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+		new GameObject("MapCamera").AddComponent<Camera>().tag = "MapCamera";
+		GameObject ui = new GameObject("UICamera");
+		ui.tag = "MainUiCamera";
+		ui.AddComponent<tk2dCamera>();
+		new GameObject("tk2dUIManager").AddComponent<tk2dUIManager>();
+		new GameObject("PlaylistController").AddComponent<DarkTonic.MasterAudio.PlaylistController>();
+		new GameObject("GameStateMachine").AddComponent<GameStateMachine>();
 	}
 
 	public static Type FindType(string name)
@@ -88,7 +78,7 @@ public static class GameHost
 		string rest = line.Trim().Substring(words[0].Length).Trim();
 		switch (words[0]) {
 		case "wait":
-			PlayerLoop.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+			PlayerLoop.Run(Number(rest));
 			break;
 		case "tap":
 			GameObject button = FindActive(rest);
@@ -98,7 +88,7 @@ public static class GameHost
 			PlayerLoop.Step();
 			break;
 		case "click":
-			Vector3 point = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
+			Vector3 point = new Vector3(Number(words[1]), Number(words[2]), 0);
 			Input.SetMouse(point, true);
 			PlayerLoop.Step();
 			Input.SetMouse(point, false);
@@ -112,16 +102,21 @@ public static class GameHost
 			PlayerLoop.Step();
 			break;
 		case "gps":
-			Input.SetLocation(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+			Input.SetLocation(Number(words[1]), Number(words[2]));
 			break;
 		case "heading":
-			Input.SetHeading(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+			Input.SetHeading(Number(rest));
 			break;
 		case "show":
 			Show();
 			break;
 		case "spawn":
-			Create(rest, rest);
+			Type type = FindType(rest);
+			if (type == null) {
+				Log("no class " + rest);
+			} else {
+				new GameObject(rest).AddComponent(type);
+			}
 			PlayerLoop.Step();
 			break;
 		case "quit":
@@ -132,6 +127,11 @@ public static class GameHost
 			break;
 		}
 		return !Application.quitRequested;
+	}
+
+	static float Number(string text)
+	{
+		return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	// The active object of that name or path ("Popup/Bg/Close").
@@ -154,9 +154,8 @@ public static class GameHost
 	// What a player would see: the state, then the active texts and buttons.
 	public static void Show()
 	{
-		Type machine = FindType("GameStateMachine");
-		object instance = machine == null ? null : Object.FindObjectOfType(machine);
-		object state = instance == null ? null : machine.GetProperty("currentState").GetValue(instance);
+		GameStateMachine machine = Object.FindObjectOfType<GameStateMachine>();
+		IState state = machine == null ? null : machine.currentState;
 		Log("time " + Time.time.ToString("0.0") + " state " + (state == null ? "none" : state.GetType().Name));
 		foreach (Transform t in Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).OrderBy(t => PathOf(t))) {
 			tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();

@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// dotnet run --project host [-- --data FOLDER] [--script FILE] [--frame SECONDS]
+// dotnet run --project host [-- --data FOLDER] [--script FILE] [--gps LAT,LON]
+// dotnet run --project host -- --parse-defs   (the editor job: writes def_data.bytes again from defdata.xml)
 // Reads the player's acts from standard input (or the script), one a line: wait, tap, click, key, gps, heading, show, spawn, quit.
 public static class Program
 {
@@ -10,15 +11,24 @@ public static class Program
 	{
 		string data = Environment.GetEnvironmentVariable("CLANDESTINE_DATA") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "clandestine-host");
 		TextReader input = Console.In;
-		for (int i = 0; i + 1 < args.Length; i += 2) {
+		string gps = "45.5017,-73.5673";
+		for (int i = 0; i + 1 < args.Length; i++) {
 			if (args[i] == "--data") {
 				data = args[i + 1];
 			} else if (args[i] == "--script") {
 				input = new StreamReader(args[i + 1]);
+			} else if (args[i] == "--gps") {
+				gps = args[i + 1];
 			}
 		}
 		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + message);
+		if (Array.IndexOf(args, "--parse-defs") >= 0) {
+			GameHost.Prepare(data);
+			Singleton<DefDataManager>.Instance.ParseXmlDefData();
+			return 0;
+		}
 		GameHost.Boot(data);
+		GameHost.Execute("gps " + gps.Replace(',', ' '));
 		PlayerLoop.Step();
 		string line;
 		while ((line = input.ReadLine()) != null) {

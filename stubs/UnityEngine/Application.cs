@@ -27,6 +27,7 @@ namespace UnityEngine
 			sProject = projectFolder;
 			sPersistent = persistent;
 			sCache = cache;
+			Resources.Reset();
 		}
 
 		public static string projectFolder
@@ -34,12 +35,13 @@ namespace UnityEngine
 			get
 			{
 				if (sProject != null) return sProject;
-				foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+				foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), Src() })
 					for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
 						if (Directory.Exists(Path.Combine(d.FullName, "001_Assets"))) return sProject = Path.Combine(d.FullName, "001_Assets", "src");
 				return sProject = Directory.GetCurrentDirectory();
 			}
 		}
+		static string Src([System.Runtime.CompilerServices.CallerFilePath] string f = "") { return f; }
 		public static string dataPath { get { return Path.Combine(projectFolder, "Assets"); } }
 		public static string persistentDataPath { get { return Folder(ref sPersistent, "persistent"); } }
 		public static string temporaryCachePath { get { return Folder(ref sCache, "cache"); } }

@@ -8,6 +8,8 @@ namespace UnityEngine
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f;
 		public bool orthographic;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		// Where the view's centre sits from the camera, in its own axes (tk2d's projection puts the screen's corner at the camera).
+		internal Vector3 mViewCentre;
 
 		public static Camera main
 		{
@@ -29,7 +31,7 @@ namespace UnityEngine
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
-			Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position) - mViewCentre;
 			float h = HalfHeight(l.z);
 			return new Vector3(0.5f + 0.5f * l.x / (h * aspect), 0.5f + 0.5f * l.y / h, l.z);
 		}
@@ -37,7 +39,7 @@ namespace UnityEngine
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			float h = HalfHeight(position.z);
-			return transform.position + transform.rotation * new Vector3((position.x - 0.5f) * 2f * h * aspect, (position.y - 0.5f) * 2f * h, position.z);
+			return transform.position + transform.rotation * (mViewCentre + new Vector3((position.x - 0.5f) * 2f * h * aspect, (position.y - 0.5f) * 2f * h, position.z));
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)

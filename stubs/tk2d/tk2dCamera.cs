@@ -26,6 +26,7 @@ public class tk2dCamera : MonoBehaviour
 			if (cam == null) cam = gameObject.AddComponent<Camera>();
 			cam.orthographic = true;
 			cam.orthographicSize = Screen.height / 2f;
+			cam.mViewCentre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 			return cam;
 		}
 	}

@@ -942,7 +942,7 @@ public class PlayerDataManager : PersistentSingleton<PlayerDataManager>
 	{
 		//If a slot is empty, make sure the following array slot data moves up,
 		//so there are no gaps between equipped array slots
-		for (int slot=0; slot<(mActiveGameSave.edcArraySlotsUnlocked-1); ++slot)
+		for (int slot=mActiveGameSave.edcArraySlotsUnlocked-2; slot>=0; --slot)
 		{
 			if (mActiveGameSave.equippedEdcArrays[slot] == -1)
 			{

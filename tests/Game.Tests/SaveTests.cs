@@ -1,0 +1,62 @@
+using System.IO;
+using System.Linq;
+using DarkTonic.MasterAudio;
+using UnityEngine;
+using Xunit;
+
+// The saves: PlayerDataManager writes the three slots (main file and backup) and the next launch reads them back.
+public class SaveTests : GameTest
+{
+	string Main { get { return System.IO.Path.Combine(Application.persistentDataPath, "clandestine_save.cas"); } }
+	string Backup { get { return System.IO.Path.Combine(Application.persistentDataPath, "clandestine_save_bak.cas"); } }
+
+	// A new player on the same data folder, started as AppStartupState does: defs first, then the player data
+	// (which starts the title playlist on the controller the "GameStartup" scene holds).
+	PlayerDataManager Launch()
+	{
+		GameHost.Prepare(dataFolder);
+		Singleton<DefDataManager>.Instance.Load(false, true);
+		new GameObject("PlaylistController").AddComponent<PlaylistController>();
+		Singleton<PlayerDataManager>.EnsureExists();
+		return Singleton<PlayerDataManager>.Instance;
+	}
+
+	[Fact]
+	public void PlayedSlotIsReadBackByTheNextLaunch()
+	{
+		PlayerDataManager pdm = Launch();
+		Assert.True(File.Exists(Main) && File.Exists(Backup));
+		Assert.False(pdm.anySaveFileHasBeenUsed);
+		PopupChooseSaveFile.ProcessSaveFileSelected(1);
+		pdm.AwardNanos(250);
+		pdm.SetFlag(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE);
+		pdm.UnlockEdcArraySlots(3);
+		pdm.EquipEdcArrayInSlot(1, 2);
+		pdm.EnsureNoEmptySlotsBetweenEquippedArrays(); // the loadout popup's close, then its save
+		pdm.SaveData();
+
+		pdm = Launch();
+		Assert.Equal((0, 0), (pdm.activeSaveGameIndex, pdm.curNanos));
+		Assert.True(pdm.SaveFileHasBeenUsed(1) && !pdm.SaveFileHasBeenUsed(0));
+		pdm.SetActiveGameSave(1);
+		Assert.Equal((1, 250, 4), (pdm.activeSaveGameIndex, pdm.curNanos, pdm.NumberOfUnlockedEdcArraySlots()));
+		Assert.True(pdm.FlagIsSet(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE));
+		Assert.Equal(new[] { 1, -1, -1, -1 }, pdm.GetEquippedEdcArrayDefIds());
+		Assert.Equal("Blackfly", pdm.GetEquippedEdcArrayDefs().Single().prefabName);
+	}
+
+	[Fact]
+	public void DamagedSaveFallsBackToTheBackupThenToFreshSaves()
+	{
+		PlayerDataManager pdm = Launch();
+		pdm.AwardNanos(40);
+		pdm.SaveData();
+		byte[] saved = File.ReadAllBytes(Main);
+		File.WriteAllBytes(Main, saved.Take(saved.Length / 2).ToArray());
+		Assert.Equal(40, Launch().curNanos);
+
+		File.WriteAllText(Main, "torn");
+		File.WriteAllText(Backup, "torn");
+		Assert.Equal(0, Launch().curNanos);
+	}
+}
