@@ -21,7 +21,7 @@ public static class Program
 				gps = args[i + 1];
 			}
 		}
-		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + message);
+		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + OneLine(message));
 		if (Array.IndexOf(args, "--parse-defs") >= 0) {
 			GameHost.Prepare(data);
 			Singleton<DefDataManager>.Instance.ParseXmlDefData();
@@ -38,5 +38,13 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	// One line an event: an exception's message and the game's line that raised it.
+	static string OneLine(string message)
+	{
+		string[] lines = message.Split('\n');
+		string at = Array.Find(lines, l => l.Contains("/001_Assets/") || l.Contains("/002_part/"));
+		return lines[0].Trim() + (lines.Length > 1 && at != null ? " (" + at.Trim() + ")" : "");
 	}
 }
