@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// dotnet run --project host [-- --data FOLDER] [--script FILE] [--gps LAT,LON]
+// dotnet run --project host [-- --data FOLDER] [--script FILE] [--gps LAT,LON] [--tiles URL]
 // dotnet run --project host -- --parse-defs   (the editor job: writes def_data.bytes again from defdata.xml)
 // Reads the player's acts from standard input (or the script), one a line: wait, tap, click, key, gps, heading, show, spawn, quit.
 public static class Program
@@ -12,6 +12,7 @@ public static class Program
 		string data = Environment.GetEnvironmentVariable("CLANDESTINE_DATA") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "clandestine-host");
 		TextReader input = Console.In;
 		string gps = "45.5017,-73.5673";
+		UnitySlippyMap.OSMTileLayer.TileServer = "http://127.0.0.1:8765/";
 		for (int i = 0; i + 1 < args.Length; i++) {
 			if (args[i] == "--data") {
 				data = args[i + 1];
@@ -19,6 +20,8 @@ public static class Program
 				input = new StreamReader(args[i + 1]);
 			} else if (args[i] == "--gps") {
 				gps = args[i + 1];
+			} else if (args[i] == "--tiles") {
+				UnitySlippyMap.OSMTileLayer.TileServer = args[i + 1];
 			}
 		}
 		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + OneLine(message));

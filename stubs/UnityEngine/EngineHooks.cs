@@ -1,4 +1,4 @@
-// Stand-in glue: sets the core's hooks for primitives, placeholder assets, trigger messages and the per-frame GUI record.
+// Stand-in glue: sets the core's hooks for primitives, placeholder assets and trigger messages.
 using System;
 using System.Runtime.CompilerServices;
 #pragma warning disable CA2255
@@ -7,30 +7,24 @@ namespace UnityEngine
 {
 	public static class EngineHooks
 	{
-		static bool sInstalled;
-
 		[ModuleInitializer]
 		internal static void Init() { Install(); }
 
 		public static void Install()
 		{
-			if (sInstalled) return;
-			sInstalled = true;
 			GameObject.onCreatePrimitive = AddPrimitive;
 			Resources.placeholderFactory = Placeholder;
-			PlayerLoop.OnEarlyUpdate += () => { GUI.drawn.Clear(); Physics.UpdateTriggers(); };
+			PlayerLoop.OnEarlyUpdate += () => { Physics.UpdateTriggers(); };
 			PlayerLoop.OnReset += () => { Physics.Reset(); GUI.Reset(); };
 		}
 
 		// A primitive gets a mesh of its size, a renderer and the matching collider.
 		static void AddPrimitive(GameObject go, PrimitiveType type)
 		{
-			Vector3 size = type == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f) : type == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f)
-				: type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one;
+			Vector3 size = type == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f) : Vector3.one;
 			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString(), bounds = new Bounds(Vector3.zero, size) };
 			go.AddComponent<MeshRenderer>();
 			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-			else if (size.y == 2f) go.AddComponent<CapsuleCollider>();
 			else go.AddComponent<BoxCollider>().size = size;
 		}
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere, Quad = 5 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public sealed class GameObject : Object
@@ -99,9 +99,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component GetComponent(Type type) { foreach (Component c in mComponents) if (type.IsInstanceOfType(c)) return c; return null; }
-		public Component GetComponent(string type) { foreach (Component c in mComponents) if (c.GetType().Name == type) return c; return null; }
 		public T GetComponent<T>() { foreach (Component c in mComponents) if (c is T t) return t; return default(T); }
-		public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in mComponents) if (c is T t) l.Add(t); return l.ToArray(); }
 
 		void Collect<T>(List<T> l, bool inactive, bool one)
 		{
@@ -153,8 +151,6 @@ namespace UnityEngine
 			});
 		}
 		public static GameObject FindWithTag(string tag) { return First(g => g.tag == tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return PlayerLoop.sObjects.FindAll(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
 		internal void DestroyTree()
 		{

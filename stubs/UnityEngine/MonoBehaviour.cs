@@ -118,7 +118,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in sRoutines) if (c.mOwner == this && c.mRoutine == routine) c.mDone = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.mDone = true; }
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in sRoutines) if (c.mOwner == this && c.mName == methodName) c.mDone = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in sRoutines) if (c.mOwner == this) c.mDone = true; }
 
@@ -140,7 +139,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { sInvokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { sInvokes.RemoveAll(i => i.owner == this && i.name == methodName); }
-		public bool IsInvoking() { return sInvokes.Exists(i => i.owner == this); }
 		public bool IsInvoking(string methodName) { return sInvokes.Exists(i => i.owner == this && i.name == methodName); }
 
 		internal static void TickInvokes()

@@ -1,16 +1,13 @@
 // Stand-in for UnityEngine physics queries, colliders and trigger messages (no rigid bodies).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public abstract class Collider : Component
@@ -96,11 +93,10 @@ namespace UnityEngine
 			return (x - o.Closest(x)).magnitude - r - o.r;
 		}
 
-		public bool Ray(Ray ray, out float t, out Vector3 n)
+		public bool Ray(Ray ray, out float t)
 		{
 			Vector3 o = ray.origin, d = ray.direction;
 			t = -1f;
-			n = Vector3.zero;
 			if (box)
 			{
 				Quaternion qi = Quaternion.Inverse(q);
@@ -116,10 +112,7 @@ namespace UnityEngine
 					tf = Math.Min(tf, Math.Max(t1, t2));
 				}
 				if (tn > tf || tn < 0f || axis < 0) return false;
-				Vector3 ln = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
-				float dn = axis == 0 ? ld.x : axis == 1 ? ld.y : ld.z;
 				t = tn;
-				n = q * (dn > 0f ? -ln : ln);
 				return true;
 			}
 			Vector3 ba = b - a, oa = o - a;
@@ -141,8 +134,6 @@ namespace UnityEngine
 			t = -sb - (float)Math.Sqrt(sh);
 		done:
 			if (t < 0f) return false;
-			Vector3 p = o + d * t;
-			n = (p - Closest(p)).normalized;
 			return true;
 		}
 	}
@@ -171,8 +162,8 @@ namespace UnityEngine
 		{
 			var hits = new List<RaycastHit>();
 			foreach (Collider c in Live(layerMask))
-				if (c.GetShape().Ray(ray, out float t, out Vector3 n) && t <= maxDistance)
-					hits.Add(new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t, collider = c });
+				if (c.GetShape().Ray(ray, out float t) && t <= maxDistance)
+					hits.Add(new RaycastHit { distance = t, collider = c });
 			return hits.ToArray();
 		}
 
@@ -188,11 +179,6 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return RaycastAll(ray, maxDistance, layerMask).Length > 0;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)

@@ -7,7 +7,7 @@ namespace UnityEngine
 	public static class PlayerLoop
 	{
 		public static float frameTime = 1 / 30f;
-		public static event Action OnReset, OnEarlyUpdate, OnPreLateUpdate, OnEndOfFrame;
+		public static event Action OnReset, OnEarlyUpdate, OnPreLateUpdate;
 		internal static readonly List<GameObject> sObjects = new List<GameObject>();
 		internal static readonly List<KeyValuePair<Object, float>> sDestroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static bool sResetting;
@@ -34,7 +34,6 @@ namespace UnityEngine
 			Pass("LateUpdate");
 			Pass("OnGUI");
 			MonoBehaviour.TickRoutines(true);
-			OnEndOfFrame?.Invoke();
 			foreach (var d in sDestroyQueue.ToArray())
 				if (d.Value <= Time.time + 1e-4f && sDestroyQueue.Remove(d)) Object.DestroyImmediate(d.Key);
 			Application.EndFrame();
@@ -90,6 +89,7 @@ namespace UnityEngine
 			Application.Reset();
 			Resources.Reset();
 			LayerMask.Reset();
+			Random.Reset();
 			OnReset?.Invoke();
 		}
 	}

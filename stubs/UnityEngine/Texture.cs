@@ -6,13 +6,9 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
 
-	public class Texture : Object
-	{
-		public virtual int width { get { return 0; } }
-		public virtual int height { get { return 0; } }
-	}
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
@@ -22,8 +18,8 @@ namespace UnityEngine
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); name = ""; }
 
-		public override int width { get { return mWidth; } }
-		public override int height { get { return mHeight; } }
+		public int width { get { return mWidth; } }
+		public int height { get { return mHeight; } }
 
 		void Resize(int width, int height)
 		{

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform mParent;
@@ -76,7 +74,6 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -91,19 +88,17 @@ namespace UnityEngine
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+		public void Translate(Vector3 translation)
 		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+			position += TransformDirection(translation);
 		}
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+		public void Rotate(Vector3 eulers)
 		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
+			localRotation = localRotation * Quaternion.Euler(eulers);
 		}
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+		public void Rotate(Vector3 axis, float angle)
 		{
-			rotation = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? TransformDirection(axis) : axis) * rotation;
+			rotation = Quaternion.AngleAxis(angle, TransformDirection(axis)) * rotation;
 		}
 
 		public void LookAt(Transform target) { LookAt(target.position); }

@@ -48,20 +48,8 @@ namespace UnityEngine
 
 		public bool isDone { get { return mDone; } }
 		public bool keepWaiting { get { return !mDone; } }
-		public float progress { get { return mDone ? 1f : 0f; } }
 		public string error { get { return mDone ? mError : null; } }
-		public byte[] bytes { get { return mDone ? mBytes : new byte[0]; } }
 		public string text { get { return mDone ? new UTF8Encoding(false).GetString(mBytes).TrimStart('\uFEFF') : ""; } }
-
-		public Texture2D texture
-		{
-			get
-			{
-				var t = new Texture2D(2, 2);
-				LoadImageIntoTexture(t);
-				return t;
-			}
-		}
 
 		public void LoadImageIntoTexture(Texture2D texture) { if (mDone) texture.LoadImage(mBytes); }
 	}

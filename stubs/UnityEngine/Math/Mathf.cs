@@ -5,14 +5,13 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
-		public const float PI = MathF.PI, Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity, Epsilon = float.Epsilon;
+		public const float PI = MathF.PI, NegativeInfinity = float.NegativeInfinity, Epsilon = float.Epsilon;
 		public const float Deg2Rad = PI * 2f / 360f, Rad2Deg = 1f / Deg2Rad;
 
 		public static float Sin(float f) => MathF.Sin(f);
 		public static float Cos(float f) => MathF.Cos(f);
 		public static float Sqrt(float f) => MathF.Sqrt(f);
 		public static float Abs(float f) => MathF.Abs(f);
-		public static int Abs(int v) => Math.Abs(v);
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;

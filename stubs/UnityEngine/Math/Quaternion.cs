@@ -79,20 +79,8 @@ namespace UnityEngine
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = MathF.Min(MathF.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => Mix(a, b, Mathf.Clamp01(t), true);
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Mix(a, b, Mathf.Clamp01(t), false);
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float a = Angle(from, to);
-			return a == 0f ? to : Mix(from, to, MathF.Min(1f, maxDegreesDelta / a), true);
-		}
 
 		static Quaternion Mix(Quaternion a, Quaternion b, float t, bool spherical)
 		{
