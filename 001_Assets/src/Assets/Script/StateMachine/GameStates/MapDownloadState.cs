@@ -80,7 +80,7 @@ public class MapDownloadState : IState
     {
 		string retVal = null;
 		int saveSlotFilenameLabel = Singleton<PlayerDataManager>.Instance.activeSaveGameIndex;
-		string areaSelectAtlas = "area_select" + saveSlotFilenameLabel + ".atl";
+		string areaSelectAtlas = "area_select_" + saveSlotFilenameLabel + ".atl";
         if (Singleton<ClandestineMap>.Instance.needsAreaSelection)
         {
             retVal = areaSelectAtlas;
