@@ -81,7 +81,7 @@ public static class GameHost
 			PlayerLoop.Run(Number(rest));
 			break;
 		case "tap":
-			GameObject button = FindActive(rest);
+			GameObject button = GameObject.Find(rest); // a name, or the end of a path ("Popup/Bg/Close")
 			if (button == null || !tk2dUIItem.Press(button)) {
 				Log("no button " + rest);
 			}
@@ -132,18 +132,6 @@ public static class GameHost
 	static float Number(string text)
 	{
 		return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
-	}
-
-	// The active object of that name or path ("Popup/Bg/Close").
-	public static GameObject FindActive(string nameOrPath)
-	{
-		GameObject found = GameObject.Find(nameOrPath);
-		if (found != null) {
-			return found;
-		}
-		string last = nameOrPath.Split('/').Last();
-		return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-			.FirstOrDefault(go => go.activeInHierarchy && go.name == last && PathOf(go.transform).EndsWith(nameOrPath));
 	}
 
 	static string PathOf(Transform t)

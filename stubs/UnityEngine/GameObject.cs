@@ -60,11 +60,7 @@ namespace UnityEngine
 			foreach (Component c in mComponents.ToArray())
 			{
 				if (!(c is MonoBehaviour mb) || mb.mDestroyed || activeInHierarchy != on) continue;
-				if (on)
-				{
-					if (!mb.mAwoken) { mb.mAwoken = true; mb.Message("Awake"); }
-					if (mb.enabled && activeInHierarchy && !mb.mDestroyed) mb.Message("OnEnable");
-				}
+				if (on) Wake(mb);
 				else
 				{
 					if (mb.enabled) mb.Message("OnDisable");
@@ -88,13 +84,15 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			Component c = Attach(type);
-			if (c is MonoBehaviour mb && activeInHierarchy)
-			{
-				mb.mAwoken = true;
-				mb.Message("Awake");
-				if (mb.enabled && activeInHierarchy && !mb.mDestroyed) mb.Message("OnEnable");
-			}
+			if (c is MonoBehaviour mb && activeInHierarchy) Wake(mb);
 			return c;
+		}
+
+		// Awake once, then OnEnable while it stays enabled and active.
+		void Wake(MonoBehaviour mb)
+		{
+			if (!mb.mAwoken) { mb.mAwoken = true; mb.Message("Awake"); }
+			if (mb.enabled && activeInHierarchy && !mb.mDestroyed) mb.Message("OnEnable");
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 

@@ -83,16 +83,20 @@ namespace UnityEngine
 			return true;
 		}
 
+		// A message as Unity sends it: one that returns an IEnumerator runs as a coroutine.
+		internal bool Send(string name, object arg = null)
+		{
+			if (!Message(name, arg, out object r)) return false;
+			if (r is IEnumerator e) StartCoroutine(e);
+			return true;
+		}
+
 		public static bool InvokeMessage(GameObject go, string name, object arg)
 		{
 			bool any = false;
 			if (go == null || !go.activeInHierarchy) return false;
 			foreach (Component c in go.mComponents.ToArray())
-				if (c is MonoBehaviour mb && !mb.mDestroyed && mb.Message(name, arg, out object r))
-				{
-					any = true;
-					if (r is IEnumerator e) mb.StartCoroutine(e);
-				}
+				if (c is MonoBehaviour mb && !mb.mDestroyed) any |= mb.Send(name, arg);
 			return any;
 		}
 

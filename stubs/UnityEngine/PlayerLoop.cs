@@ -22,8 +22,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Behaviours()) if (mb.mAwoken && !mb.mStarted)
 				{
 					mb.mStarted = true;
-					mb.Message("Start", null, out object r);
-					if (r is System.Collections.IEnumerator e) mb.StartCoroutine(e);
+					mb.Send("Start");
 				}
 			Pass("FixedUpdate");
 			OnEarlyUpdate?.Invoke();

@@ -4,11 +4,10 @@ using UnityEngine;
 public static class TranslationHelpers
 {
 	const double EARTH_RADIUS = 6378137.0;
-	static float WORLD_UNITS_PER_METER { get { return LocationService.MetersPerWorldUnit; } } // as CameraRegion uses it
 
 	public static Vector3 RelativeLLA(Vector3 originLLA, Vector3 originWorld, Vector3 world)
 	{
-		Vector3 d = (world - originWorld) / WORLD_UNITS_PER_METER;
+		Vector3 d = (world - originWorld) / LocationService.MetersPerWorldUnit; // world units a metre, as CameraRegion uses it
 		double lat = originLLA.x + d.z / EARTH_RADIUS * 180.0 / System.Math.PI;
 		double lon = originLLA.y + d.x / (EARTH_RADIUS * System.Math.Cos(originLLA.x * System.Math.PI / 180.0)) * 180.0 / System.Math.PI;
 		return new Vector3((float)lat, (float)lon, originLLA.z + d.y);
@@ -18,6 +17,6 @@ public static class TranslationHelpers
 	{
 		double north = ((double)lla.x - originLLA.x) * System.Math.PI / 180.0 * EARTH_RADIUS;
 		double east = ((double)lla.y - originLLA.y) * System.Math.PI / 180.0 * EARTH_RADIUS * System.Math.Cos(originLLA.x * System.Math.PI / 180.0);
-		return new Vector3((float)east, lla.z - originLLA.z, (float)north) * WORLD_UNITS_PER_METER;
+		return new Vector3((float)east, lla.z - originLLA.z, (float)north) * LocationService.MetersPerWorldUnit;
 	}
 }
