@@ -151,7 +151,8 @@ public static class GameHost
 				Log("  text " + PathOf(t) + ": " + text.text.Replace("\n", " "));
 			}
 			if (t.GetComponent<tk2dUIItem>() != null) {
-				Log("  button " + PathOf(t));
+				tk2dUIToggleButton toggle = t.GetComponent<tk2dUIToggleButton>();
+				Log("  button " + PathOf(t) + (toggle == null ? "" : toggle.IsOn ? " (on)" : " (off)"));
 			}
 		}
 	}

@@ -20,6 +20,7 @@ public class PopupChooseSaveFile : PopupBase
             saveFileSlot.Initialize(i - 1, SaveFileSelected);
             mSaveFileSlots.Add(saveFileSlot);
         }
+        LanguageChanged();
     }
 
     void OnEnable()
