@@ -91,6 +91,7 @@ public static class GameHost
 			Vector3 point = new Vector3(Number(words[1]), Number(words[2]), 0);
 			Input.SetMouse(point, true);
 			PlayerLoop.Step();
+			PlayerLoop.Step(); // a finger stays down a frame or more
 			Input.SetMouse(point, false);
 			PlayerLoop.Step();
 			break;
@@ -149,6 +150,10 @@ public static class GameHost
 			tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
 			if (text != null && !string.IsNullOrEmpty(text.text)) {
 				Log("  text " + PathOf(t) + ": " + text.text.Replace("\n", " "));
+			}
+			tk2dUIProgressBar bar = t.GetComponent<tk2dUIProgressBar>();
+			if (bar != null) {
+				Log("  progress " + PathOf(t) + ": " + Mathf.RoundToInt(bar.Value * 100f) + "%");
 			}
 			if (t.GetComponent<tk2dUIItem>() != null) {
 				tk2dUIToggleButton toggle = t.GetComponent<tk2dUIToggleButton>();

@@ -13,6 +13,7 @@ public static class Program
 		TextReader input = Console.In;
 		string gps = "45.5017,-73.5673";
 		UnitySlippyMap.OSMTileLayer.TileServer = "http://127.0.0.1:8765/";
+		bool tiles = false;
 		for (int i = 0; i + 1 < args.Length; i++) {
 			if (args[i] == "--data") {
 				data = args[i + 1];
@@ -22,6 +23,7 @@ public static class Program
 				gps = args[i + 1];
 			} else if (args[i] == "--tiles") {
 				UnitySlippyMap.OSMTileLayer.TileServer = args[i + 1];
+				tiles = true;
 			}
 		}
 		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + OneLine(message));
@@ -29,6 +31,10 @@ public static class Program
 			GameHost.Prepare(data);
 			Singleton<DefDataManager>.Instance.ParseXmlDefData();
 			return 0;
+		}
+		WebServer.onLog = Console.WriteLine;
+		if (!tiles) {
+			new WebServer(UnitySlippyMap.OSMTileLayer.TileServer);
 		}
 		GameHost.Boot(data);
 		GameHost.Execute("gps " + gps.Replace(',', ' '));

@@ -43,6 +43,12 @@ namespace UnityEngine
 				foreach (string file in files)
 				{
 					string ext = Path.GetExtension(file);
+					if (ext.Equals(".mat", StringComparison.OrdinalIgnoreCase))
+					{
+						// A material file stands for its art: the blank placeholder, found by untyped loads too.
+						if (type.IsAssignableFrom(typeof(Material)) && placeholderFactory != null) return Placeholder(path, typeof(Material));
+						continue;
+					}
 					bool prefab = ext.Equals(".prefab", StringComparison.OrdinalIgnoreCase);
 					if (!(prefab ? type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type) : sData.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset)))) continue;
 					if (!sCache.TryGetValue(file, out Object asset))
@@ -54,6 +60,11 @@ namespace UnityEngine
 					return asset is GameObject g && typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : asset;
 				}
 			if (type == typeof(Object) || type == typeof(GameObject) || type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type) || placeholderFactory == null) return null;
+			return Placeholder(path, type);
+		}
+
+		static Object Placeholder(string path, Type type)
+		{
 			string key = type.FullName + ":" + path;
 			if (!sCache.TryGetValue(key, out Object p)) sCache[key] = p = placeholderFactory(path, type);
 			return p;

@@ -5,29 +5,6 @@ using Xunit;
 // Boot to the title and the save slots, driven as the player drives them: typed acts through the host.
 public class TitleTests : GameTest
 {
-	// Runs the acts and returns what the host printed (the show lines).
-	string Play(params string[] acts)
-	{
-		var printed = new StringWriter();
-		TextWriter console = GameHost.Out;
-		GameHost.Out = printed;
-		try {
-			foreach (string act in acts) {
-				GameHost.Execute(act);
-			}
-		} finally {
-			GameHost.Out = console;
-		}
-		return printed.ToString();
-	}
-
-	// A launch as the host does it: the first scene, the device's first fix, then ten seconds.
-	string Launch()
-	{
-		GameHost.Boot(dataFolder);
-		return Play("gps 45.5017 -73.5673", "wait 10", "show");
-	}
-
 	[Fact]
 	public void AFreshLaunchShowsTheTitleAndStartTakesTheFirstSlotIntoTheNewGame()
 	{

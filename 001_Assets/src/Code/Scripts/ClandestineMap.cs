@@ -139,7 +139,7 @@ public class ClandestineMap : Singleton<ClandestineMap>
 	{
 		tacticalLayer.CleanupTiles();
 		operationLayer.CleanupTiles();
-		tacticalLayer.CleanupTiles();
+		areaSelectionLayer.CleanupTiles();
 	}
 
 	public void HideAllMapLayers()

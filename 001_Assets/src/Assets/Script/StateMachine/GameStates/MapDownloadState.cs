@@ -241,7 +241,6 @@ public class MapDownloadState : IState
 	private void DownloadAtlas(string nextAtlas)
     {
         this.atlasName = nextAtlas;
-        this.OnAtlasDownloadStarted();
         if (this.atlasName.StartsWith("area_select"))
         {
             Singleton<ClandestineMap>.Instance.SetupForAreaSelection();
