@@ -23,10 +23,10 @@ public class DefinitionTests : GameTest
 		Assert.Equal(new[] { 4, 5, 6 }, deadbolt.GetRankDefs().Skip(1).Select(r => r.defId));
 		Assert.Equal(130f, defs.GetNavitaDef(1).GetRankDef(3).maxHp);
 
-		Assert.Equal(new[] { 2, 3 }, defs.GetMissionDef(2).GetMatchDefs().Select(m => m.defId));
-		DefMatch third = defs.GetMatchDef(3);
-		Assert.Equal((2, 2), (third.missionDef.defId, third.missionSubNumber));
-		Assert.Null(third.GetNextMatchDef());
+		Assert.Equal(new[] { 7, 8, 9 }, defs.GetMissionDef(7).GetMatchDefs().Select(m => m.defId));
+		DefMatch last = defs.GetMatchDef(9);
+		Assert.Equal((7, 3), (last.missionDef.defId, last.missionSubNumber));
+		Assert.Null(last.GetNextMatchDef());
 		Assert.Equal(2, defs.GetMatchDef(1).GetNextMatchDef().defId);
 		Assert.All(defs.GetMatchDefs(), m => Assert.NotNull(m.missionDef));
 

@@ -39,7 +39,7 @@ public class NewGameTests : GameTest
 
 			Play(NextMessage, "wait 2", NextMessage, "wait 2", NextMessage, "wait 2", "tap Confirm", "tap ButtonTwo", "wait 5",
 				NextMessage, "wait 7", NextMessage, "wait 1", NextMessage, "wait 1", NextMessage, "wait 1",
-				"click 640 360", "tap Confirm", "tap ButtonTwo", "wait 5", NextMessage, "wait 3", NextMessage, "wait 12", NextMessage, "wait 15");
+				"click 640 360", "tap Confirm", "tap ButtonTwo", "wait 5", NextMessage, "wait 3", NextMessage, "wait 12", NextMessage, "wait 40");
 			PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
 			Assert.True(pdm.GetLocationData().isOriginSet && pdm.CampaginGenerated);
 			Assert.NotEqual(Vector3.zero, new Vector3(pdm.GetMissionData(2).x, 0f, pdm.GetMissionData(2).z));
@@ -47,7 +47,7 @@ public class NewGameTests : GameTest
 			Assert.False(File.Exists(Cached("area_select_0.atl")));
 			Assert.Contains(server.requests, r => r.StartsWith("/17/")); // a mission's tactical tiles
 
-			string intro = Play("wait 7", NextMessage, "wait 1", NextMessage, "wait 1", "heading 60", "wait 4", NextMessage, "wait 1",
+			string intro = Play(NextMessage, "wait 1", NextMessage, "wait 1", "heading 60", "wait 4", NextMessage, "wait 1",
 				"heading 300", NextMessage, "wait 1", NextMessage, "wait 6", "show");
 			Assert.Contains("Text: The Navitas are coming through portals.", intro);
 			Play(NextMessage, "wait 1", NextMessage, "wait 1", NextMessage, "wait 1", NextMessage, "wait 4");
