@@ -82,8 +82,12 @@ public static class GameHost
 			break;
 		case "tap":
 			GameObject button = GameObject.Find(rest); // a name, or the end of a path ("Popup/Bg/Close")
-			if (button == null || !tk2dUIItem.Press(button)) {
-				Log("no button " + rest);
+			try {
+				if (button == null || !tk2dUIItem.Press(button)) {
+					Log("no button " + rest);
+				}
+			} catch (Exception e) { // as Unity logs an exception in a touch's handler and plays on
+				UnityEngine.Debug.LogException(e);
 			}
 			PlayerLoop.Step();
 			break;
