@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnitySlippyMap;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +12,8 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string dataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "clandestine-test-" + Guid.NewGuid().ToString("N"));
+
+	protected WebServer server;
 
 	protected GameTest()
 	{
@@ -38,8 +43,39 @@ public abstract class GameTest : IDisposable
 		return Play("gps 45.5017 -73.5673", "wait 10", "show");
 	}
 
+	// The tile setting pointed at a free loopback port (where nothing listens until a server is started there).
+	protected static string FreeAddress()
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return OSMTileLayer.TileServer = "http://127.0.0.1:" + port + "/";
+	}
+
+	// A save that reached operations, as the game leaves it after the new game: slot 1 used, its origin at the device, the intro
+	// video, the AR intro and the operations intro seen; then a launch, slot 1 picked, its atlases from the tile server stand-in.
+	protected void ReachOperations()
+	{
+		server = new WebServer(FreeAddress());
+		Launch();
+		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
+		PopupChooseSaveFile.ProcessSaveFileSelected(0);
+		pdm.gameOriginLLA = LocationService.Instance.deviceLLA;
+		pdm.SetGameOriginSelected();
+		pdm.SetFlag(FlagType.INTRO_CLANDESTINE_VIDEO);
+		pdm.SetFlag(FlagType.TUTORIAL_NUNCIO_AR_INTRO_COMPLETE);
+		pdm.SetFlag(FlagType.OPERATIONS_INTRO);
+		pdm.SaveData();
+		Play("tap StartGame", "wait 1", "tap SaveSlot1", "wait 30");
+		Assert.Equal(GameStateType.Operations, GameStateMachine.Instance.currentStateType);
+	}
+
 	public void Dispose()
 	{
+		if (server != null) {
+			server.Stop();
+		}
 		PlayerLoop.Reset();
 		Directory.Delete(dataFolder, true);
 	}
