@@ -81,7 +81,7 @@ public static class GameHost
 			PlayerLoop.Run(Number(rest));
 			break;
 		case "tap":
-			GameObject button = GameObject.Find(rest); // a name, or the end of a path ("Popup/Bg/Close")
+			GameObject button = GameObject.Find(rest) ?? Labelled(rest); // a name, the end of a path ("Popup/Bg/Close"), or the button's text
 			try {
 				if (button == null || !tk2dUIItem.Press(button)) {
 					Log("no button " + rest);
@@ -132,6 +132,13 @@ public static class GameHost
 			break;
 		}
 		return !Application.quitRequested;
+	}
+
+	// The active button that shows this text (buttons of one name, as the match buttons, differ by it).
+	static GameObject Labelled(string text)
+	{
+		tk2dUIItem item = Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(i => i.GetComponentInChildren<tk2dTextMesh>() != null && i.GetComponentInChildren<tk2dTextMesh>().text == text);
+		return item == null ? null : item.gameObject;
 	}
 
 	static float Number(string text)

@@ -39,13 +39,16 @@ public static class Unibiller
 	public static event Action<bool> onTransactionsRestored;
 	static readonly Dictionary<string, PurchasableItem> sItems = new Dictionary<string, PurchasableItem>();
 	static readonly Dictionary<string, int> sOwned = new Dictionary<string, int>();
+	static readonly List<KeyValuePair<float, PurchasableItem>> sAnswers = new List<KeyValuePair<float, PurchasableItem>>();
 
 	static Unibiller()
 	{
+		PlayerLoop.OnEarlyUpdate += Answer;
 		PlayerLoop.OnReset += () =>
 		{
 			sItems.Clear();
 			sOwned.Clear();
+			sAnswers.Clear();
 			onBillerReady = null;
 			onPurchaseComplete = null;
 			onPurchaseFailed = null;
@@ -76,12 +79,18 @@ public static class Unibiller
 		return n;
 	}
 
-	// Nothing can be bought: a known item's purchase fails.
+	// Nothing can be bought: a known item's purchase fails, answered a second later as the store's own dialog would.
 	public static void initiatePurchase(string id, string developerPayload)
 	{
 		PurchasableItem item = GetPurchasableItemById(id);
 		if (item == null) UnityEngine.Debug.LogError("Unibill: unknown purchasable " + id);
-		else if (onPurchaseFailed != null) onPurchaseFailed(new Unibill.PurchaseFailedEvent(item));
+		else sAnswers.Add(new KeyValuePair<float, PurchasableItem>(Time.realtimeSinceStartup + 1f, item));
+	}
+
+	static void Answer()
+	{
+		foreach (var answer in sAnswers.ToArray())
+			if (Time.realtimeSinceStartup >= answer.Key && sAnswers.Remove(answer) && onPurchaseFailed != null) onPurchaseFailed(new Unibill.PurchaseFailedEvent(answer.Value));
 	}
 
 	public static void clearTransactions() { sOwned.Clear(); }

@@ -57,6 +57,7 @@ namespace UnityEngine
 
 		internal void Activate(bool on)
 		{
+			Transform[] children = transform.mChildren.ToArray(); // a child made by a message below is woken as it is made
 			foreach (Component c in mComponents.ToArray())
 			{
 				if (!(c is MonoBehaviour mb) || mb.mDestroyed || activeInHierarchy != on) continue;
@@ -67,7 +68,7 @@ namespace UnityEngine
 					mb.StopAllCoroutines();
 				}
 			}
-			foreach (Transform t in transform.mChildren.ToArray())
+			foreach (Transform t in children)
 				if (t.gameObject.mActiveSelf && !t.mDestroyed) t.gameObject.Activate(on);
 		}
 
