@@ -232,7 +232,7 @@ public class PopupArrayLoadOut : PopupBase
         }
         else
         {
-            SetSelectedArray(12);
+            SetSelectedArray(1);
         }
 
         EnsureFullyVisible(mSelectedListItem, AUTO_SCROLL_TWEEN_DURATION);
