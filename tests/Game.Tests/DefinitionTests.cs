@@ -13,8 +13,8 @@ public class DefinitionTests : GameTest
 		DefDataManager defs = Singleton<DefDataManager>.Instance;
 		defs.Load(false, true);
 
-		DefEdcArray blackfly = defs.GetEdcArrayDef(1);
-		Assert.Equal(("Blackfly", 60, true, 1), (blackfly.prefabName, blackfly.baseCost, blackfly.startsUnlocked, blackfly.displayOrder));
+		DefEdcArray gnat = defs.GetEdcArrayDef(12);
+		Assert.Equal(("Gnat", 60, true, 1), (gnat.prefabName, gnat.baseCost, gnat.startsUnlocked, gnat.displayOrder));
 		Assert.False(defs.GetEdcArrayDef(2).startsUnlocked);
 		Assert.Null(defs.GetEdcArrayDef(99));
 

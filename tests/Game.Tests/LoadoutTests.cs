@@ -31,11 +31,11 @@ public class LoadoutTests : GameTest
 		Play("tap Equip", "tap Left", "tap Equip", "tap Close");
 
 		shown = Relaunch("tap EditLoadout", "wait 1", "show");
-		Assert.Equal(new[] { 2, 1, -1, -1 }, Singleton<PlayerDataManager>.Instance.GetEquippedEdcArrayDefIds());
+		Assert.Equal(new[] { 2, 12, -1, -1 }, Singleton<PlayerDataManager>.Instance.GetEquippedEdcArrayDefIds());
 		Assert.Contains("ArrayLoadoutSlot(Clone)/Name: Pulse Cannon", shown);
 
 		Play("tap Close", "key C", "wait 3", "tap EditLoadout", "wait 1", "tap Equip", "tap ArrayLoadoutSlot(Clone)", "tap Close");
-		Assert.Equal(new[] { 4, 1, -1, -1 }, Singleton<PlayerDataManager>.Instance.GetEquippedEdcArrayDefIds()); // Mender swapped in
+		Assert.Equal(new[] { 4, 12, -1, -1 }, Singleton<PlayerDataManager>.Instance.GetEquippedEdcArrayDefIds()); // Mender swapped in
 	}
 
 	[Fact]

@@ -17,7 +17,7 @@ public class OperationsTests : GameTest
 		Assert.Equal(GameStateType.Operations, GameStateMachine.Instance.currentStateType);
 		Assert.DoesNotContain("MatchSelectedPanel", Play("tap MatchSelectedPanel(Clone)/Bg/Close", "wait 1", "show"));
 
-		Singleton<PlayerDataManager>.Instance.EquipEdcArrayInSlot(1, 0);
+		Singleton<PlayerDataManager>.Instance.EquipEdcArrayInSlot(12, 0);
 		Play("tap 1-1", "wait 1", "tap Bg/Start", "wait 3");
 		Assert.Equal(GameStateType.Tactical, GameStateMachine.Instance.currentStateType);
 		Assert.Equal(1, GameStateMachine.Instance.matchDef.defId);

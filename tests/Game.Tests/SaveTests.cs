@@ -31,7 +31,7 @@ public class SaveTests : GameTest
 		pdm.AwardNanos(250);
 		pdm.SetFlag(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE);
 		pdm.UnlockEdcArraySlots(3);
-		pdm.EquipEdcArrayInSlot(1, 2);
+		pdm.EquipEdcArrayInSlot(12, 2);
 		pdm.EnsureNoEmptySlotsBetweenEquippedArrays(); // the loadout popup's close, then its save
 		pdm.SaveData();
 
@@ -41,8 +41,8 @@ public class SaveTests : GameTest
 		pdm.SetActiveGameSave(1);
 		Assert.Equal((1, 250, 4), (pdm.activeSaveGameIndex, pdm.curNanos, pdm.NumberOfUnlockedEdcArraySlots()));
 		Assert.True(pdm.FlagIsSet(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE));
-		Assert.Equal(new[] { 1, -1, -1, -1 }, pdm.GetEquippedEdcArrayDefIds());
-		Assert.Equal("Blackfly", pdm.GetEquippedEdcArrayDefs().Single().prefabName);
+		Assert.Equal(new[] { 12, -1, -1, -1 }, pdm.GetEquippedEdcArrayDefIds());
+		Assert.Equal("Gnat", pdm.GetEquippedEdcArrayDefs().Single().prefabName);
 	}
 
 	[Fact]

@@ -232,7 +232,7 @@ public class PopupArrayLoadOut : PopupBase
         }
         else
         {
-            SetSelectedArray(1);
+            SetSelectedArray(12);
         }
 
         EnsureFullyVisible(mSelectedListItem, AUTO_SCROLL_TWEEN_DURATION);
