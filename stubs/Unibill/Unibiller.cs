@@ -58,10 +58,14 @@ public static class Unibiller
 
 	public static BillingPlatform BillingPlatform { get { return BillingPlatform.None; } }
 
-	// Registers the items, then reports the store ready.
+	// Registers the items, and those of the game's store inventory (Resources "unibillInventory", one product id a line), then reports the store ready.
 	public static void Initialise(List<Unibill.ProductDefinition> products)
 	{
 		foreach (Unibill.ProductDefinition p in products) sItems[p.Id] = new PurchasableItem(p.Id);
+		TextAsset inventory = Resources.Load("unibillInventory") as TextAsset;
+		if (inventory != null)
+			foreach (string line in inventory.text.Split('\n'))
+				if (line.Trim().Length > 0) sItems[line.Trim()] = new PurchasableItem(line.Trim());
 		if (onBillerReady != null) onBillerReady(UnibillState.SUCCESS);
 	}
 
