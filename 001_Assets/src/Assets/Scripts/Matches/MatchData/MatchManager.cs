@@ -237,7 +237,7 @@ public class MatchManager:Singleton<MatchManager>
                 var wave = wavesToSave[p];
                 
                 XElement xWave;
-                if(wave.trigger.TriggerType == WaveTriggerType.Time)
+                if(wave.trigger.TriggerType == WaveTriggerType.None)
 				{
 					xWave =	new XElement(
 									"Wave",
@@ -577,7 +577,7 @@ public class MatchManager:Singleton<MatchManager>
 					wave.trigger.Delta = float.Parse(xWave.Attribute("Delta").Value);
 				}
                 
-                if(wave.trigger.TriggerType == WaveTriggerType.Time)
+                if(wave.trigger.TriggerType == WaveTriggerType.None)
 				{
 					navitaPortal.waveManager.waves.Add(wave);
 				}else{
