@@ -158,6 +158,12 @@ public static class GameHost
 		IState state = machine == null ? null : machine.currentState;
 		Log("time " + Time.time.ToString("0.0") + " state " + (state == null ? "none" : state.GetType().Name));
 		foreach (Transform t in Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).OrderBy(t => PathOf(t))) {
+			Vector3 at = Camera.main == null ? -Vector3.one : Camera.main.WorldToScreenPoint(t.position);
+			MatchActor actor = t.GetComponent<MatchActor>();
+			Renderer grid = t.GetComponent<Grid>() == null ? null : t.GetComponent<Renderer>();
+			if ((actor != null && actor.IsVisible() || grid != null && grid.enabled) && at.z > 0 && at.x >= 0 && at.y >= 0 && at.x <= Screen.width && at.y <= Screen.height) {
+				Log("  map " + PathOf(t) + " at " + (int)at.x + " " + (int)at.y); // on the map, where a click reaches it
+			}
 			tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
 			if (text != null && !string.IsNullOrEmpty(text.text)) {
 				Log("  text " + PathOf(t) + ": " + text.text.Replace("\n", " "));
