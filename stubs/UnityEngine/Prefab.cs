@@ -51,9 +51,22 @@ namespace UnityEngine
 			{
 				if (c.Name.LocalName == "GameObject") { Build(c, t, binds); continue; }
 				Type type = FindType(c.Name.LocalName) ?? throw new FormatException("Unknown component type " + c.Name.LocalName);
-				binds.Add(new KeyValuePair<Component, XElement>(type == typeof(Transform) ? t : go.Attach(type), c));
+				Component component = type == typeof(Transform) ? t : go.Attach(type);
+				Defaults(component);
+				binds.Add(new KeyValuePair<Component, XElement>(component, c));
 			}
 			return go;
+		}
+
+		// As Unity's serializer leaves it: no serialized array, list or [Serializable] class field of an asset is null.
+		static void Defaults(Component c)
+		{
+			foreach (FieldInfo f in Fields(c.GetType()))
+			{
+				Type ft = f.FieldType;
+				if (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(ft) || ft == typeof(string) || ft.IsValueType) continue;
+				f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft, true));
+			}
 		}
 
 		static Type FindType(string name)
