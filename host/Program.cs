@@ -34,7 +34,11 @@ public static class Program
 		}
 		WebServer.onLog = Console.WriteLine;
 		if (!tiles) {
-			new WebServer(UnitySlippyMap.OSMTileLayer.TileServer);
+			try {
+				new WebServer(UnitySlippyMap.OSMTileLayer.TileServer);
+			} catch (System.Net.HttpListenerException) { // another host on this machine serves that address already
+				Console.WriteLine("WebServer: " + UnitySlippyMap.OSMTileLayer.TileServer + " is served already");
+			}
 		}
 		GameHost.Boot(data);
 		GameHost.Execute("gps " + gps.Replace(',', ' '));

@@ -1,8 +1,8 @@
-// Stand-in for UnityEngine textures: Texture2D holds real RGBA pixels (row 0 at the bottom, as Unity), PNG/JPG through StbImageSharp.
+// Stand-in for UnityEngine textures: Texture2D holds real RGBA pixels (row 0 at the bottom, as Unity), PNG/JPG read through StbImageSharp, PNG written through BigGustave.
 using System;
 using System.IO;
+using BigGustave;
 using StbImageSharp;
-using StbImageWriteSharp;
 
 namespace UnityEngine
 {
@@ -79,13 +79,17 @@ namespace UnityEngine
 		public byte[] EncodeToPNG()
 		{
 			int row = mWidth * 4;
-			var top = new byte[mPixels.Length];
-			for (int y = 0; y < mHeight; y++) Buffer.BlockCopy(mPixels, (mHeight - 1 - y) * row, top, y * row, row);
-			using (var s = new MemoryStream())
-			{
-				new ImageWriter().WritePng(top, mWidth, mHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, s);
-				return s.ToArray();
-			}
+			var bgra = new byte[mPixels.Length];
+			for (int y = 0; y < mHeight; y++)
+				for (int x = 0; x < row; x += 4)
+				{
+					int from = (mHeight - 1 - y) * row + x, to = y * row + x;
+					bgra[to] = mPixels[from + 2];
+					bgra[to + 1] = mPixels[from + 1];
+					bgra[to + 2] = mPixels[from];
+					bgra[to + 3] = mPixels[from + 3];
+				}
+			return PngBuilder.FromBgra32Pixels(bgra, mWidth, mHeight, true).Save();
 		}
 	}
 

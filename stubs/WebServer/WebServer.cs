@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
-using StbImageWriteSharp;
+using BigGustave;
 
 public class WebServer
 {
@@ -56,22 +56,19 @@ public class WebServer
 	static byte[] Tile(int z, int x, int y)
 	{
 		const int size = 256;
-		byte[] pixels = new byte[size * size * 3];
+		byte[] pixels = new byte[size * size * 4];
 		for (int j = 0; j < size; j++)
 		{
 			for (int i = 0; i < size; i++)
 			{
 				bool line = i < 2 || j < 2 || i == j;
-				int p = (j * size + i) * 3;
-				pixels[p] = (byte)((x * 53 + i / 4) % 256 / (line ? 2 : 1));
+				int p = (j * size + i) * 4; // blue, green, red, alpha
+				pixels[p] = (byte)(z * 12 % 256 / (line ? 2 : 1));
 				pixels[p + 1] = (byte)((y * 97 + j / 4) % 256 / (line ? 2 : 1));
-				pixels[p + 2] = (byte)(z * 12 % 256 / (line ? 2 : 1));
+				pixels[p + 2] = (byte)((x * 53 + i / 4) % 256 / (line ? 2 : 1));
+				pixels[p + 3] = 255;
 			}
 		}
-		using (var png = new MemoryStream())
-		{
-			new ImageWriter().WritePng(pixels, size, size, ColorComponents.RedGreenBlue, png);
-			return png.ToArray();
-		}
+		return PngBuilder.FromBgra32Pixels(pixels, size, size, false).Save();
 	}
 }
