@@ -83,7 +83,9 @@ public static class GameHost
 		case "tap":
 			GameObject button = GameObject.Find(rest) ?? Labelled(rest); // a name, the end of a path ("Popup/Bg/Close"), or the button's text
 			try {
-				if (button == null || !tk2dUIItem.Press(button)) {
+				if (button == null && GUI.drawn.Contains("[" + rest + "]")) {
+					GUI.click = rest; // an OnGUI button: pressed on the next frame's OnGUI
+				} else if (button == null || !tk2dUIItem.Press(button)) {
 					Log("no button " + rest);
 				}
 			} catch (Exception e) { // as Unity logs an exception in a touch's handler and plays on
@@ -97,6 +99,30 @@ public static class GameHost
 			PlayerLoop.Step();
 			PlayerLoop.Step(); // a finger stays down a frame or more
 			Input.SetMouse(point, false);
+			PlayerLoop.Step();
+			break;
+		case "drag": // drag X1 Y1 X2 Y2: a finger down at one point, moved to the other over ten frames, lifted
+			Vector3 from = new Vector3(Number(words[1]), Number(words[2]), 0), to = new Vector3(Number(words[3]), Number(words[4]), 0);
+			for (int i = 0; i <= 10; i++) {
+				Input.SetMouse(Vector3.Lerp(from, to, i / 10f), true);
+				PlayerLoop.Step();
+			}
+			Input.SetMouse(to, false);
+			PlayerLoop.Step();
+			break;
+		case "scroll": // the mouse wheel turned by this much for a frame
+			Input.SetAxis("Mouse ScrollWheel", Number(rest));
+			PlayerLoop.Step();
+			break;
+		case "pinch": // pinch FROM TO: two fingers about the screen's centre, their distance going from one to the other over ten frames
+			for (int i = 1; i <= 10; i++) {
+				float half = Mathf.Lerp(Number(words[1]), Number(words[2]), i / 10f) / 2f, step = (Number(words[2]) - Number(words[1])) / 20f;
+				Input.ClearTouches();
+				Input.AddTouch(new Touch { fingerId = 0, position = new Vector2(Screen.width / 2f - half, Screen.height / 2f), deltaPosition = new Vector2(-step, 0f), phase = TouchPhase.Moved });
+				Input.AddTouch(new Touch { fingerId = 1, position = new Vector2(Screen.width / 2f + half, Screen.height / 2f), deltaPosition = new Vector2(step, 0f), phase = TouchPhase.Moved });
+				PlayerLoop.Step();
+			}
+			Input.ClearTouches();
 			PlayerLoop.Step();
 			break;
 		case "key":
@@ -119,6 +145,8 @@ public static class GameHost
 			Type type = FindType(rest);
 			if (type == null) {
 				Log("no class " + rest);
+			} else if (Resources.Load(rest) is GameObject prefab) {
+				Object.Instantiate(prefab); // the prefab of that name: the component with the objects its fields are bound to, as a test scene holds them
 			} else {
 				new GameObject(rest).AddComponent(type);
 			}
@@ -157,6 +185,9 @@ public static class GameHost
 		GameStateMachine machine = Object.FindObjectOfType<GameStateMachine>();
 		IState state = machine == null ? null : machine.currentState;
 		Log("time " + Time.time.ToString("0.0") + " state " + (state == null ? "none" : state.GetType().Name));
+		if (Camera.main != null) {
+			Log("  camera " + Camera.main.transform.position); // where the map is looked at from
+		}
 		foreach (Transform t in Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).OrderBy(t => PathOf(t))) {
 			tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
 			if (text != null && !string.IsNullOrEmpty(text.text)) {
@@ -170,6 +201,9 @@ public static class GameHost
 				tk2dUIToggleButton toggle = t.GetComponent<tk2dUIToggleButton>();
 				Log("  button " + PathOf(t) + (toggle == null ? "" : toggle.IsOn ? " (on)" : " (off)"));
 			}
+		}
+		foreach (string drawn in GUI.drawn) { // what OnGUI drew last frame
+			Log("  gui " + drawn.Trim().Replace("\n", " "));
 		}
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 // dotnet run --project host [-- --data FOLDER] [--script FILE] [--gps LAT,LON] [--tiles URL]
 // dotnet run --project host -- --parse-defs   (the editor job: writes def_data.bytes again from defdata.xml)
-// Reads the player's acts from standard input (or the script), one a line: wait, tap, click, key, gps, heading, show, spawn, quit.
+// Reads the player's acts from standard input (or the script), one a line: wait, tap, click, drag, scroll, pinch, key, gps, heading, show, spawn, quit.
 public static class Program
 {
 	public static int Main(string[] args)
@@ -26,6 +26,7 @@ public static class Program
 				tiles = true;
 			}
 		}
+		WWW.outsideHosts = UnitySlippyMap.OSMTileLayer.TileServer; // requests for outside hosts (the analytics ping) go to the server stand-in too
 		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + OneLine(message));
 		if (Array.IndexOf(args, "--parse-defs") >= 0) {
 			GameHost.Prepare(data);

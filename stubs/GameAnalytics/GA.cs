@@ -1,4 +1,4 @@
-// Stand-in for GameAnalytics' error events (GA.API.Error): each event is kept in a list and written to the console's error stream.
+// Stand-in for GameAnalytics' error events (GA.API.Error): each event is kept in a list and written to the console's error stream, one line an event.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,6 +23,6 @@ public class GA_Error
 	{
 		string e = severity + ": " + message;
 		events.Add(e);
-		Console.Error.WriteLine("GA error event " + e);
+		Console.Error.WriteLine("GA error event " + string.Join(" | ", e.Split('\n', StringSplitOptions.RemoveEmptyEntries)));
 	}
 }

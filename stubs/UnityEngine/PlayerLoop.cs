@@ -31,6 +31,7 @@ namespace UnityEngine
 			MonoBehaviour.TickRoutines(false);
 			OnPreLateUpdate?.Invoke();
 			Pass("LateUpdate");
+			GUI.drawn.Clear();
 			Pass("OnGUI");
 			MonoBehaviour.TickRoutines(true);
 			foreach (var d in sDestroyQueue.ToArray())

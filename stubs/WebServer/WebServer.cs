@@ -1,5 +1,5 @@
 // Stand-in for the map-tile server (and any other web address the game asks, once pointed here): a small HTTP server on the loopback.
-// /{z}/{x}/{y}.png answers a 256x256 PNG drawn from that tile's own z/x/y (no stored images); any other path answers 200 with no body.
+// A path ending /{z}/{x}/{y}.png answers a 256x256 PNG drawn from that tile's own z/x/y (no stored images); any other path answers 200 with no body.
 // Every request is logged, one line each.
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ using StbImageWriteSharp;
 
 public class WebServer
 {
-	static readonly Regex sTile = new Regex(@"^/(\d+)/(\d+)/(\d+)\.png$");
+	static readonly Regex sTile = new Regex(@"/(\d+)/(\d+)/(\d+)\.png$");
 	public static Action<string> onLog;
 	public readonly List<string> requests = new List<string>();
 	readonly HttpListener mListener = new HttpListener();

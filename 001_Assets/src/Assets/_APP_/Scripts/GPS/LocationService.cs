@@ -24,7 +24,7 @@ public class LocationService : Singleton<LocationService>
 	public Transform slerpedNorthReference;
 	public Quaternion cameraCompassOrientation = Quaternion.identity;
 	public bool useMagneticHeading;
-	public bool showLLALabel;
+	public bool showLLALabel = true; // read by the LLA label overlay only (a developer tool)
 	public bool isInitialized;
 	public bool isRunning;
 

@@ -8,14 +8,8 @@ public class ErrorHandler : Singleton<ErrorHandler>
 	public static void ShowErrorMessageBox(string message)
 	{
 		Instance.errorOccurred = true;
-		Session.Log("Error message box: " + message);
-		GameObject prefab = Resources.Load("ErrorMessageBox") as GameObject;
-		if (prefab == null)
-		{
-			Debug.LogError("ErrorHandler: no ErrorMessageBox prefab to show: " + message);
-			return;
-		}
-		GameObject box = Instantiate(prefab) as GameObject;
+		Debug.LogError("Error message box: " + message);
+		GameObject box = Instantiate(Resources.Load("ErrorMessageBox")) as GameObject;
 		box.GetComponent<ErrorMessageBox>().errorLabel.text = message;
 	}
 }

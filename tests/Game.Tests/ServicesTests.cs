@@ -1,0 +1,52 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Services and developer tools: the analytics ping, the error report and box, the map drag, the test tile downloader and atlas.
+public class ServicesTests : GameTest
+{
+	[Fact]
+	public void TheComscorePingGoesToTheServerStandIn()
+	{
+		server = new WebServer(WWW.outsideHosts = FreeAddress());
+		Launch();
+		Play("spawn ComscoreAnalytics2", "wait 1");
+		Assert.Contains(server.requests, r => r.StartsWith("/p?c1=2&") && r.EndsWith("&name=clandestine.anomaly"));
+	}
+
+	[Fact]
+	public void ASaveThatCannotBeWrittenShowsTheErrorBoxAndReportsTheError()
+	{
+		foreach (string file in new[] { "clandestine_save.cas", "clandestine_save_bak.cas" }) {
+			File.CreateSymbolicLink(System.IO.Path.Combine(Application.persistentDataPath, file), "/dev/full"); // every write: no space left
+		}
+		Assert.Contains("ErrorMessageBox(Clone)/Box/Label: Not enough free space on this device.", Launch());
+		Assert.Contains(GA_Error.events, e => e.Contains("Error message box: Not enough free space") && e.Contains("Session Log:"));
+		GameSaveManager.SAVES_DISABLED_DUE_TO_NO_DISK_SPACE = false; // a static of the game's: it lasts as long as the player, here the test run
+	}
+
+	[Fact]
+	public void ADragMovesTheOperationsCameraAndStopsAtTheRegionsEdge()
+	{
+		DragMap.cameraMoving = false; // a static of the game's that an earlier test's match may have left set
+		ReachOperations();
+		Play("drag 640 360 1240 360");
+		float left = Singleton<ClandestineMap>.Instance.cameraRegion.left;
+		Assert.InRange(Camera.main.transform.position.x, left + 1f, -100f);
+		Play("drag 640 360 1240 360", "drag 640 360 1240 360");
+		Assert.Equal(left, Camera.main.transform.position.x);
+	}
+
+	[Fact]
+	public void TheTestTileDownloaderCachesItsTilesAndTheTestAtlasIsBuiltFromThem()
+	{
+		server = new WebServer(WWW.outsideHosts = FreeAddress());
+		Launch();
+		Play("spawn GermanDownloader", "wait 0.1", "tap Download 40 Tiles", "wait 1", "spawn TestAtlasRuntime", "wait 1");
+		Assert.Contains("/YOUR_API_KEY/13/1888/2786.png", server.requests);
+		Assert.Equal(36, Directory.GetFiles(Application.temporaryCachePath, "13_*.png").Length);
+		Assert.True(File.Exists(System.IO.Path.Combine(Application.temporaryCachePath, "testAtlas.atl")));
+		Assert.Equal(16, Object.FindObjectsOfType<MeshRenderer>().Count(r => r.name.StartsWith("13_"))); // a quad a tile, maxTexturesInAtlas of them
+	}
+}
