@@ -84,7 +84,7 @@ public static class GameHost
 			GameObject button = GameObject.Find(rest) ?? Labelled(rest); // a name, the end of a path ("Popup/Bg/Close"), or the button's text
 			try {
 				if (button == null && GUI.drawn.Contains("[" + rest + "]")) {
-					GUI.click = rest; // an OnGUI button: pressed on the next frame's OnGUI
+					GUI.click = rest; // an OnGUI button: pressed by this frame's OnGUI
 				} else if (button == null || !tk2dUIItem.Press(button)) {
 					Log("no button " + rest);
 				}
@@ -115,8 +115,9 @@ public static class GameHost
 			PlayerLoop.Step();
 			break;
 		case "pinch": // pinch FROM TO: two fingers about the screen's centre, their distance going from one to the other over ten frames
+			float start = Number(words[1]), end = Number(words[2]);
 			for (int i = 1; i <= 10; i++) {
-				float half = Mathf.Lerp(Number(words[1]), Number(words[2]), i / 10f) / 2f, step = (Number(words[2]) - Number(words[1])) / 20f;
+				float half = Mathf.Lerp(start, end, i / 10f) / 2f, step = (end - start) / 20f; // each finger's move this frame
 				Input.ClearTouches();
 				Input.AddTouch(new Touch { fingerId = 0, position = new Vector2(Screen.width / 2f - half, Screen.height / 2f), deltaPosition = new Vector2(-step, 0f), phase = TouchPhase.Moved });
 				Input.AddTouch(new Touch { fingerId = 1, position = new Vector2(Screen.width / 2f + half, Screen.height / 2f), deltaPosition = new Vector2(step, 0f), phase = TouchPhase.Moved });
