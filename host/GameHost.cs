@@ -52,6 +52,22 @@ public static class GameHost
 		new GameObject("GameStateMachine").AddComponent<GameStateMachine>();
 	}
 
+	// The match editor's job, as the editor runs it: a layout loaded, a path added from a point to Point Zero, saved as a file
+	// (paths and waypoints renamed on the way).
+	public static void EditMatch(string match, Vector3 portal, string file)
+	{
+		Application.isPlaying = false;
+		GameStartupScene(); // the match-editing scene: the game's cameras, the match and its bars' panel
+		Object.Instantiate(Resources.Load("Match"));
+		Object.Instantiate(Resources.Load("UnitHudPanel"));
+		MatchMasks.Initialize();
+		MatchLayers.Initialize();
+		Singleton<DefDataManager>.Instance.Load(false, true);
+		MatchManager layout = MatchManager.LoadFromXml(match);
+		MatchManager.CreateNewPath(layout, portal);
+		layout.SaveAs(file);
+	}
+
 	public static Type FindType(string name)
 	{
 		foreach (Assembly assembly in new[] { Assembly.Load("Assembly-CSharp"), typeof(GameObject).Assembly }) {

@@ -1,9 +1,11 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
 // dotnet run --project host [-- --data FOLDER] [--script FILE] [--gps LAT,LON] [--tiles URL]
 // dotnet run --project host -- --parse-defs   (the editor job: writes def_data.bytes again from defdata.xml)
+// dotnet run --project host -- --edit-match MATCH X Z FILE   (the match editor: MATCH's layout with a new path from X,Z, saved as FILE)
 // Reads the player's acts from standard input (or the script), one a line: wait, tap, click, drag, scroll, pinch, key, gps, heading, show, spawn, quit.
 public static class Program
 {
@@ -28,6 +30,12 @@ public static class Program
 		}
 		WWW.outsideHosts = UnitySlippyMap.OSMTileLayer.TileServer; // requests for outside hosts (the analytics ping) go to the server stand-in too
 		UnityEngine.Debug.onLog += (message, type) => Console.WriteLine(type + ": " + OneLine(message));
+		int edit = Array.IndexOf(args, "--edit-match");
+		if (edit >= 0) {
+			GameHost.Prepare(data);
+			GameHost.EditMatch(args[edit + 1], new Vector3(float.Parse(args[edit + 2], CultureInfo.InvariantCulture), 0f, float.Parse(args[edit + 3], CultureInfo.InvariantCulture)), System.IO.Path.GetFullPath(args[edit + 4]));
+			return 0;
+		}
 		if (Array.IndexOf(args, "--parse-defs") >= 0) {
 			GameHost.Prepare(data);
 			Singleton<DefDataManager>.Instance.ParseXmlDefData();

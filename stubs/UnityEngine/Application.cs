@@ -19,7 +19,7 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static bool runInBackground;
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
+		public static bool isPlaying = true; // false while the host runs an editor job
 		public static bool isMobilePlatform { get { return false; } }
 
 		public static void SetFolders(string projectFolder, string persistent, string cache)
@@ -88,6 +88,7 @@ namespace UnityEngine
 			systemLanguage = SystemLanguage.English;
 			targetFrameRate = -1;
 			runInBackground = false;
+			isPlaying = true;
 		}
 	}
 }

@@ -49,4 +49,23 @@ public class ServicesTests : GameTest
 		Assert.True(File.Exists(System.IO.Path.Combine(Application.temporaryCachePath, "testAtlas.atl")));
 		Assert.Equal(16, Object.FindObjectsOfType<MeshRenderer>().Count(r => r.name.StartsWith("13_"))); // a quad a tile, maxTexturesInAtlas of them
 	}
+
+	[Fact]
+	public void TheMatchEditorSavesALayoutWithANewPathThatLoadsBack()
+	{
+		string file = System.IO.Path.Combine(Application.projectFolder, MatchManager.matchesPath, "match_edited_by_test.xml");
+		try {
+			GameHost.EditMatch("match01", new Vector3(-200f, 0f, 150f), file);
+			GameHost.Prepare(dataFolder);
+			MatchLayers.Initialize();
+			Singleton<DefDataManager>.Instance.Load(false, true);
+			MatchManager layout = MatchManager.LoadFromXml("match_edited_by_test.xml");
+			Assert.Equal(2, layout.Portals.Count);
+			Assert.Equal(new Vector3(-200f, 0f, 150f), layout.Portals[1].path.Root.Position);
+			Assert.Equal(new[] { "A", "B" }, new[] { layout.Portals[0].path.Root.name, layout.Portals[0].path.Root.Next.name }); // renamed
+			Assert.Empty(layout.Portals[1].waveManager.waves);
+		} finally {
+			File.Delete(file);
+		}
+	}
 }
