@@ -51,9 +51,19 @@ namespace UnityEngine
 			{
 				if (c.Name.LocalName == "GameObject") { Build(c, t, binds); continue; }
 				Type type = FindType(c.Name.LocalName) ?? throw new FormatException("Unknown component type " + c.Name.LocalName);
-				binds.Add(new KeyValuePair<Component, XElement>(type == typeof(Transform) ? t : go.Attach(type), c));
+				Component comp = type == typeof(Transform) ? t : go.Attach(type);
+				Fill(comp);
+				binds.Add(new KeyValuePair<Component, XElement>(comp, c));
 			}
 			return go;
+		}
+
+		// As Unity's serializer: a serialized field of a plain serializable class (not an asset, not a list) is never null.
+		static void Fill(Component c)
+		{
+			foreach (FieldInfo f in Fields(c.GetType()))
+				if (f.FieldType.IsClass && !f.FieldType.IsArray && !f.FieldType.IsGenericType && f.FieldType != typeof(string) && !typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null)
+					f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
 		}
 
 		static Type FindType(string name)

@@ -656,7 +656,7 @@ public class Match : Singleton<Match>
 			StartCoroutine(coroutine);
 		}
 
-		TriggerMatchStarted();
+		matchRunning = true; TriggerMatchStarted();
 		TriggerAuricEnergyModified(0, curAuricEnergy, maxAuricEnergy);
 		TriggerSupplyModified(0, curSupply, maxSupply);
 		AnalyticsManager.Instance.UnityLogFunnelEvent("MatchStarted", currentMatchDef.defId);
@@ -1459,7 +1459,7 @@ public class Match : Singleton<Match>
 
 		if (navitaShareingTheScreen.Count > 0)
 		{
-			Navita navitaToPing = navitaShareingTheScreen[Random.Range(0, navitaShareingTheScreen.Count - 1)];
+			Navita navitaToPing = navitaShareingTheScreen[Random.Range(0, navitaShareingTheScreen.Count)];
 
 			NavitaPing ping = mNavitaPingPool[mNextNavitaPingPoolIndex];
 			ping.gameObject.SetActive(true);
