@@ -14,6 +14,7 @@ public abstract class GameTest : IDisposable
 	protected readonly string dataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "clandestine-test-" + Guid.NewGuid().ToString("N"));
 
 	protected WebServer server;
+	static string sAtlases; // the atlases the first save that reached operations cached, as every such save caches them
 
 	protected GameTest()
 	{
@@ -54,7 +55,8 @@ public abstract class GameTest : IDisposable
 	}
 
 	// A save that reached operations, as the game leaves it after the new game: slot 1 used, its origin at the device, the intro
-	// video, the AR intro and the operations intro seen; then a launch, slot 1 picked, its atlases from the tile server stand-in.
+	// video, the AR intro and the operations intro seen; then a launch, slot 1 picked, its atlases from the tile server stand-in
+	// (the first time; then from the cache, where the game keeps them).
 	protected void ReachOperations()
 	{
 		server = new WebServer(FreeAddress());
@@ -67,8 +69,19 @@ public abstract class GameTest : IDisposable
 		pdm.SetFlag(FlagType.TUTORIAL_NUNCIO_AR_INTRO_COMPLETE);
 		pdm.SetFlag(FlagType.OPERATIONS_INTRO);
 		pdm.SaveData();
+		if (sAtlases != null) {
+			foreach (string atlas in Directory.GetFiles(sAtlases)) {
+				File.Copy(atlas, System.IO.Path.Combine(Application.temporaryCachePath, System.IO.Path.GetFileName(atlas)));
+			}
+		}
 		Play("tap StartGame", "wait 1", "tap SaveSlot1", "wait 30");
 		Assert.Equal(GameStateType.Operations, GameStateMachine.Instance.currentStateType);
+		if (sAtlases == null) {
+			sAtlases = Directory.CreateDirectory(System.IO.Path.Combine(dataFolder + "-atlases")).FullName;
+			foreach (string atlas in Directory.GetFiles(Application.temporaryCachePath)) {
+				File.Copy(atlas, System.IO.Path.Combine(sAtlases, System.IO.Path.GetFileName(atlas)));
+			}
+		}
 	}
 
 	public void Dispose()
