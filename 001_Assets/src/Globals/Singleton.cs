@@ -43,7 +43,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	{
 		if (mInstance != null)
 		{
-			Destroy(mInstance.gameObject);
+			DestroyImmediate(mInstance.gameObject);
 		}
 		mInstance = null;
 	}
