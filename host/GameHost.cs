@@ -97,11 +97,16 @@ public static class GameHost
 			PlayerLoop.Run(Number(rest));
 			break;
 		case "tap":
+		case "hold": // hold NAME SECONDS: the finger kept down that long (a salvage button grows while held)
+			float held = words[0] == "hold" ? Number(words[words.Length - 1]) : 0f;
+			if (held > 0f) {
+				rest = rest.Substring(0, rest.LastIndexOf(' '));
+			}
 			GameObject button = GameObject.Find(rest) ?? Labelled(rest); // a name, the end of a path ("Popup/Bg/Close"), or the button's text
 			try {
 				if (button == null && GUI.drawn.Contains("[" + rest + "]")) {
 					GUI.click = rest; // an OnGUI button: pressed by this frame's OnGUI
-				} else if (button == null || !tk2dUIItem.Press(button)) {
+				} else if (button == null || !tk2dUIItem.Press(button, held)) {
 					Log("no button " + rest);
 				}
 			} catch (Exception e) { // as Unity logs an exception in a touch's handler and plays on
@@ -201,7 +206,9 @@ public static class GameHost
 	{
 		GameStateMachine machine = Object.FindObjectOfType<GameStateMachine>();
 		IState state = machine == null ? null : machine.currentState;
-		Log("time " + Time.time.ToString("0.0") + " state " + (state == null ? "none" : state.GetType().Name));
+		TacticalStateMachine tactical = Object.FindObjectOfType<TacticalStateMachine>();
+		IState inMatch = tactical == null ? null : tactical.currentState;
+		Log("time " + Time.time.ToString("0.0") + " state " + (state == null ? "none" : state.GetType().Name) + (inMatch == null ? "" : " " + inMatch.GetType().Name));
 		if (Camera.main != null) {
 			Log("  camera " + Camera.main.transform.position); // where the map is looked at from
 		}

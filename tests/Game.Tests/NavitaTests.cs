@@ -26,11 +26,9 @@ public class NavitaTests : GameTest
 	{
 		PointZeroPulsar pointZero = StartMatchOne();
 		Assert.Equal(new Vector3(0, 1, 0), pointZero.transform.position);
-		Assert.Equal(new Vector3(260, 3, 260), Singleton<MatchManager>.Instance.Portals[0].transform.position);
+		Assert.Equal(new Vector3(109, 3, 109), Singleton<MatchManager>.Instance.Portals[0].transform.position);
 
-		Play("wait 20"); // the wave's four Binders, one every six seconds, the first one too
-		Assert.Equal(new[] { "Binder_0", "Binder_1", "Binder_2", "Binder_3" }, PoolManager.NavitaPool.Keys.OrderBy(k => k));
-		Navita first = PoolManager.NavitaPool["Binder_0"];
+		Navita first = PoolManager.NavitaPool["Binder_0"]; // the wave's first Binder, out at once
 		float far = Ground(first.transform), delta = first.routeAnimator.Delta;
 		Assert.False(first.IsVisible());
 		Assert.DoesNotContain("Binder_0", Play("show"));
@@ -38,9 +36,11 @@ public class NavitaTests : GameTest
 		Play("wait 5");
 		Assert.True(Ground(first.transform) < far - 20);
 		Assert.True(first.routeAnimator.Delta > delta);
-		Play("wait 30"); // near the end of its route, inside Point Zero's vision
+		Play("wait 8"); // near the end of its route, inside Point Zero's vision
 		Assert.True(Ground(first.transform) < 80);
 		Assert.True(first.IsVisible() && first.CanBeTargeted());
+		Play("wait 10"); // the wave's four Binders, one every six seconds
+		Assert.Equal(new[] { "Binder_0", "Binder_1", "Binder_2", "Binder_3" }, PoolManager.NavitaPool.Keys.OrderBy(k => k));
 		Assert.Contains("Enemies/Binder_0 at", Play("show"));
 	}
 
