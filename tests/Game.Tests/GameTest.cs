@@ -19,6 +19,11 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		GameHost.Prepare(dataFolder);
+		// The game's statics as a new launch of the player has them (an earlier test's game may have left them set).
+		DragMap.cameraMoving = false;
+		GameSaveManager.SAVES_DISABLED_DUE_TO_NO_DISK_SPACE = false;
+		WaveManager.strengthMultiplier = 1f;
+		Match.currentDifficulty = 1;
 	}
 
 	// Runs the acts and returns what the host printed (the show lines).

@@ -23,13 +23,11 @@ public class ServicesTests : GameTest
 		}
 		Assert.Contains("ErrorMessageBox(Clone)/Box/Label: Not enough free space on this device.", Launch());
 		Assert.Contains(GA_Error.events, e => e.Contains("Error message box: Not enough free space") && e.Contains("Session Log:"));
-		GameSaveManager.SAVES_DISABLED_DUE_TO_NO_DISK_SPACE = false; // a static of the game's: it lasts as long as the player, here the test run
 	}
 
 	[Fact]
 	public void ADragMovesTheOperationsCameraAndStopsAtTheRegionsEdge()
 	{
-		DragMap.cameraMoving = false; // a static of the game's that an earlier test's match may have left set
 		ReachOperations();
 		Play("drag 640 360 1240 360");
 		float left = Singleton<ClandestineMap>.Instance.cameraRegion.left;
