@@ -59,4 +59,23 @@ public class SaveTests : GameTest
 		File.WriteAllText(Backup, "torn");
 		Assert.Equal(0, Launch().curNanos);
 	}
+
+	[Fact]
+	public void AStatReachingAnAchievementsTargetShowsItsBannerAndTheSaveKeepsItCompleteAndSynced()
+	{
+		base.Launch(); // to the title, defs and saves loaded
+		PopupChooseSaveFile.ProcessSaveFileSelected(0);
+		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
+		pdm.ModifyStat(GameStatType.NAVITA_KILLED, 9);
+		Assert.False(pdm.GetAchievementData(0).isFinished); // 10 Navitas killed, not 9
+		pdm.ModifyStat(GameStatType.NAVITA_KILLED, 1);
+		Assert.Contains("AchievementNotification(Clone)/Text: Kill 10 Navitas.", Play("wait 1", "show"));
+		pdm.SaveData();
+
+		pdm = Launch();
+		pdm.SetActiveGameSave(0);
+		Assert.True(pdm.GetAchievementData(0).isFinished && pdm.GetAchievementData(0).syncedInGameCenter);
+		Assert.Equal(10, pdm.ReadStat(GameStatType.NAVITA_KILLED));
+	}
 }
+
