@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnitySlippyMap;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,14 @@ public abstract class GameTest : IDisposable
 		GameSaveManager.SAVES_DISABLED_DUE_TO_NO_DISK_SPACE = false;
 		WaveManager.strengthMultiplier = 1f;
 		Match.currentDifficulty = 1;
+		// No handler on the game's static events (a tutorial left running keeps its own there, as the earlier game left it).
+		foreach (Type type in new[] { typeof(EventManager), typeof(TutorialManager) }) {
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)) {
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType)) {
+					field.SetValue(null, null);
+				}
+			}
+		}
 	}
 
 	// Runs the acts and returns what the host printed (the show lines).

@@ -63,6 +63,8 @@ public class NavitaTests : GameTest
 	public void ADeadboltIsIntroducedTakesDamageLessItsArmourAndAtLowHealthHurlsItselfAtPointZero()
 	{
 		PointZeroPulsar pointZero = StartMatchOne();
+		Singleton<PlayerDataManager>.Instance.SetFlag(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE); // no tutorial banner holds the intro back
+		Singleton<PlayerDataManager>.Instance.SetFlag(FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE);
 		Play("wait 15"); // the match's opening messages done
 		Navita deadbolt = Singleton<Match>.Instance.SpawnNavitaAtLocation(2, 1, new Vector3(20, 3, 0))[0];
 		string intro = Play("wait 3", "show");

@@ -1,0 +1,50 @@
+using UnityEngine;
+using Xunit;
+
+// Narrative and tutorials as the player meets them in a match: the first tutorial's banner and pointer until an array is
+// built, its flag kept in the save; match 2's phone call answered, spoken, dismissed, then the rest of its block.
+public class NarrativeTests : GameTest
+{
+	[Fact]
+	public void TheArrayTutorialPointsAtAGridThenAtTheArrayAndEndsWhenOneIsBuiltItsFlagSaved()
+	{
+		ReachOperations();
+		Singleton<PlayerDataManager>.Instance.EquipEdcArrayInSlot(12, 0);
+		Play("tap 1-1", "wait 1", "tap Bg/Start", "wait 10"); // the opening message gone, the tutorials checked at 7 s
+		Assert.Contains("TutorialNotification(Clone)/Text: Tap a grid next to a pulsar to build an array.", Play("show"));
+		TutorialPointer pointer = Object.FindObjectOfType<TutorialPointer>();
+		Vector3 grid = Camera.main.WorldToScreenPoint(GameObject.Find("grid 2").transform.position);
+		Assert.Equal(new Vector3(grid.x, grid.y + 128f, 0f), pointer.transform.position); // over grid 2
+
+		Play("click 685 361", "wait 1.5"); // grid 1: the arrays' panel opens, the pointer goes to its array
+		Assert.Contains(pointer.transform, GameObject.Find("EdcArrayButton(Clone)").GetComponentsInChildren<Transform>());
+		Assert.Contains("TutorialNotification(Clone)/Text: Well done.", Play("tap Pulse Cannon", "wait 0.5", "tap Pulse Cannon", "wait 0.5", "show"));
+		Assert.True(pointer == null);
+
+		Play("tap Pause", "tap Quit", "wait 3");
+		Launch();
+		Assert.True(Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE));
+	}
+
+	[Fact]
+	public void MatchTwosCallIsAnsweredSpeaksItsLinesAndOnceDismissedItsBlockGoesOnWithATextMessage()
+	{
+		ReachOperations();
+		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
+		pdm.EquipEdcArrayInSlot(12, 0);
+		pdm.SetFlag(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE); // no tutorial banner holds the block's text back
+		pdm.SetFlag(FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE);
+		Play("key C", "wait 2", "tap TextMessageNotification(Clone)", "wait 2", "tap TextMessageNotification(Clone)", "wait 2");
+		Assert.Contains("PopupPhoneCallIncoming(Clone)/Character: Eunomia", Play("tap 2-1", "wait 1", "tap Bg/Start", "wait 3", "show"));
+
+		Assert.Contains("PopupPhoneCall(Clone)/Message: Can you hear me? This is Eunomia", Play("tap Answer", "wait 0.5", "show"));
+		Assert.Contains("PopupPhoneCall(Clone)/Message: The Navitas here lock onto your arrays.", Play("wait 4", "show"));
+		string shown = Play("wait 8", "show");
+		Assert.Contains("PopupPhoneCall(Clone)/Message: Call ended", shown);
+		Assert.Contains("PopupPhoneCall(Clone)/Close/Label: Dismiss", shown);
+
+		shown = Play("tap Dismiss", "wait 1", "show");
+		Assert.DoesNotContain("PopupPhoneCall", shown);
+		Assert.Contains("TextMessageNotification(Clone)/Text: That was Eunomia. You can trust her.", shown);
+	}
+}
