@@ -12,7 +12,7 @@ public class SaveTests : GameTest
 
 	// A new player on the same data folder, started as AppStartupState does: defs first, then the player data
 	// (which starts the title playlist on the controller the "GameStartup" scene holds).
-	PlayerDataManager Launch()
+	new PlayerDataManager Launch()
 	{
 		GameHost.Prepare(dataFolder);
 		Singleton<DefDataManager>.Instance.Load(false, true);
