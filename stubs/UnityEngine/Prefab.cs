@@ -23,14 +23,18 @@ namespace UnityEngine
 			foreach (var b in binds)
 				foreach (XAttribute a in b.Value.Attributes())
 				{
-					Type t = b.Key.GetType();
+					object o = b.Key;
+					string name = a.Name.LocalName;
+					for (int dot; (dot = name.IndexOf('.')) > 0; name = name.Substring(dot + 1)) // a field of a [Serializable] class field: "slow.enabled"
+						o = o.GetType().GetField(name.Substring(0, dot), All)?.GetValue(o) ?? throw new FormatException(file + ": no member " + a.Name);
+					Type t = o.GetType();
 					FieldInfo f = null;
-					for (Type k = t; f == null && k != null; k = k.BaseType) f = k.GetField(a.Name.LocalName, All);
-					PropertyInfo p = f == null ? t.GetProperty(a.Name.LocalName) : null;
+					for (Type k = t; f == null && k != null; k = k.BaseType) f = k.GetField(name, All);
+					PropertyInfo p = f == null ? t.GetProperty(name) : null;
 					if (f == null && p?.SetMethod == null) throw new FormatException(file + ": " + t.Name + " has no member " + a.Name);
 					Type vt = f?.FieldType ?? p.PropertyType;
 					object v = Parse(a.Value, vt, root);
-					if (f != null) f.SetValue(b.Key, v); else p.SetValue(b.Key, v);
+					if (f != null) f.SetValue(o, v); else p.SetValue(o, v);
 				}
 			return root;
 		}
