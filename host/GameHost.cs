@@ -217,7 +217,7 @@ public static class GameHost
 			MatchActor actor = t.GetComponent<MatchActor>();
 			Renderer grid = t.GetComponent<Grid>() == null ? null : t.GetComponent<Renderer>();
 			if ((actor != null && actor.IsVisible() || grid != null && grid.enabled) && at.z > 0 && at.x >= 0 && at.y >= 0 && at.x <= Screen.width && at.y <= Screen.height) {
-				Log("  map " + PathOf(t) + " at " + (int)at.x + " " + (int)at.y + (actor == null ? "" : " hp " + Mathf.CeilToInt(actor.curHp))); // on the map, where a click reaches it
+				Log("  map " + PathOf(t) + " at " + (int)at.x + " " + (int)at.y + (actor == null || actor.maxHp <= 0f ? "" : " hp " + Mathf.CeilToInt(actor.curHp))); // on the map, where a click reaches it
 			}
 			tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
 			if (text != null && !string.IsNullOrEmpty(text.text)) {
