@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 // Narrative and tutorials as the player meets them in a match: the first tutorial's banner and pointer until an array is
-// built, its flag kept in the save; match 2's phone call answered, spoken, dismissed, then the rest of its block.
+// built, its flag kept in the save; match 2's phone call answered, spoken, dismissed, then the rest of its block;
+// the broken chain's tutorial, started by a salvage that cuts the chain and ended by a pulsar that joins it again.
 public class NarrativeTests : GameTest
 {
 	[Fact]
@@ -46,5 +47,25 @@ public class NarrativeTests : GameTest
 		shown = Play("tap Dismiss", "wait 1", "show");
 		Assert.DoesNotContain("PopupPhoneCall", shown);
 		Assert.Contains("TextMessageNotification(Clone)/Text: That was Eunomia. You can trust her.", shown);
+	}
+
+	[Fact]
+	public void ASalvagedPulsarThatBreaksTheChainStartsItsTutorialAndAPulsarThatJoinsItAgainEndsIt()
+	{
+		ReachOperations();
+		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
+		pdm.EquipEdcArrayInSlot(12, 0);
+		foreach (FlagType flag in new[] { FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE, FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE, FlagType.TUTORIAL_BUILD_PULSAR_COMPLETE, FlagType.DEADBOLT_INTRO }) {
+			pdm.SetFlag(flag);
+		}
+		Play("key C", "wait 2", "tap TextMessageNotification(Clone)", "wait 2", "tap TextMessageNotification(Clone)", "wait 2");
+		Singleton<MatchManager>.Unload(); // the one the dev key's completion made outside a match, which match 2's own would give way to
+		Play("tap 2-1", "wait 1", "tap Bg/Start", "wait 4", "tap Answer", "wait 13", "tap Dismiss", "wait 8");
+		Play("tap CreatePulsarButton", "wait 0.5", "click 808 462", "wait 2", "tap CreatePulsarButton", "wait 0.5", "click 1032 417", "wait 2");
+		Assert.Contains("Text: Your chain is broken!", Play("click 804 520", "wait 1", "hold Salvage 1", "show")); // the pulsar between Point Zero and the other
+
+		string shown = Play("wait 4", "tap CreatePulsarButton", "wait 0.5", "click 647 208", "wait 1", "show"); // a pulsar in its place
+		Assert.Contains("TutorialNotification(Clone)/Text: Fixed.", shown);
+		Assert.True(pdm.FlagIsSet(FlagType.TUTORIAL_FIX_BROKEN_CHAIN_COMPLETE));
 	}
 }

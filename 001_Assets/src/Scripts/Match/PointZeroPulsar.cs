@@ -161,6 +161,7 @@ public class PointZeroPulsar : Pulsar
         Singleton<PlayerDataManager>.Instance.ModifyStatIfLarger(GameStatType.MAX_PULSARS_CHAINED_TOGETHER, pulsarsInChain);
 
         DrawConnections();
+        TutorialCheckForUnpowered();
     }
 
     void TutorialCheckForUnpowered()
