@@ -16,6 +16,7 @@ public class PulsarTests : GameTest
 		Singleton<DefDataManager>.Instance.Load(false, true);
 		new GameObject("PlaylistController", typeof(PlaylistController));
 		Singleton<PlayerDataManager>.EnsureExists();
+		Singleton<PlayerDataManager>.Instance.SetFlag(FlagType.TUTORIAL_FIX_BROKEN_CHAIN_COMPLETE); // its check reads the match's definition, which this one has not
 		var holder = new GameObject("Match"); // Match's own Awake wants the match prefabs (next issues): only its state here
 		holder.SetActive(false);
 		Match match = holder.AddComponent<Match>();
