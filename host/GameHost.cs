@@ -191,7 +191,7 @@ public static class GameHost
 		return item == null ? null : item.gameObject;
 	}
 
-	static float Number(string text)
+	internal static float Number(string text)
 	{
 		return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 	}

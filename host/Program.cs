@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -33,7 +32,7 @@ public static class Program
 		int edit = Array.IndexOf(args, "--edit-match");
 		if (edit >= 0) {
 			GameHost.Prepare(data);
-			GameHost.EditMatch(args[edit + 1], new Vector3(float.Parse(args[edit + 2], CultureInfo.InvariantCulture), 0f, float.Parse(args[edit + 3], CultureInfo.InvariantCulture)), System.IO.Path.GetFullPath(args[edit + 4]));
+			GameHost.EditMatch(args[edit + 1], new Vector3(GameHost.Number(args[edit + 2]), 0f, GameHost.Number(args[edit + 3])), System.IO.Path.GetFullPath(args[edit + 4]));
 			return 0;
 		}
 		if (Array.IndexOf(args, "--parse-defs") >= 0) {

@@ -19,7 +19,7 @@ public class ArTests : GameTest
 		StartMatch();
 		// As MatchTests plays it: an array on Point Zero, then three pulsars out to the portal at (109, 109), which they see.
 		Play("click 685 361", "wait 0.5", "tap Pulse Cannon", "wait 0.5", "tap Pulse Cannon", "wait 0.5", "click 400 200", "wait 60");
-		Play("key Z", "wait 0.5", "click 808 462", "wait 30", "key Z", "wait 0.5", "click 1032 417", "wait 30", "key Z", "wait 0.5", "click 1148 547", "wait 25");
+		Play(ChainToMatchOnesPortal);
 		NavitaPortal portal = Singleton<MatchManager>.Instance.Portals[0];
 		Assert.True(portal.IsVisible());
 

@@ -98,6 +98,10 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	// Match 1's chain as the player builds it, the dev key Z for each pulsar: at (35, 35), (80, 25), (110, 55), each touching the
+	// last, with the time to earn the energy for the next; the third sees the portal at (109, 109).
+	protected static readonly string[] ChainToMatchOnesPortal = { "key Z", "wait 0.5", "click 808 462", "wait 30", "key Z", "wait 0.5", "click 1032 417", "wait 30", "key Z", "wait 0.5", "click 1148 547", "wait 25" };
+
 	public void Dispose()
 	{
 		if (server != null) {

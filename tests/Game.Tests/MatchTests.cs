@@ -18,8 +18,7 @@ public class MatchTests : GameTest
 		Assert.True(match.dataStats.ReadValue(GameStatType.NAVITA_KILLED) > 0);
 		Assert.True(match.navitaNanosEarned > 0);
 
-		// Pulsars at (35, 35), (80, 25), (110, 55): each touches the last; the third sees the portal at (109, 109).
-		Play("key Z", "wait 0.5", "click 808 462", "wait 30", "key Z", "wait 0.5", "click 1032 417", "wait 30", "key Z", "wait 0.5", "click 1148 547", "wait 25");
+		Play(ChainToMatchOnesPortal);
 		Assert.Equal(3, PoolManager.PulsarPool.Count(p => p.placed && p.isPowered));
 		NavitaPortal portal = Singleton<MatchManager>.Instance.Portals[0];
 		Assert.True(portal.IsVisible());

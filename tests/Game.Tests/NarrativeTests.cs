@@ -6,6 +6,23 @@ using Xunit;
 // the broken chain's tutorial, started by a salvage that cuts the chain and ended by a pulsar that joins it again.
 public class NarrativeTests : GameTest
 {
+	// Match 2 started from operations with an array equipped, match 1 completed by the dev key, the first tutorials and these flags set.
+	PlayerDataManager StartMatchTwo(params FlagType[] flags)
+	{
+		ReachOperations();
+		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
+		pdm.EquipEdcArrayInSlot(12, 0);
+		pdm.SetFlag(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE); // no tutorial banner holds the block's text back
+		pdm.SetFlag(FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE);
+		foreach (FlagType flag in flags) {
+			pdm.SetFlag(flag);
+		}
+		Play("key C", "wait 2", "tap TextMessageNotification(Clone)", "wait 2", "tap TextMessageNotification(Clone)", "wait 2");
+		Singleton<MatchManager>.Unload(); // the one the dev key's completion made outside a match, which match 2's own would give way to
+		Play("tap 2-1", "wait 1", "tap Bg/Start");
+		return pdm;
+	}
+
 	[Fact]
 	public void TheArrayTutorialPointsAtAGridThenAtTheArrayAndEndsWhenOneIsBuiltItsFlagSaved()
 	{
@@ -30,13 +47,8 @@ public class NarrativeTests : GameTest
 	[Fact]
 	public void MatchTwosCallIsAnsweredSpeaksItsLinesAndOnceDismissedItsBlockGoesOnWithATextMessage()
 	{
-		ReachOperations();
-		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
-		pdm.EquipEdcArrayInSlot(12, 0);
-		pdm.SetFlag(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE); // no tutorial banner holds the block's text back
-		pdm.SetFlag(FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE);
-		Play("key C", "wait 2", "tap TextMessageNotification(Clone)", "wait 2", "tap TextMessageNotification(Clone)", "wait 2");
-		Assert.Contains("PopupPhoneCallIncoming(Clone)/Character: Eunomia", Play("tap 2-1", "wait 1", "tap Bg/Start", "wait 3", "show"));
+		StartMatchTwo();
+		Assert.Contains("PopupPhoneCallIncoming(Clone)/Character: Eunomia", Play("wait 3", "show"));
 
 		Assert.Contains("PopupPhoneCall(Clone)/Message: Can you hear me? This is Eunomia", Play("tap Answer", "wait 0.5", "show"));
 		Assert.Contains("PopupPhoneCall(Clone)/Message: The Navitas here lock onto your arrays.", Play("wait 4", "show"));
@@ -52,15 +64,8 @@ public class NarrativeTests : GameTest
 	[Fact]
 	public void ASalvagedPulsarThatBreaksTheChainStartsItsTutorialAndAPulsarThatJoinsItAgainEndsIt()
 	{
-		ReachOperations();
-		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
-		pdm.EquipEdcArrayInSlot(12, 0);
-		foreach (FlagType flag in new[] { FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE, FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE, FlagType.TUTORIAL_BUILD_PULSAR_COMPLETE, FlagType.DEADBOLT_INTRO }) {
-			pdm.SetFlag(flag);
-		}
-		Play("key C", "wait 2", "tap TextMessageNotification(Clone)", "wait 2", "tap TextMessageNotification(Clone)", "wait 2");
-		Singleton<MatchManager>.Unload(); // the one the dev key's completion made outside a match, which match 2's own would give way to
-		Play("tap 2-1", "wait 1", "tap Bg/Start", "wait 4", "tap Answer", "wait 13", "tap Dismiss", "wait 8");
+		PlayerDataManager pdm = StartMatchTwo(FlagType.TUTORIAL_BUILD_PULSAR_COMPLETE, FlagType.DEADBOLT_INTRO);
+		Play("wait 4", "tap Answer", "wait 13", "tap Dismiss", "wait 8");
 		Play("tap CreatePulsarButton", "wait 0.5", "click 808 462", "wait 2", "tap CreatePulsarButton", "wait 0.5", "click 1032 417", "wait 2");
 		Assert.Contains("Text: Your chain is broken!", Play("click 804 520", "wait 1", "hold Salvage 1", "show")); // the pulsar between Point Zero and the other
 
