@@ -160,6 +160,9 @@ public static class GameHost
 		case "heading":
 			Input.SetHeading(Number(rest));
 			break;
+		case "tilt": // the device tilted up (positive) or down from level
+			Input.SetTilt(Number(rest));
+			break;
 		case "show":
 			Show();
 			break;

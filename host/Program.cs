@@ -5,7 +5,7 @@ using UnityEngine;
 // dotnet run --project host [-- --data FOLDER] [--script FILE] [--gps LAT,LON] [--tiles URL]
 // dotnet run --project host -- --parse-defs   (the editor job: writes def_data.bytes again from defdata.xml)
 // dotnet run --project host -- --edit-match MATCH X Z FILE   (the match editor: MATCH's layout with a new path from X,Z, saved as FILE)
-// Reads the player's acts from standard input (or the script), one a line: wait, tap, click, drag, scroll, pinch, key, gps, heading, show, spawn, quit.
+// Reads the player's acts from standard input (or the script), one a line: wait, tap, click, drag, scroll, pinch, key, gps, heading, tilt, show, spawn, quit.
 public static class Program
 {
 	public static int Main(string[] args)

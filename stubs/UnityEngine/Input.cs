@@ -49,6 +49,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition, acceleration;
 		public static Compass compass = new Compass();
 		public static LocationService location = new LocationService();
+		internal static float tilt; // the device's tilt, upward positive: the metaio stand-in's camera reads it, as the SDK reads the device's sensors
 
 		public static bool GetKey(KeyCode key) { return sKeys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return sKeysDown.Contains(key); }
@@ -74,6 +75,7 @@ namespace UnityEngine
 		public static void AddTouch(Touch touch) { sTouches.Add(touch); }
 		public static void ClearTouches() { sTouches.Clear(); }
 		public static void SetHeading(float degrees) { compass.trueHeading = compass.magneticHeading = degrees; }
+		public static void SetTilt(float degrees) { tilt = degrees; }
 		public static void SetLocation(float latitude, float longitude, float altitude = 0f, float accuracy = 5f)
 		{
 			location.lastData = new LocationInfo { latitude = latitude, longitude = longitude, altitude = altitude, horizontalAccuracy = accuracy, timestamp = 1.5e9 + Time.realtimeSinceStartup };
@@ -96,6 +98,7 @@ namespace UnityEngine
 			sTouches.Clear();
 			mousePosition = acceleration = Vector3.zero;
 			compass = new Compass();
+			tilt = 0f;
 			location = new LocationService();
 		}
 	}

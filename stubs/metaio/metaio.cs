@@ -6,10 +6,10 @@ public class metaioSDK : MonoBehaviour { }
 
 public class metaioDeviceCamera : MonoBehaviour { }
 
-// The AR camera turns with the device: its heading is the compass heading.
+// The AR camera turns with the device: its heading is the compass heading, its pitch the device's tilt.
 public class metaioCamera : MonoBehaviour
 {
-	void Update() { transform.rotation = Quaternion.Euler(0f, Input.compass.trueHeading, 0f); }
+	void Update() { transform.rotation = Quaternion.Euler(-Input.tilt, Input.compass.trueHeading, 0f); }
 }
 
 // The SDK is ready as soon as it starts.

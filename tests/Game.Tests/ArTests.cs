@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// The AR view of match 1: the AR HUD after the AR button, the recon reticule turned with the compass heading, the laser and its
-// cooldown, the flashbangs; the out-of-range indicator's popup.
+// The AR view of match 1: the AR HUD after the AR button, the recon reticule turned with the compass heading and the device's
+// tilt, the laser and its cooldown, the flashbangs; the out-of-range indicator's popup.
 public class ArTests : GameTest
 {
 	void StartMatch()
@@ -40,6 +40,19 @@ public class ArTests : GameTest
 		Play("tap Map", "wait 1");
 		Assert.Equal(TacticalStateType.WaitForInputState, TacticalStateMachine.Instance.currentStateType);
 		Assert.Contains("no button ArButton", Play("tap ArButton")); // cooling down
+	}
+
+	[Fact]
+	public void TheLaserKillsTheNavitaTheDeviceIsTurnedAndTiltedTo()
+	{
+		StartMatch();
+		Play("wait 20", "tap ArButton", "wait 4", "tap ReconAbilityOneButton");
+		Navita binder = System.Linq.Enumerable.First(PoolManager.NavitaPool.Values, n => n.IsVisible());
+		Vector3 to = binder.transform.position - Camera.main.transform.position;
+		float heading = System.MathF.Atan2(to.x, to.z) * Mathf.Rad2Deg, tilt = System.MathF.Atan2(to.y, new Vector2(to.x, to.z).magnitude) * Mathf.Rad2Deg;
+		Assert.True(tilt > 1f); // above the device: out of reach of a level ray
+		Play("heading " + heading.ToString(System.Globalization.CultureInfo.InvariantCulture), "tilt " + tilt.ToString(System.Globalization.CultureInfo.InvariantCulture), "wait 0.1", "tap ReconTargetReticule");
+		Assert.Equal(1, Singleton<PlayerDataManager>.Instance.ReadStat(GameStatType.NAVITA_KILLED_BY_RECON_ABILITIES)); // a Binder's full hit points at once
 	}
 
 	[Fact]
