@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -47,11 +49,11 @@ public class ArTests : GameTest
 	{
 		StartMatch();
 		Play("wait 20", "tap ArButton", "wait 4", "tap ReconAbilityOneButton");
-		Navita binder = System.Linq.Enumerable.First(PoolManager.NavitaPool.Values, n => n.IsVisible());
+		Navita binder = PoolManager.NavitaPool.Values.First(n => n.IsVisible());
 		Vector3 to = binder.transform.position - Camera.main.transform.position;
 		float heading = System.MathF.Atan2(to.x, to.z) * Mathf.Rad2Deg, tilt = System.MathF.Atan2(to.y, new Vector2(to.x, to.z).magnitude) * Mathf.Rad2Deg;
 		Assert.True(tilt > 1f); // above the device: out of reach of a level ray
-		Play("heading " + heading.ToString(System.Globalization.CultureInfo.InvariantCulture), "tilt " + tilt.ToString(System.Globalization.CultureInfo.InvariantCulture), "wait 0.1", "tap ReconTargetReticule");
+		Play("heading " + heading.ToString(CultureInfo.InvariantCulture), "tilt " + tilt.ToString(CultureInfo.InvariantCulture), "wait 0.1", "tap ReconTargetReticule");
 		Assert.Equal(1, Singleton<PlayerDataManager>.Instance.ReadStat(GameStatType.NAVITA_KILLED_BY_RECON_ABILITIES)); // a Binder's full hit points at once
 	}
 
