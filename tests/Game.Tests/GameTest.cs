@@ -19,6 +19,9 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
+		// The same random draws each run (UnityEngine.Random's stand-in reads the seed): a Navita's random offset may put it
+		// in front of what a test aims at, as a Binder in the reticule takes the laser meant for the portal behind it.
+		Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "13");
 		GameHost.Prepare(dataFolder);
 		// The game's statics as a new launch of the player has them (an earlier test's game may have left them set).
 		DragMap.cameraMoving = false;
