@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -50,7 +51,7 @@ public class DefinitionTests : GameTest
 			+ Sheet("matchConstants", "S:PulsarCost N:77", "S:MaxArmor N:12.5", "S:AlwaysShowHealthBars B:1")
 			+ Sheet("navitaAbilities", "S:name S:rank1 S:rank2", "S:BinderBlinkCooldown N:9.0 N:4.5")
 			+ Sheet("navita", "S:defId S:prefabName", "N:5 S:Scourger")
-			+ Sheet("edcArray", "S:defId S:#note S:prefabName S:baseCost B:startsUnlocked", "N:3 S:anything S:Gnat N:40 B:1", "N:4 S:x S:Merlin N:90 B:0")
+			+ Sheet("edcArray", "S:defId S:#note S:prefabName S:baseCost B:startsUnlocked S:noSuchColumn", "N:3 S:anything S:Gnat N:40 B:1 N:1", "N:4 S:x S:Merlin N:90 B:0 N:2")
 			+ Sheet("mission", "S:defId S:matches", "N:1 N:1")
 			+ Sheet("match", "S:defId S:musicWin", "N:1 S:Win")
 			+ "</Workbook>");
@@ -58,11 +59,14 @@ public class DefinitionTests : GameTest
 		DefDataManager defs = Singleton<DefDataManager>.Instance;
 		string home = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(project); // the parser writes def_data.bytes relative to the project folder
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for decimals: the sheet's numbers are written with dots
 		try {
 			defs.ParseXmlDefData(false);
 			defs.Load(true);
 		} finally {
 			Directory.SetCurrentDirectory(home);
+			CultureInfo.CurrentCulture = culture;
 		}
 
 		Assert.Equal((77, 12.5f, true), (defs.matchConstants.PulsarCost, defs.matchConstants.MaxArmor, defs.matchConstants.AlwaysShowHealthBars));

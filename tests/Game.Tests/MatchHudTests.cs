@@ -6,11 +6,14 @@ using Xunit;
 public class MatchHudTests : GameTest
 {
 	// Point Zero shows at 640 361; a click lands a pulsar 65 pixels above the touch.
-	void StartMatch()
+	void StartMatch(params int[] moreArrays)
 	{
 		ReachOperations();
 		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;
 		pdm.EquipEdcArrayInSlot(12, 0);
+		for (int i = 0; i < moreArrays.Length; i++) {
+			pdm.EquipEdcArrayInSlot(moreArrays[i], i + 1);
+		}
 		pdm.SetFlag(FlagType.TUTORIAL_PULSAR_BUTTON_COMPLETE); // the pulsar tutorials seen: the button is up and places at once
 		pdm.SetFlag(FlagType.TUTORIAL_BUILD_PULSAR_COMPLETE);
 		Play("tap 1-1", "wait 1", "tap Bg/Start", "wait 3");
@@ -43,6 +46,30 @@ public class MatchHudTests : GameTest
 		Assert.Equal("30/200", Text(shown, "Supply/Caption"));
 		Assert.Equal("Not enough auric energy", Text(shown, "Reminder"));
 		Assert.Equal(3, PoolManager.PulsarPool.Count);
+	}
+
+	[Fact]
+	public void AnArrayTheEnergyCannotPayIsGreyedInThePanelAndPressableAgainOnceItCanAndARewardLabelRisesEachTime()
+	{
+		StartMatch(4); // the Mender (70) beside the Pulse Cannon (60)
+		Match match = Singleton<Match>.Instance;
+		Play("click 685 361", "wait 1.5"); // grid 1: the arrays' panel
+		match.ModifyAuricEnergy(65 - match.curAuricEnergy);
+		Play("tap Pulse Cannon", "wait 0.5");
+		EdcArrayButton mender = System.Linq.Enumerable.Single(Object.FindObjectsOfType<EdcArrayButton>(), b => b.edcArrayDef.defId == 4);
+		Assert.False(mender.upDownButton.enabled);
+		match.ModifyAuricEnergy(20);
+		Assert.True(mender.upDownButton.enabled);
+
+		for (int i = 0; i < 2; i++) { // the second label from the pool
+			match.DisplayRewardLabel(Vector3.zero, 5);
+			FloatingDeltaText label = Object.FindObjectOfType<FloatingDeltaText>();
+			Play("wait 0.1");
+			float y = label.transform.position.y;
+			Play("wait 1");
+			Assert.True(label.transform.position.y > y + 1f);
+			Play("wait 2");
+		}
 	}
 
 	[Fact]

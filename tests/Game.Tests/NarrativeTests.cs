@@ -73,4 +73,20 @@ public class NarrativeTests : GameTest
 		Assert.Contains("TutorialNotification(Clone)/Text: Fixed.", shown);
 		Assert.True(pdm.FlagIsSet(FlagType.TUTORIAL_FIX_BROKEN_CHAIN_COMPLETE));
 	}
+
+	[Fact]
+	public void AQueuedTutorialNotificationWhoseTutorialIsNotRunningIsDroppedAndTheNextOneShowsAndGoes()
+	{
+		Launch();
+		var queued = new Notification[3];
+		for (int i = 0; i < 3; i++) {
+			queued[i] = Object.Instantiate(Resources.Load("TutorialNotification") as GameObject).GetComponent<Notification>();
+			queued[i].tutorialId = 5; // no tutorial runs
+			Singleton<NotificationManager>.Instance.ShowNotification(queued[i], 0.5f, 2f, i == 1);
+		}
+		Play("wait 3.5"); // the first down, shown two seconds, up
+		Assert.True(queued[1] == null && queued[2].gameObject.activeSelf);
+		Play("wait 3");
+		Assert.True(queued[2] == null);
+	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -74,6 +75,7 @@ public class NavitaTests : GameTest
 
 		Assert.True(deadbolt.TakeDamage(50)); // armour 10: 45 taken
 		Assert.Equal(75f, deadbolt.curHp, 3);
+		Assert.True(deadbolt.healthbar.gameObject.activeSelf); // a damaged Navita shows its health bar
 		deadbolt.ApplyBuff(BuffType.Armor, 100); // past the cap of 75
 		deadbolt.TakeDamage(100);
 		Assert.Equal(50f, deadbolt.curHp, 3);
@@ -136,5 +138,8 @@ public class NavitaTests : GameTest
 
 		wave.strength = 0; // as the matches' main waves: only the exact ones
 		Assert.Equal(new[] { exactly, exactly }, wave.GetSpawnSet());
+
+		var unknown = new Spawner { enemyDefId = 99, spawnMode = SpawnMode.AllocateStrength }; // no such Navita: no strength
+		Assert.True(Task.Run(() => Assert.Empty(new Wave { spawners = new List<Spawner> { unknown } }.GetSpawnSet())).Wait(5000));
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DarkTonic.MasterAudio;
@@ -58,6 +59,14 @@ public class SaveTests : GameTest
 		File.WriteAllText(Main, "torn");
 		File.WriteAllText(Backup, "torn");
 		Assert.Equal(0, Launch().curNanos);
+	}
+
+	[Fact]
+	public void ASaveUpdateWithNoStepForAVersionIsReportedAndTheOthersStillRun()
+	{
+		var account = new DataAccount { saveFileVersion = 1 };
+		GameSaveUpdates.Update(account, new List<GameSave> { new GameSave() }, 3); // UpdateTo2, then no UpdateTo3
+		Assert.Equal(3, account.saveFileVersion);
 	}
 
 	[Fact]

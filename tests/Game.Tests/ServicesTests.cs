@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -52,8 +53,10 @@ public class ServicesTests : GameTest
 	public void TheMatchEditorSavesALayoutWithANewPathThatLoadsBack()
 	{
 		string file = System.IO.Path.Combine(Application.projectFolder, MatchManager.matchesPath, "match_edited_by_test.xml");
+		string moved = file.Replace("edited", "moved"); // Point Zero moved off the whole metres, as the editor writes it
 		try {
 			GameHost.EditMatch("match01", new Vector3(-200f, 0f, 150f), file);
+			File.WriteAllText(moved, File.ReadAllText(file).Replace("PositionX=\"0\"", "PositionX=\"10.5\""));
 			GameHost.Prepare(dataFolder);
 			MatchLayers.Initialize();
 			Singleton<DefDataManager>.Instance.Load(false, true);
@@ -62,8 +65,33 @@ public class ServicesTests : GameTest
 			Assert.Equal(new Vector3(-200f, 0f, 150f), layout.Portals[1].path.Root.Position);
 			Assert.Equal(new[] { "A", "B" }, new[] { layout.Portals[0].path.Root.name, layout.Portals[0].path.Root.Next.name }); // renamed
 			Assert.Empty(layout.Portals[1].waveManager.waves);
+
+			Object.DestroyImmediate(layout.gameObject);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for decimals
+			try {
+				Assert.Equal(10.5f, MatchManager.LoadFromXml("match_moved_by_test.xml").PointZeroPulsar.transform.position.x);
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
+
+			// The path tools' own file: saved and loaded back, each path once.
+			string paths = System.IO.Path.Combine(dataFolder, "paths.xml");
+			Singleton<PathManager>.Instance.Save(paths);
+			Singleton<PathManager>.Instance.Load(paths);
+			Assert.Equal(2, Singleton<PathManager>.Instance.Paths.Count);
 		} finally {
 			File.Delete(file);
+			File.Delete(moved);
 		}
+	}
+
+	[Fact]
+	public void TheTestAtlasExtrudesATexturesEdgesIntoItsPadding()
+	{
+		var texture = new Texture2D(2, 2);
+		texture.SetPixels(0, 0, 2, 2, new[] { Color.red, Color.green, Color.blue, Color.white });
+		Texture2D extruded = CustomAtlas.Extrude(texture, 1, 1);
+		Assert.Equal((Color.green, Color.white), (extruded.GetPixel(3, 1), extruded.GetPixel(2, 3))); // right of the right column, above the top row
 	}
 }

@@ -40,4 +40,13 @@ public class StartupTests : GameTest
 			UnityEngine.Debug.onLog -= record;
 		}
 	}
+
+	[Fact]
+	public void ALocationServiceTheUserRefusedEndsTheStartupInTheDeadState()
+	{
+		GameHost.Boot(dataFolder);
+		Input.location.isEnabledByUser = false;
+		PlayerLoop.Run(5f);
+		Assert.Equal(GameStateType.Dead, GameStateMachine.Instance.currentStateType);
+	}
 }

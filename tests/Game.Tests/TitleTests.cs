@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -56,5 +57,17 @@ public class TitleTests : GameTest
 		Launch();
 		Assert.False(Singleton<PlayerDataManager>.Instance.anySaveFileHasBeenUsed);
 		Localization.language = "English";
+	}
+
+	[Fact]
+	public void AQueuedPopupShownOverAnotherTakesItsPlace()
+	{
+		Launch();
+		PopupManager popups = Singleton<PopupManager>.Instance;
+		popups.Enqueue(new PopupDataCredits());
+		popups.Enqueue(new PopupDataCredits());
+		popups.ShowNextInQueue();
+		popups.ShowNextInQueue();
+		Assert.Single(Regex.Matches(Play("wait 0.1", "show"), "PopupCredits\\(Clone\\)/Close"));
 	}
 }

@@ -106,7 +106,9 @@ public class NotificationManager : PersistentSingleton<NotificationManager >
 		{
 			if(!Singleton<TutorialManager>.Instance.TutorialRunning() || !notification.isValid || notification.tutorialId != Singleton<TutorialManager>.Instance.CurrentlyRunningTutorialId())
 			{
+				mCurNotification = notification;
 				TweenCompleteBackwards ();
+				return;
 			}
 		}
 

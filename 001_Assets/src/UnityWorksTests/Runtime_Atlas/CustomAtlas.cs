@@ -109,9 +109,9 @@ public class CustomAtlas {
 		//left and right
 		for (int y = 0; y < height; ++y) {
 			for (int x = 0; x < padWidth; ++x) {
-				int compY = Mathf.Clamp(y - padHeight, 0, texture.height);
+				int compY = Mathf.Clamp(y - padHeight, 0, texture.height - 1);
 				Color pixelLeft = texture.GetPixel(0, compY);
-				Color pixelRight = texture.GetPixel(texture.width, compY);
+				Color pixelRight = texture.GetPixel(texture.width - 1, compY);
 				
 				if (y >= x && y < height - x) {
 					extruded.SetPixel(x, y, pixelLeft);
@@ -122,9 +122,9 @@ public class CustomAtlas {
 		//top and bottom
 		for (int x = 0; x < width; ++x) {
 			for (int y = 0; y < padHeight; ++y) {
-				int compX = Mathf.Clamp(x - padWidth, 0, texture.width);
+				int compX = Mathf.Clamp(x - padWidth, 0, texture.width - 1);
 				Color pixelTop = texture.GetPixel(compX, 0);
-				Color pixelBottom = texture.GetPixel(compX, texture.height);
+				Color pixelBottom = texture.GetPixel(compX, texture.height - 1);
 				
 				if (x >= y && x < width - y) {
 					extruded.SetPixel(x, y, pixelTop);

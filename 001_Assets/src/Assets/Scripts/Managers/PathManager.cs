@@ -161,7 +161,7 @@ public class PathManager : Singleton<PathManager>
 
         while (elements.MoveNext())
         {
-            Paths.Add(LoadPath(elements.Current, null));
+            LoadPath(elements.Current, null);
         }
 
         elements = xDocument.Element("Content").Element("Waypoints").Elements().GetEnumerator();

@@ -351,6 +351,10 @@ public class MatchActor : MonoBehaviour, IDamageable, IDefData
             {
                 healthbar.Set(false, curPercentHealth); //empty healthbars dissapear, undamaged actors do, too
             }
+            else
+            {
+                healthbar.Set(true, curPercentHealth);
+            }
         }
         else
         {

@@ -10,6 +10,7 @@ public class Route
 
     [SerializeField]
     private float[] mDistances;
+    [SerializeField]
     private float mDistance;
 
     public List<Waypoint> Waypoints = new List<Waypoint>();

@@ -107,7 +107,7 @@ public class Wave
 			while (remainingStrength > 0)
 			{
 				var randomSpawner = Helpers.WeightedChanceSelect(weightedSpawners, weightedSpawnerBaseWeights, randomSelector);
-				if (remainingStrength >= randomSpawner.strength)
+				if (randomSpawner.strength > 0 && remainingStrength >= randomSpawner.strength)
 				{
 					spawnSet.Add(randomSpawner);
 					remainingStrength -= randomSpawner.strength;

@@ -200,7 +200,7 @@ public class Match : Singleton<Match>
 				PlayerDataManager.Instance.ModifyStat(GameStatType.MATCH_PLAYTIME, Mathf.FloorToInt(mSecondTick));
 				mSecondTick = mSecondTick - Mathf.Floor(mSecondTick);
 
-				if (currentMatchDef.defId == PULSAR_SUPPLY && dataStats.ReadValue(GameStatType.MATCH_PLAYTIME) > BOMB_MATCH_TIME)
+				if (currentMatchDef.defId == PULSAR_SUPPLY && dataStats.ReadValue(GameStatType.MATCH_PLAYTIME) == BOMB_MATCH_TIME + 1)
 				{
 					InputManager.Instance.SetInputActive(false);
 					BlowUpBomb();
@@ -236,6 +236,10 @@ public class Match : Singleton<Match>
 		{
 			TweenToNarrativeThing();
 			this.CallActionDelayed(BlowUpBombExplosion, 1f);
+		}
+		else
+		{
+			BlowUpBombExplosion();
 		}
 	}
 

@@ -302,7 +302,7 @@ public class _GUI_Compass : MonoBehaviour
 
                         float angleY_Correction = (-P_y + _compass[i].getAtan_DEG() + 360) * Aspect_Ratio_Horizontal;
 
-                        if (angleY_Correction > 270)
+                        if (angleY_Correction > 270 * Aspect_Ratio_Horizontal)
                         {
                             angleY_Correction = (-P_y + _compass[i].getAtan_DEG()) * Aspect_Ratio_Horizontal;
 
@@ -310,7 +310,7 @@ public class _GUI_Compass : MonoBehaviour
 
 
 
-                        if (angleY_Correction < 270)
+                        if (angleY_Correction < 270 * Aspect_Ratio_Horizontal)
                             if (angleY_Correction >= -Compass_Width * 0.5F + 0.5f * Icon_Width + Compass_Border_Indent
                                 && angleY_Correction <= Compass_Width * 0.5F - 0.5f * Icon_Width - Compass_Border_Indent)
                             {

@@ -57,6 +57,7 @@ public class GermanDownloader : Singleton<GermanDownloader> {
 				www = new WWW(url);
 			} else {
 				www = new WWW("file:///"+cachedFilename);
+				yield return www;
 			}
 
 		} else {
@@ -66,8 +67,8 @@ public class GermanDownloader : Singleton<GermanDownloader> {
 		int maxTimeout = 15;
 		float timeoutTime = Time.time + maxTimeout;
 		
-		// for files that already exist, we don't need to wait for them to download, onlyt check for completion on files that
-		// need to be downloaded from url
+		// files that already exist are waited for where they are loaded, above; only files that need to be downloaded from url
+		// get a timeout
 		if (!tileExists) {
 			while (!www.isDone && Time.time < timeoutTime) {
 				yield return null;

@@ -166,7 +166,7 @@ public class PopupManager : PersistentSingleton<PopupManager>
             if (mActivePopup)
             {
                 // Interrupt the current popup on the queue
-                Destroy(mActivePopup);
+                Destroy(mActivePopup.gameObject);
                 mActivePopup = null;
             }
         }

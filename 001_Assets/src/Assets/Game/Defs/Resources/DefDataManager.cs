@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -570,7 +571,7 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 			case "Number":
 				if( value.Contains( "." ) ) // float
 				{
-					return float.Parse( value );
+					return float.Parse( value, CultureInfo.InvariantCulture );
 				}
 				else // int
 				{
@@ -775,7 +776,7 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 				if( mVerboseLogging )
 					Debug.Log( "Parsed navitaAbilities value " + propertyName + ": " + dataElement.Value );
 				
-				navitaAbilities.SetCustomProperty( propertyName, float.Parse( dataElement.Value ), column );
+				navitaAbilities.SetCustomProperty( propertyName, float.Parse( dataElement.Value, CultureInfo.InvariantCulture ), column );
 
 				++column;
 			}

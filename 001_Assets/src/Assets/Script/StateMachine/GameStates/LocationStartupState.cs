@@ -24,6 +24,7 @@ public class LocationStartupState : IState
 
 	void handleError()
 	{
+		isError = true;
         GameStateMachine.HideSplash();
 	}
 

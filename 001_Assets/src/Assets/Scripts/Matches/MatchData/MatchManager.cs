@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using System.IO;
 using System;
+using System.Globalization;
 
 public class MatchManager:Singleton<MatchManager>
 {
@@ -348,9 +349,9 @@ public class MatchManager:Singleton<MatchManager>
         var xPointZero = doc.Element("Elements").Element(PointZeroPulsarPrefabName);
         var pointZeroPosition =
             new Vector3(
-                float.Parse(xPointZero.Attribute("PositionX").Value),
-                float.Parse(xPointZero.Attribute("PositionY").Value),
-                float.Parse(xPointZero.Attribute("PositionZ").Value)
+                float.Parse(xPointZero.Attribute("PositionX").Value, CultureInfo.InvariantCulture),
+                float.Parse(xPointZero.Attribute("PositionY").Value, CultureInfo.InvariantCulture),
+                float.Parse(xPointZero.Attribute("PositionZ").Value, CultureInfo.InvariantCulture)
             );
         var goPointZero = Instantiate(Resources.Load(PointZeroPulsarPrefabName) as GameObject, pointZeroPosition, Quaternion.identity) as GameObject;
         goPointZero.transform.parent = matchRoot.transform;
@@ -399,16 +400,16 @@ public class MatchManager:Singleton<MatchManager>
 		
 		if(ms.Attribute("pointZeroPulsarHealthOverride") != null)
 		{
-			float.TryParse(ms.Attribute("pointZeroPulsarHealthOverride").Value, out instance.pointZeroPulsarHealthOverride);
+			float.TryParse(ms.Attribute("pointZeroPulsarHealthOverride").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out instance.pointZeroPulsarHealthOverride);
 			int.TryParse(ms.Attribute("pointZeroPulsarArmorOverride").Value, out instance.pointZeroPulsarArmorOverride);
 			
-			float.TryParse(ms.Attribute("pulsarHealthOverride").Value, out instance.pulsarHealthOverride);
+			float.TryParse(ms.Attribute("pulsarHealthOverride").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out instance.pulsarHealthOverride);
 			int.TryParse(ms.Attribute("pulsarArmorOverride").Value, out instance.pulsarArmorOverride);
 			
 			int.TryParse(ms.Attribute("startingAuricEnergy").Value, out instance.startingAuricEnergy);
 			int.TryParse(ms.Attribute("maxAuricEnergy").Value, out instance.maxAuricEnergy);
 			int.TryParse(ms.Attribute("auricIncrementAmount").Value, out instance.auricIncrementAmount);
-			float.TryParse(ms.Attribute("auricIncrementDelay").Value, out instance.auricIncrementDelay);
+			float.TryParse(ms.Attribute("auricIncrementDelay").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out instance.auricIncrementDelay);
 		}
 		
 		if(ms.Attribute("maxSupply") != null)
@@ -483,7 +484,7 @@ public class MatchManager:Singleton<MatchManager>
 			
 			if(xPath.Attribute("HealthOverride") != null)
 			{
-				float.TryParse(xPath.Attribute("HealthOverride").Value, out navitaPortal.navitaPortalHealthOverride);
+				float.TryParse(xPath.Attribute("HealthOverride").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out navitaPortal.navitaPortalHealthOverride);
 				int.TryParse(xPath.Attribute("ArmorOverride").Value, out navitaPortal.navitaPortalArmorOverride);
 			}
 			

@@ -22,6 +22,7 @@ public static class GameSaveUpdates
 							accountData.saveFileVersion,
 							updateToVersionNumber
 						});
+						continue;
 					}
 					method.Invoke(null, new object[]
 					{

@@ -14,6 +14,7 @@ public class DefBase : IDefinition
 				propertyName,
 				base.GetType()
 			});
+			return;
 		}
 		property.SetValue(this, value, null);
 	}

@@ -7,6 +7,7 @@ public class DialogLoadingScreen : DialogBase
 
 	public override void SetData(IGuiData data)
 	{
+		base.SetData(data);
 		DialogLoadingScreenData spinningDialogData = (DialogLoadingScreenData)data;
 		caption.text = spinningDialogData.text;
 	    Set(spinningDialogData.value);

@@ -260,7 +260,7 @@ public class NavitaPortal : MatchActor
                 {
                     newMusicToSet = MatchMusicType.PortalDiscover;
                 }
-                else
+                else if (newMusicToSet < MatchMusicType.Normal)
                 {
                     newMusicToSet = MatchMusicType.Normal;
                 }

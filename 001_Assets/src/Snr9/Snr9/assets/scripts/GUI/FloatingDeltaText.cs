@@ -43,7 +43,8 @@ public class FloatingDeltaText : GuiBase
                                      .OnComplete(OnTweenComplete);
 
             mPositionTween = DOTween.To(x => mTweenOffset = x, 0f, 10f, mDuration)
-                                    .SetEase(Ease.OutQuad);
+                                    .SetEase(Ease.OutQuad)
+                                    .SetAutoKill(false);
         }
         else
         {

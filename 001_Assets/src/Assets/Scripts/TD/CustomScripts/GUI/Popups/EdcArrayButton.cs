@@ -112,6 +112,7 @@ public class EdcArrayButton : GuiButton {
             } else if (State == EdcArrayButtonState.Unselected) {
                 UnselectedSprite.gameObject.SetActive(true);
                 DisabledSprite.gameObject.SetActive(false);
+                upDownButton.enabled = true;
             } else {
                 DisabledSprite.gameObject.SetActive(false);
                 upDownButton.enabled = true;
