@@ -91,4 +91,10 @@ namespace UnityEngine
 			isPlaying = true;
 		}
 	}
+
+	// Stand-in for UnityEngine.SystemInfo: the operating system with its version, as the player on this machine names it.
+	public static class SystemInfo
+	{
+		public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
+	}
 }

@@ -51,7 +51,7 @@ public class DefinitionTests : GameTest
 			+ Sheet("matchConstants", "S:PulsarCost N:77", "S:MaxArmor N:12.5", "S:AlwaysShowHealthBars B:1")
 			+ Sheet("navitaAbilities", "S:name S:rank1 S:rank2", "S:BinderBlinkCooldown N:9.0 N:4.5")
 			+ Sheet("navita", "S:defId S:prefabName", "N:5 S:Scourger")
-			+ Sheet("edcArray", "S:defId S:#note S:prefabName S:baseCost B:startsUnlocked S:noSuchColumn", "N:3 S:anything S:Gnat N:40 B:1 N:1", "N:4 S:x S:Merlin N:90 B:0 N:2")
+			+ Sheet("edcArray", "S:defId S:#note S:prefabName S:baseCost B:startsUnlocked S:noSuchColumn", "N:3 S:anything S:Gnat N:40 B:1 N:1", "N:4 3=S:Merlin N:90 B:0 N:2")
 			+ Sheet("mission", "S:defId S:matches", "N:1 N:1")
 			+ Sheet("match", "S:defId S:musicWin", "N:1 S:Win")
 			+ "</Workbook>");
@@ -78,10 +78,10 @@ public class DefinitionTests : GameTest
 		Assert.Equal(("Win", 1), (defs.GetMatchDef(1).musicWin, defs.GetMatchDef(1).missionDef.defId));
 	}
 
-	// A worksheet: one row a string, cells "S:text", "N:number" or "B:0/1".
+	// A worksheet: one row a string, cells "S:text", "N:number" or "B:0/1", after "3=" the third column (the cells before it empty, left out).
 	static string Sheet(string name, params string[] rows)
 	{
-		return "<Worksheet ss:Name=\"" + name + "\"><Table>" + string.Concat(rows.Select(row => "<Row>" + string.Concat(row.Split(' ').Select(cell =>
-			"<Cell><Data ss:Type=\"" + (cell[0] == 'S' ? "String" : cell[0] == 'N' ? "Number" : "Boolean") + "\">" + cell.Substring(2) + "</Data></Cell>")) + "</Row>")) + "</Table></Worksheet>";
+		return "<Worksheet ss:Name=\"" + name + "\"><Table>" + string.Concat(rows.Select(row => "<Row>" + string.Concat(row.Split(' ').Select(cell => (cell[1] == '=' ? "<Cell ss:Index=\"" + cell[0] + "\">" : "<Cell>")
+			+ "<Data ss:Type=\"" + (cell[cell.IndexOf(':') - 1] == 'S' ? "String" : cell[cell.IndexOf(':') - 1] == 'N' ? "Number" : "Boolean") + "\">" + cell.Substring(cell.IndexOf(':') + 1) + "</Data></Cell>")) + "</Row>")) + "</Table></Worksheet>";
 	}
 }

@@ -91,6 +91,33 @@ public class NavitaTests : GameTest
 		Assert.Equal(500f - 40f * 0.9f, hit, 3);
 	}
 
+	[Fact]
+	public void BuffsAurasAndBoostsComeOffAsTheyCameOnAndAStunLeavesADelayedDeathToCome()
+	{
+		StartMatchOne();
+		Navita binder = PoolManager.NavitaPool["Binder_0"];
+		binder.ApplyBuff(BuffType.MaxHp, 0.5f);
+		binder.ApplyBuff(BuffType.MaxHp, 0.5f);
+		binder.RemoveBuff(BuffType.MaxHp, 0.5f);
+		Assert.Equal(1f, binder.PercentHealth());
+
+		binder.ApplyHarvesterSpeedBoost(0.5f, 1f); // a second Harvester's wake before the first is over
+		binder.ApplyHarvesterSpeedBoost(0.2f, 1f);
+		var aura = new GameObject("Aura").AddComponent<NavitaPassiveEffect>(); // walking with it
+		aura.transform.SetParent(binder.transform, false);
+		aura.CreateBuff(BuffType.Armor, 5f);
+		Play("wait 0.5");
+		aura.gameObject.SetActive(false);
+		aura.gameObject.SetActive(true);
+		Play("wait 1");
+		Assert.Equal((0f, 5f), (binder.BuffStats.Get(BuffType.MoveSpeed), binder.BuffStats.Get(BuffType.Armor)));
+
+		binder.DelayHandleDeath(0.5f); // as the match's end has its Navitas die
+		binder.Stun(3f);
+		Play("wait 2");
+		Assert.False(PoolManager.NavitaPool.ContainsKey("Binder_0"));
+	}
+
 	static Waypoint Point(Path path, string name, float x, float z, params Waypoint[] from)
 	{
 		Waypoint point = Waypoint.CreateWaypoint(name, path);
@@ -120,6 +147,14 @@ public class NavitaTests : GameTest
 		Assert.Equal(a.Position, shortest.PositionOnRoute(0, out facing));
 		Assert.Equal(new Vector3(0, 0, 0), shortest.PositionOnRoute(1, out facing));
 		Assert.Equal(50f, shortest.PositionOnRoute(0.5f, out facing).z, 1); // half its length, on the straight line
+
+		Path loop = new GameObject("Loop").AddComponent<Path>(); // a ring with no fork on it: no route, and no endless walk
+		Waypoint start = Point(loop, "A", 0, 100), ring = Point(loop, "B", 0, 50, start), back = Point(loop, "C", 50, 50, ring);
+		back.AddOut(ring);
+		ring.AddIn(back);
+		loop.Root = start;
+		loop.CalculateRoutes();
+		Assert.Empty(loop.Routes);
 	}
 
 	[Fact]

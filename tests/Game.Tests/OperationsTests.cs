@@ -14,6 +14,7 @@ public class OperationsTests : GameTest
 
 		string shown = Play("tap Bg/Start", "wait 1", "show");
 		Assert.Contains("Text: Equip an array before you start: tap Edit loadout.", shown);
+		Assert.DoesNotContain("Equip an array", Play("wait 5", "show")); // shown five seconds
 		Assert.Equal(GameStateType.Operations, GameStateMachine.Instance.currentStateType);
 		Assert.DoesNotContain("MatchSelectedPanel", Play("tap MatchSelectedPanel(Clone)/Bg/Close", "wait 1", "show"));
 

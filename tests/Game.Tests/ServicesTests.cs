@@ -54,26 +54,25 @@ public class ServicesTests : GameTest
 	{
 		string file = System.IO.Path.Combine(Application.projectFolder, MatchManager.matchesPath, "match_edited_by_test.xml");
 		string moved = file.Replace("edited", "moved"); // Point Zero moved off the whole metres, as the editor writes it
+		CultureInfo culture = CultureInfo.CurrentCulture;
 		try {
-			GameHost.EditMatch("match01", new Vector3(-200f, 0f, 150f), file);
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // saved where a comma marks decimals, loaded back here
+			GameHost.EditMatch("match01", new Vector3(-200.5f, 0f, 150f), file);
+			CultureInfo.CurrentCulture = culture;
 			File.WriteAllText(moved, File.ReadAllText(file).Replace("PositionX=\"0\"", "PositionX=\"10.5\""));
 			GameHost.Prepare(dataFolder);
 			MatchLayers.Initialize();
 			Singleton<DefDataManager>.Instance.Load(false, true);
 			MatchManager layout = MatchManager.LoadFromXml("match_edited_by_test.xml");
 			Assert.Equal(2, layout.Portals.Count);
-			Assert.Equal(new Vector3(-200f, 0f, 150f), layout.Portals[1].path.Root.Position);
+			Assert.Equal(new Vector3(-200.5f, 0f, 150f), layout.Portals[1].path.Root.Position);
 			Assert.Equal(new[] { "A", "B" }, new[] { layout.Portals[0].path.Root.name, layout.Portals[0].path.Root.Next.name }); // renamed
 			Assert.Empty(layout.Portals[1].waveManager.waves);
 
 			Object.DestroyImmediate(layout.gameObject);
-			CultureInfo culture = CultureInfo.CurrentCulture;
-			CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for decimals
-			try {
-				Assert.Equal(10.5f, MatchManager.LoadFromXml("match_moved_by_test.xml").PointZeroPulsar.transform.position.x);
-			} finally {
-				CultureInfo.CurrentCulture = culture;
-			}
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Assert.Equal(10.5f, MatchManager.LoadFromXml("match_moved_by_test.xml").PointZeroPulsar.transform.position.x);
+			CultureInfo.CurrentCulture = culture;
 
 			// The path tools' own file: saved and loaded back, each path once.
 			string paths = System.IO.Path.Combine(dataFolder, "paths.xml");
@@ -81,6 +80,7 @@ public class ServicesTests : GameTest
 			Singleton<PathManager>.Instance.Load(paths);
 			Assert.Equal(2, Singleton<PathManager>.Instance.Paths.Count);
 		} finally {
+			CultureInfo.CurrentCulture = culture;
 			File.Delete(file);
 			File.Delete(moved);
 		}

@@ -16,7 +16,7 @@ public class NotificationManager : PersistentSingleton<NotificationManager >
 	{
 		if (mCurNotification != null)
 		{
-			mCurNotification.CallActionDelayed(HideCurrentNotification, 8.0f);
+			mCurNotification.CallActionDelayed(HideCurrentNotification, delay);
 		}
 	}
 

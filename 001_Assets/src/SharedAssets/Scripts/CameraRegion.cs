@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml.Linq;
 using System;
+using System.Globalization;
 
 public class CameraRegion : MonoBehaviour
 {
@@ -260,7 +261,7 @@ public class CameraRegion : MonoBehaviour
 
 		if ( element.Attribute( attrName ) != null )
 		{
-			float.TryParse( element.Attribute( attrName ).Value, out val );
+			float.TryParse( element.Attribute( attrName ).Value, NumberStyles.Float, CultureInfo.InvariantCulture, out val );
 		}
 
 		return val;
@@ -269,10 +270,10 @@ public class CameraRegion : MonoBehaviour
 	public XElement ToXml()
 	{
 		return new XElement( "Region",
-			 new XAttribute( "x", _centerX.ToString() ),
-			 new XAttribute( "y", _centerZ.ToString() ),
-			 new XAttribute( "width", meterWidth.ToString() ),
-			 new XAttribute( "height", meterHeight.ToString() ) );
+			 new XAttribute( "x", _centerX.ToString( CultureInfo.InvariantCulture ) ),
+			 new XAttribute( "y", _centerZ.ToString( CultureInfo.InvariantCulture ) ),
+			 new XAttribute( "width", meterWidth.ToString( CultureInfo.InvariantCulture ) ),
+			 new XAttribute( "height", meterHeight.ToString( CultureInfo.InvariantCulture ) ) );
 	}
 
 	void OnDrawGizmos()

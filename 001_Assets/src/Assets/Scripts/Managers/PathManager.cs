@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,9 +85,9 @@ public class PathManager : Singleton<PathManager>
 
     public static Path LoadPath(XElement node, Transform parent)
     {
-        float x = float.Parse(node.Attribute("posX").Value);
-        float y = float.Parse(node.Attribute("posY").Value);
-        float z = float.Parse(node.Attribute("posZ").Value);
+        float x = float.Parse(node.Attribute("posX").Value, CultureInfo.InvariantCulture);
+        float y = float.Parse(node.Attribute("posY").Value, CultureInfo.InvariantCulture);
+        float z = float.Parse(node.Attribute("posZ").Value, CultureInfo.InvariantCulture);
 
         Vector3 position = new Vector3(x, y, z);
 
@@ -109,9 +110,9 @@ public class PathManager : Singleton<PathManager>
 
         Waypoint temp = Waypoint.CreateWaypoint(name, PathHelpers.FindObject<Path>(ownerName));
 
-        float x = float.Parse(node.Attribute("posX").Value);
-        float y = float.Parse(node.Attribute("posY").Value);
-        float z = float.Parse(node.Attribute("posZ").Value);
+        float x = float.Parse(node.Attribute("posX").Value, CultureInfo.InvariantCulture);
+        float y = float.Parse(node.Attribute("posY").Value, CultureInfo.InvariantCulture);
+        float z = float.Parse(node.Attribute("posZ").Value, CultureInfo.InvariantCulture);
 
         temp.Position = new Vector3(x, y, z);
 
@@ -220,9 +221,9 @@ public class PathManager : Singleton<PathManager>
         XElement pathElement = new XElement("Path",
             new XAttribute("name", path.name),
             new XAttribute("root", path.Root.name),
-            new XAttribute("posX", path.transform.position.x.ToString()),
-            new XAttribute("posY", path.transform.position.y.ToString()),
-            new XAttribute("posZ", path.transform.position.z.ToString()));
+            new XAttribute("posX", path.transform.position.x.ToString(CultureInfo.InvariantCulture)),
+            new XAttribute("posY", path.transform.position.y.ToString(CultureInfo.InvariantCulture)),
+            new XAttribute("posZ", path.transform.position.z.ToString(CultureInfo.InvariantCulture)));
 
         return pathElement;
     }
@@ -263,9 +264,9 @@ public class PathManager : Singleton<PathManager>
     {
         XElement waypointElement = new XElement("Waypoint",
             new XAttribute("name", waypoint.name),
-            new XAttribute("posX", waypoint.Position.x.ToString()),
-            new XAttribute("posY", waypoint.Position.y.ToString()),
-            new XAttribute("posZ", waypoint.Position.z.ToString()),
+            new XAttribute("posX", waypoint.Position.x.ToString(CultureInfo.InvariantCulture)),
+            new XAttribute("posY", waypoint.Position.y.ToString(CultureInfo.InvariantCulture)),
+            new XAttribute("posZ", waypoint.Position.z.ToString(CultureInfo.InvariantCulture)),
             new XAttribute("isCrimp", waypoint.isCrimp.ToString()),
             new XAttribute("owner", waypoint.Owner.name));
 

@@ -243,7 +243,7 @@ public class MatchActor : MonoBehaviour, IDamageable, IDefData
             actorAnimator.speed = 1.0f;
         }
 
-        if (buffType == BuffType.MaxHp)
+        if (buffType == BuffType.MaxHp && mBuffStats.Get(BuffType.MaxHp) == 0.0f) // else RecalculateStats kept the health's percentage
         {
             float baseHpAfterBuffRemoval = curHp - curHp * (1.0f / (1.0f + buffValue));
             ModifyHp(-baseHpAfterBuffRemoval);

@@ -196,7 +196,7 @@ public class Waypoint : MonoBehaviour
                     loop.CalculateRoute(path, Route.Copy(route));
                 }
             }
-            else
+            else if (!route.InRoute(this, loop))
             {
                 loop.CalculateRoute(path, route);
             }

@@ -1,11 +1,11 @@
-using System.Runtime.InteropServices;
+using UnityEngine;
 
 // Finds the device's operating system and version (read from the running platform) for the checks that depend on them.
 public static class OperatingSystem
 {
 	public static void FindOperatingSystemAndVersion()
 	{
-		string os = RuntimeInformation.OSDescription;
+		string os = SystemInfo.operatingSystem;
 		Session.Log("Operating system: " + os);
 		string[] words = os.Split(' ');
 		string version = words.Length > 2 ? words[2] : "?.?";

@@ -520,7 +520,15 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 				int column = 0;
 				foreach( var dataCell in element.Elements( docNamespace + "Cell" ) )
 				{
+					if( dataCell.Attribute( docNamespace + "Index" ) != null ) // the export leaves out empty cells and numbers the next one
+						column = int.Parse( dataCell.Attribute( docNamespace + "Index" ).Value ) - 1;
+
 					var dataElement = dataCell.Element( docNamespace + "Data" );
+					if( dataElement == null ) // an empty cell
+					{
+						++column;
+						continue;
+					}
 					string cellType = ( string )dataElement.Attribute( docNamespace + "Type" ).Value; // String, Number, Boolean
 
 					if( row == 0 )
@@ -765,6 +773,9 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 
 			foreach( XElement dataCell in element.Elements( docNamespace + "Cell" ) )
 			{
+				if( dataCell.Attribute( docNamespace + "Index" ) != null )
+					column = int.Parse( dataCell.Attribute( docNamespace + "Index" ).Value ) - 1;
+
 				if( column == 0 )
 				{
 					++column;
@@ -772,6 +783,11 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 				}
 
 				XElement dataElement = dataCell.Element( docNamespace + "Data" );
+				if( dataElement == null )
+				{
+					++column;
+					continue;
+				}
 				
 				if( mVerboseLogging )
 					Debug.Log( "Parsed navitaAbilities value " + propertyName + ": " + dataElement.Value );

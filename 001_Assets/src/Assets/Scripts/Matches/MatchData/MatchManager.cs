@@ -263,7 +263,7 @@ public class MatchManager:Singleton<MatchManager>
 									new XAttribute("TriggerType", ((Int32)wave.trigger.TriggerType).ToString()),
 									new XAttribute("ObjectType", ((Int32)wave.trigger.ObjectType).ToString()),
 									new XAttribute("Operator", ((Int32)wave.trigger.OperatorType).ToString()),
-									new XAttribute("Delta", wave.trigger.Delta.ToString())
+									new XAttribute("Delta", wave.trigger.Delta.ToString(CultureInfo.InvariantCulture))
 									);
 				}
                 
@@ -575,7 +575,7 @@ public class MatchManager:Singleton<MatchManager>
 					wave.trigger.TriggerType = (WaveTriggerType)Int32.Parse(xWave.Attribute("TriggerType").Value);
 					wave.trigger.ObjectType = (WaveTriggerObjectType)Int32.Parse(xWave.Attribute("ObjectType").Value);
 					wave.trigger.OperatorType = (Operator)Int32.Parse(xWave.Attribute("Operator").Value);
-					wave.trigger.Delta = float.Parse(xWave.Attribute("Delta").Value);
+					wave.trigger.Delta = float.Parse(xWave.Attribute("Delta").Value, CultureInfo.InvariantCulture);
 				}
                 
                 if(wave.trigger.TriggerType == WaveTriggerType.None)

@@ -53,6 +53,12 @@ public class NavitaPassiveEffect : MonoBehaviour
 	void OnDisable()
 	{
 		Deactivate();
+
+		for (int i = 0; i < mInBuffRange.Count; i++)
+		{
+			NavitaLeftRange(mInBuffRange[i]);
+		}
+		mInBuffRange.Clear();
 	}
 
 	IEnumerator CheckAuraRange()

@@ -17,6 +17,8 @@ public partial class Navita : MatchActor
     bool mShowInRangeIndicator;
     int mCurrentRank = 1;
     bool harvesterSpeedBoostBuff = false;
+    float mHarvesterSpeedBoostValue;
+    int mStunCount;
 
     public float healthOverride;
     public int armorOverride;
@@ -838,11 +840,12 @@ public partial class Navita : MatchActor
         if (harvesterSpeedBoostBuff == false)
         {
             harvesterSpeedBoostBuff = true;
+            mHarvesterSpeedBoostValue = buffValue;
             ApplyBuff(BuffType.MoveSpeed, buffValue);
         }
 
         HarvesterSpeedBoostBuff buff = new HarvesterSpeedBoostBuff();
-        buff.buffValue = buffValue;
+        buff.buffValue = mHarvesterSpeedBoostValue; // removed as it was applied
         buff.duration = duration;
 
         StopCoroutine("RemoveHarvesterSpeedBoost");
@@ -879,8 +882,8 @@ public partial class Navita : MatchActor
         }
 
         stunned = true;        
-        this.StopDelayedActions();       
-        this.CallActionDelayed(StunOver, stunTime);
+        int stun = ++mStunCount; // a later stun replaces this one; the Navita's other delayed actions go on
+        this.CallActionDelayed(() => { if (stun == mStunCount) StunOver(); }, stunTime);
     }
 
     private void StunOver()
