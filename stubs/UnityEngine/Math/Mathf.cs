@@ -26,6 +26,8 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 		public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+		// As Lerp, the way round the circle that is shorter: the difference taken into -180..180 degrees.
+		public static float LerpAngle(float a, float b, float t) { float d = ((b - a) % 360f + 540f) % 360f - 180f; return a + d * Clamp01(t); }
 		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 	}

@@ -115,7 +115,7 @@ public class Projectile : MonoBehaviour
 			transform.LookAt(endPos);
 		}
 
-		transform.Translate(Vector3.forward * (Speed * 10f) * Time.deltaTime * Time.timeScale);
+		transform.Translate(Vector3.forward * (Speed * 10f) * Time.deltaTime);
 		if (rotationSpeed > 0)
 		{
 			rotation.z += rotationSpeed * Time.deltaTime;

@@ -25,7 +25,7 @@ public class PopupPhoneCall : PopupBase
 
 	private void OnEnable()
 	{
-		PhoneCallButtonCloseText = Localization.Get("PhoneCallTitleText");
+		PhoneCallTitleText = Localization.Get("PhoneCallTitleText");
 		PhoneCallButtonCloseText = Localization.Get("PhoneCallButtonCloseText");
 		PhoneCallButtonDismissText = Localization.Get("PhoneCallButtonDismissText");
 		PhoneCallEndedText = Localization.Get("PhoneCallEndedText");

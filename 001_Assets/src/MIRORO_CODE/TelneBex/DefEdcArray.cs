@@ -295,7 +295,7 @@ public class DefEdcArray : DefBase
 				details.buffTypes.Add(BuffType.RangeRadius);
 
 				details.stats.Add(Localization.Get("EdcArrayDetails_3").Replace("[cost]", def.cost.ToString()));
-				details.buffTypes.Add(BuffType.RangeRadius);						
+				details.buffTypes.Add(BuffType.None);						
 				break;
 			case DefEdcArray.EdcArrayTypes.Patcher:
 

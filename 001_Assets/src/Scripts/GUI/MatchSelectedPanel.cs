@@ -194,6 +194,8 @@ public class MatchSelectedPanel : PopupBase
 			{
 				arDistanceButton.GetComponentInChildren<BoxCollider>().enabled = false;
 
+				missionDistanceSpriteTween.Kill();
+				missionDistanceSpriteTween = null;
 				missionDistanceSprite.color = Color.white;
 				missionDistanceSprite.SetSprite("checkmark");
 				tk2dExtensions.SetScaleXY(missionDistanceSprite, 0.4f, 0.4f);
@@ -310,6 +312,7 @@ public class MatchSelectedPanel : PopupBase
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		missionDistanceSpriteTween.Kill();
 		mOnButtonOneClicked = null;
 		mOnButtonTwoClicked = null;
 	}

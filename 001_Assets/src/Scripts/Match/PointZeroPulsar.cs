@@ -307,7 +307,7 @@ public class PointZeroPulsar : Pulsar
             {
                 touchingPulsar = touchingPulsars[i];
                 
-                if(currentIndex < (touchingPulsarVectorLines.Count - 1))
+                if(currentIndex < touchingPulsarVectorLines.Count)
                 {
                     touchingPulsarVectorLines[currentIndex].points3[0] = position;
                     touchingPulsarVectorLines[currentIndex].points3[1] = touchingPulsar.transform.position;

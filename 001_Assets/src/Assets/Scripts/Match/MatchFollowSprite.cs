@@ -13,7 +13,8 @@ public class MatchFollowSprite : GuiBase
     {
         if (mCamera == null)
         {
-            mCamera = GameObject.FindWithTag("MatchHudCamera").GetComponent<tk2dCamera>();
+            GameObject hudCamera = GameObject.FindWithTag("MatchHudCamera");
+            mCamera = hudCamera != null ? hudCamera.GetComponent<tk2dCamera>() : null;
         }
 
         if (target != null && mCamera != null)

@@ -25,11 +25,11 @@ public class GermanDownloader : Singleton<GermanDownloader> {
 	
 	void OnGUI() {
 		GUILayout.Label("X:");
-		startX = int.Parse(GUILayout.TextField(startX.ToString()));
+		int.TryParse(GUILayout.TextField(startX.ToString()), out startX);
 		GUILayout.Label("Y:");
-		startY = int.Parse(GUILayout.TextField(startY.ToString()));
+		int.TryParse(GUILayout.TextField(startY.ToString()), out startY);
 		GUILayout.Label("Resolution:");
-		resolution = int.Parse(GUILayout.TextField(resolution.ToString()));
+		int.TryParse(GUILayout.TextField(resolution.ToString()), out resolution);
 		
 		if (GUILayout.Button("Download 40 Tiles")) {
 			for (int i = 0; i < 6; i++) {

@@ -476,6 +476,7 @@ public class EdcArray : MatchActor
                 if (mInRangeDamageable.Count > i + 1 && mInRangeDamageable[i] is NavitaPortal)
                 {
                     mTargets.Add(mInRangeDamageable[i + 1]);
+                    i++; // the next one is taken
                 }
                 else
                 {

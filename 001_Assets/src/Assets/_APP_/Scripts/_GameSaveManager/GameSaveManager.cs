@@ -124,7 +124,16 @@ public class GameSaveManager
 	{
 		BinaryFormatter bf = new BinaryFormatter();
 
-		FileStream file = File.Create(fileName);
+		FileStream file;
+		try
+		{
+			file = File.Create(fileName);
+		}
+		catch (Exception)
+		{
+			ShowOutOfSpaceErrorPopup ();
+			return false;
+		}
 		try
 		{
 			bf.Serialize(file, accountData);

@@ -45,7 +45,7 @@ public class OutOfRangeArIndicator : GuiBase
         float degreeFromPlayerToZero = MathHelpers.SignedAngle(Vector3.forward, on);
 
         float dest = 360 - (deviceCompassOffset + degreeFromPlayerToZero);
-        this.compassOnZAngle = Mathf.Lerp(this.compassOnZAngle, dest, Time.deltaTime * 2f);
+        this.compassOnZAngle = Mathf.LerpAngle(this.compassOnZAngle, dest, Time.deltaTime * 2f);
 
         this.directionalArrowContainer.rotation = Quaternion.Euler(0, 0, compassOnZAngle);
     }

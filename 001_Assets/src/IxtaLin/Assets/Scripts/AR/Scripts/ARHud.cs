@@ -550,7 +550,10 @@ public class ARHud : MonoBehaviour
     
     protected virtual void OnDestroy()
     {
-        
+        mHpBarTween.Kill();
+        mAeBarTween.Kill();
+        mSupplyBarTween.Kill();
+        mReminderTextTween.Kill();
     }
 
 }

@@ -17,7 +17,8 @@ public class GuiBase : MonoBehaviour, IGui
 
     protected virtual void LocateObjects()
     {
-        mCamera = GameObject.FindWithTag("MainUiCamera").GetComponent<tk2dCamera>();
+        GameObject uiCamera = GameObject.FindWithTag("MainUiCamera");
+        mCamera = uiCamera != null ? uiCamera.GetComponent<tk2dCamera>() : null;
         if (mCamera == null)
         {
             Debug.LogError ("{0} -> tk2dCamera was not found in the scene, please create one", GetType().Name);

@@ -468,6 +468,7 @@ public partial class Navita : MatchActor
 
     public override bool TakeDamage(float damage)
     {
+        float hpBeforeHit = curHp;
 
         if (Singleton<Match>.Instance.bInvincibleNavita == false)
         {
@@ -480,7 +481,7 @@ public partial class Navita : MatchActor
         damage += mDamageRemainder;
         mDamageRemainder = damage % 1f;
 
-        damage = Mathf.Clamp(damage, Mathf.NegativeInfinity, curHp);
+        damage = Mathf.Clamp(damage, Mathf.NegativeInfinity, hpBeforeHit);
         Singleton<PlayerDataManager>.Instance.ModifyStat(GameStatType.DAMAGE_DEALT, Mathf.FloorToInt(damage));
 
         if (IsDead())
