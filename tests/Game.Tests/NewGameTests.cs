@@ -23,7 +23,7 @@ public class NewGameTests : GameTest
 		Assert.Contains(server.requests, r => r.StartsWith("/13/")); // the area-select tiles
 		Assert.Equal(GameStateType.AreaSelect, GameStateMachine.Instance.currentStateType);
 
-		Play(NextMessage, "wait 2", NextMessage, "wait 2", NextMessage, "wait 2", "tap Confirm", "tap ButtonTwo", "wait 5",
+		Play(NextMessage, "wait 2", NextMessage, "wait 2", NextMessage, "wait 2", "tap ButtonOne", "tap Confirm", "tap ButtonTwo", "wait 5",
 			NextMessage, "wait 7", NextMessage, "wait 1", NextMessage, "wait 1", NextMessage, "wait 1",
 			"click 640 360", "tap Confirm", "tap ButtonTwo", "wait 5", NextMessage, "wait 3", NextMessage, "wait 12", NextMessage, "wait 40");
 		PlayerDataManager pdm = Singleton<PlayerDataManager>.Instance;

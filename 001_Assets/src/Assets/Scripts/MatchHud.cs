@@ -694,6 +694,10 @@ public partial class MatchHud : MonoBehaviour
     {
       mSupplyBarTween.Kill(false);
     }
+    if (mReminderTextTween != null)
+    {
+      mReminderTextTween.Kill(false);
+    }
   }
 
   private void SetSelectedEdcArrayPanel(EdcArray selectedEdcArray)

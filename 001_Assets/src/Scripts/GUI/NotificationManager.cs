@@ -60,7 +60,7 @@ public class NotificationManager : PersistentSingleton<NotificationManager >
 		{
 			TweenStartBackwards();
 		}
-		foreach(Notification notification in GetComponentsInChildren<Notification>())
+		foreach(Notification notification in GetComponentsInChildren<Notification>(true))
 		{
 			if (notification.uniqueId != mCurNotification.uniqueId)
 			{
@@ -114,6 +114,10 @@ public class NotificationManager : PersistentSingleton<NotificationManager >
 
 		notification.gameObject.SetActive(true);
 		
+		if (mNotificationTween != null)
+		{
+			mNotificationTween.Kill();
+		}
 		mNotificationTween = DOTween.To(() => notification.transform.position.y,
 									    x => notification.transform.SetPositionY(x), 
 									    notification.transform.position.y - notification.Height - TOP_BUFFER_Y, 

@@ -19,13 +19,13 @@ public class Pool : MonoBehaviour
         mSpawned.RemoveAll(g => g == null);
         mDespawned.RemoveAll(g => g == null);
 
+        if (limit > 0 && mSpawned.Count >= limit)
+        {
+            return null;
+        }
         GameObject instance = mDespawned.Find(g => mPrefabs[g] == prefab);
         if (instance == null)
         {
-            if (limit > 0 && mSpawned.Count >= limit)
-            {
-                return null;
-            }
             instance = Create(prefab);
         }
         mDespawned.Remove(instance);

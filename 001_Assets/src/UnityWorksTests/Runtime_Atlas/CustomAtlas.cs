@@ -270,6 +270,7 @@ public class CustomAtlas {
 	public void Dispose() {
 		// cleanup
 		GameObject.Destroy(atlasTexture);
+		GameObject.Destroy(atlasMaterial);
 		atlasBytes = null;
 	}
 

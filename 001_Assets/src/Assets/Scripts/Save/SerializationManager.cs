@@ -18,7 +18,7 @@ public class SerializationManager : Singleton<SerializationManager> {
 
     public T Load<T>(string fileName)
     {
-        FileStream file = new FileStream(fileName, FileMode.Open);
+        using FileStream file = new FileStream(fileName, FileMode.Open);
         BinaryFormatter bf = new BinaryFormatter();
         T instance = (T) bf.Deserialize(file);
         file.Close();

@@ -1579,6 +1579,10 @@ public class Match : Singleton<Match>
 					minZ = Mathf.Min(minZ, brick.transform.position.z);
 				}
 			}
+			if (minX > maxX)
+			{
+				return;
+			}
 
 			FlashbangBarrageData fbd = new FlashbangBarrageData();
 			fbd.numFlashbangs = numFlashbangs;

@@ -23,7 +23,7 @@ public class DOTweenTest : MonoBehaviour {
 					mTweens[i].Restart(true);
 				} else {
 					GameObject go = tweenObjects[i];
-					Tween tween = go.transform.DOMoveY(-3.0f, 3f).OnComplete(TweenComplete);
+					Tween tween = go.transform.DOMoveY(-3.0f, 3f).SetAutoKill(false).OnComplete(TweenComplete);
 					mTweens.Add(tween);
 				}
 

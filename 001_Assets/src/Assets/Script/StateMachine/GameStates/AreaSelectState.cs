@@ -121,6 +121,7 @@ public class AreaSelectState : IState
         // 1.6a
 		DialogDataOneButton dialog = new DialogDataOneButton( Localization.Get( "AREASELECT_P2_PROMPT" ),
 			userPressedOkay, Localization.Get( "AREASELECT_P2_PROMPT_BUTTON" ), true );
+		Singleton<ModalDialogManager>.Instance.ShowDialog<DialogOneButton>( "Area Select Home Prompt", dialog, true );
 
         // 1.6b
 		yield return runner.StartCoroutine( Singleton<NarrativeManager>.Instance.showTextMessage( new DialogueSegment( "AREASELECT_P3_L1" ), 0.5f, true ) );

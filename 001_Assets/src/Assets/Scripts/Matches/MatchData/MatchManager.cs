@@ -103,9 +103,10 @@ public class MatchManager:Singleton<MatchManager>
     {
         foreach (var lr in lineRenderers)
         {
-            Destroy(lr);
+            Destroy(lr.gameObject);
         }
         lineRenderers.Clear();
+        LineRendererPositions.Clear();
         
         // world spawns do not have the line renderer parent
         if(LineRenderersParent == null)

@@ -51,6 +51,10 @@ public class GuiButton : GuiBase
 
     public void RemoveClickEvent(Action<tk2dUIItem> itemAction)
     {
+        if (button == null)
+        {
+            return;
+        }
         button.OnClickUIItem -= itemAction;
     }
 

@@ -125,11 +125,11 @@ public partial class Navita : MatchActor
     {
         var navitaRanks = navitaDef.GetRankDefs();
 
-        rankDef = navitaRanks[currentRank];
         if (navitaRanks == null || navitaRanks.Count == 0)
         {
             Debug.LogError("Navita {0} has no ranks defined, please add some to the navitaRank worksheet in the defdata spreadsheet", gameObject.name);
         }
+        rankDef = navitaRanks[currentRank];
 
         SetData();
 
@@ -153,11 +153,11 @@ public partial class Navita : MatchActor
 
         navitaDef = Singleton<DefDataManager>.Instance.GetNavitaDef(defId);
         var navitaRanks = navitaDef.GetRankDefs();
-        rankDef = navitaRanks[currentRank];
         if (navitaRanks == null || navitaRanks.Count == 0)
         {
             Debug.LogError("Navita {0} has no ranks defined, please add some to the navitaRank worksheet in the defdata spreadsheet", gameObject.name);
         }
+        rankDef = navitaRanks[currentRank];
 
         routeAnimator.SetSpeed += CurrentSpeed;
         routeAnimator.OnMove += Reposition;
@@ -254,6 +254,7 @@ public partial class Navita : MatchActor
 
         GiveFullHealthAndResetBars();
 
+        routeAnimator.OnComplete -= StopMovement;
         routeAnimator.OnComplete += StopMovement;
         //set navita's occulus laps offset
 
