@@ -17,11 +17,7 @@ public static class GameSaveUpdates
 					MethodInfo method = typeFromHandle.GetMethod(name);
 					if (method == null)
 					{
-						Debug.LogError("GameSaveUpdates - attempting to update from version [{0}] to version [{1}] but no function exists to handle that update", new object[]
-						{
-							accountData.saveFileVersion,
-							updateToVersionNumber
-						});
+						Debug.LogError("GameSaveUpdates - attempting to update from version [{0}] to version [{1}] but no function exists to handle that update", accountData.saveFileVersion, updateToVersionNumber);
 						continue;
 					}
 					method.Invoke(null, new object[]

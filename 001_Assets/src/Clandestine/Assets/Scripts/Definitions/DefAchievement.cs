@@ -63,10 +63,7 @@ public class DefAchievement : DefBase
 	{
 		get
 		{
-			return Localization.Get("AchievementName_{0}", new object[]
-			{
-				this.defId
-			});
+			return Localization.Get("AchievementName_{0}", this.defId);
 		}
 	}
 
@@ -74,10 +71,7 @@ public class DefAchievement : DefBase
 	{
 		get
 		{
-			return Localization.Get("AchievementDesc_{0}", new object[]
-			{
-				this.defId
-			}).Replace("[value]", this.requiredValue.ToString());
+			return Localization.Get("AchievementDesc_{0}", this.defId).Replace("[value]", this.requiredValue.ToString());
 		}
 	}
 

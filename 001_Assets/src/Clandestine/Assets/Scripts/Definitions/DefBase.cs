@@ -6,14 +6,10 @@ public class DefBase : IDefinition
 {
 	public void SetProperty(string propertyName, object value)
 	{
-		PropertyInfo property = base.GetType().GetProperty(propertyName);
+		PropertyInfo property = GetType().GetProperty(propertyName);
 		if (property == null)
 		{
-			Debug.LogError("DefBase.SetProperty - could not find property '{0}' for type '{1}'", new object[]
-			{
-				propertyName,
-				base.GetType()
-			});
+			Debug.LogError("DefBase.SetProperty - could not find property '{0}' for type '{1}'", propertyName, GetType());
 			return;
 		}
 		property.SetValue(this, value, null);
@@ -21,25 +17,21 @@ public class DefBase : IDefinition
 
 	public object GetProperty(string propertyName)
 	{
-		PropertyInfo property = base.GetType().GetProperty(propertyName);
-		object result;
+		PropertyInfo property = GetType().GetProperty(propertyName);
 		if (property == null)
 		{
-			result = null;
-			return result;
+			return null;
 		}
-		result = property.GetValue(this, null);
-		return result;
+		return property.GetValue(this, null);
 	}
 
 	public override string ToString()
 	{
-		PropertyInfo[] properties = base.GetType().GetProperties();
-		string text = string.Format("{0}: ", base.GetType());
-		PropertyInfo[] array = properties;
-		for (int i = 0; i < array.Length; i++)
+		PropertyInfo[] properties = GetType().GetProperties();
+		string text = string.Format("{0}: ", GetType());
+		for (int i = 0; i < properties.Length; i++)
 		{
-			PropertyInfo propertyInfo = array[i];
+			PropertyInfo propertyInfo = properties[i];
 			text += string.Format("{0} = {1}, ", propertyInfo.Name, propertyInfo.GetValue(this, null));
 		}
 		return text;

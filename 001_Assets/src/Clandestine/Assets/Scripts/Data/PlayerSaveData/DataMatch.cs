@@ -38,10 +38,7 @@ public class DataMatch
 		DataMission missionData = Singleton<PlayerDataManager>.Instance.GetMissionData(this.missionDefId);
 		if (missionData == null)
 		{
-			Debug.LogError("DataMatch.GetMissionData could not find a mission with mission def ID {0}", new object[]
-			{
-				this.missionDefId
-			});
+			Debug.LogError("DataMatch.GetMissionData could not find a mission with mission def ID {0}", this.missionDefId);
 		}
 		return missionData;
 	}

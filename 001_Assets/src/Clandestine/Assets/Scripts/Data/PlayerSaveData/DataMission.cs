@@ -51,10 +51,7 @@ public class DataMission
 				disposable.Dispose();
 			}
 		}
-		Debug.LogError("DataMission.GetMatchData could not find a match with match def ID {0}", new object[]
-		{
-			matchDefId
-		});
+		Debug.LogError("DataMission.GetMatchData could not find a match with match def ID {0}", matchDefId);
 		return null;
 	}
 
