@@ -386,7 +386,7 @@ public partial class MatchHud : MonoBehaviour
 	private void GoToAr()																// raised when the go ar button is clicked
 	{
     Singleton<InputManager>.Instance.SetInputActive(true);
-    TacticalStateMachine.Instance.Goto(5);
+    TacticalStateMachine.Instance.Goto(TacticalStateType.ARState);
     TutorialManager.TriggerOnTutorialEnterAr();
 	}
 

@@ -12,6 +12,6 @@ public class DeadState : IState {
 	}
 	
 	public int Update(float delta){
-		return 0;
+		return GameStateType.None;
 	}
 }

@@ -93,10 +93,10 @@ public class SelectedPulsarState : IState
     {
         if (isDone)
         {
-            return 2;
+            return TacticalStateType.WaitForInputState;
         }
 
-        return 0;
+        return TacticalStateType.None;
     }
 	
 	void ProcessMouseDown()
@@ -408,7 +408,7 @@ public class SelectedPulsarState : IState
         Singleton<Match>.Instance.ModifyAuricEnergy(aeToAdd);
         Singleton<PlayerDataManager>.Instance.ModifyStat(GameStatType.AE_EARNED_FROM_SALVAGING, aeToAdd);
         Singleton<Match>.Instance.DisplayRewardLabel(selectedArray.transform.position, aeToAdd);
-        Singleton<Match>.Instance.ModifySupply(-3);
+        Singleton<Match>.Instance.ModifySupply(-Match.ARRAY_SUPPLY);
 
         MasterAudio.PlaySound3DAtVector3("edc_array_salvage", selectedArray.transform.position);
 
@@ -503,7 +503,7 @@ public class SelectedPulsarState : IState
                 Singleton<Match>.Instance.SelectedGrid.transform.position, 
                 -edcArrayButton.edcArrayDef.cost);
             
-            Singleton<Match>.Instance.ModifySupply(3);
+            Singleton<Match>.Instance.ModifySupply(Match.ARRAY_SUPPLY);
             Singleton<PlayerDataManager>.Instance.ModifyStat(GameStatType.EDC_ARRAYS_BUILT, 1);
 
             edcArrayScript.enabled = true;
@@ -534,7 +534,7 @@ public class SelectedPulsarState : IState
 
             if (!Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.TUTORIAL_BUILD_ARRAY_COMPLETE))
             {
-                Singleton<TutorialManager>.Instance.ShowPreCompletionMessage(1);
+                Singleton<TutorialManager>.Instance.ShowPreCompletionMessage(TutorialConstants.TUTORIAL_BUILD_ARRAY);
             }
 
             isDone = true;      
@@ -575,7 +575,7 @@ public class SelectedPulsarState : IState
         Singleton<Match>.Instance.ModifyAuricEnergy(aeToAdd);
         Singleton<PlayerDataManager>.Instance.ModifyStat(GameStatType.AE_EARNED_FROM_SALVAGING, aeToAdd);
         Singleton<Match>.Instance.DisplayRewardLabel(pulsar.transform.position, aeToAdd);
-        Singleton<Match>.Instance.ModifySupply(-10);
+        Singleton<Match>.Instance.ModifySupply(-Match.PULSAR_SUPPLY);
 
         MasterAudio.PlaySound3DAtVector3("pulsar_salvage", pulsar.transform.position);
 

@@ -15,10 +15,10 @@ public class TacticalLoadState : IState
 	{
 	    if (isDone)
 	    {
-	        return 2;
+	        return TacticalStateType.WaitForInputState;
         }
 		
-		return 0;
+		return TacticalStateType.None;
 	}
 }
 
@@ -28,7 +28,7 @@ public class WaitForInputState : IState
 
 	public void Enter(StateMachine runner)
 	{
-        gotoNextState = 0;
+        gotoNextState = TacticalStateType.None;
         EventManager.TriggerShowEdcArrayDetails(false, 0, false, null);
 		Singleton<InputManager>.Instance.OnMouseUp = HandleMouseUp;
 	}
@@ -46,7 +46,7 @@ public class WaitForInputState : IState
 			if (Singleton<Match>.Instance.SelectedEdcArray)
 			{
 				Singleton<Match>.Instance.SelectedPulsar = Singleton<Match>.Instance.SelectedEdcArray.pulsarOwner;
-                gotoNextState = 4;
+                gotoNextState = TacticalStateType.SelectedPulsarState;
 				return;
 			}
 		}
@@ -56,7 +56,7 @@ public class WaitForInputState : IState
 			if (Singleton<Match>.Instance.SelectedGrid)
 			{
 				Singleton<Match>.Instance.SelectedPulsar = Singleton<Match>.Instance.SelectedGrid.pulsarOwner;
-                gotoNextState = 4;
+                gotoNextState = TacticalStateType.SelectedPulsarState;
 				return;
 			}
 		}
@@ -71,7 +71,7 @@ public class WaitForInputState : IState
             Singleton<Match>.Instance.SelectedPulsar = Singleton<Match>.Instance.RaycastPulsar();
             if (Singleton<Match>.Instance.SelectedPulsar)
             {
-                gotoNextState = 4;
+                gotoNextState = TacticalStateType.SelectedPulsarState;
                 return;
             }
         }
@@ -81,7 +81,7 @@ public class WaitForInputState : IState
 	{   
 		if (Input.GetKeyDown(KeyCode.Z))
         {
-            gotoNextState = 3;
+            gotoNextState = TacticalStateType.PlacingPulsarState;
         }
         
         return gotoNextState;

@@ -15,7 +15,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
     public CreatePulsarButton createPulsarButton;
 
-    private int current = 0;
+    private int current = TutorialConstants.TUTORIAL_NONE;
     private TutorialPointer tutorialPointer;
 
     public static void TriggerTutorialArrayBuilt()
@@ -77,7 +77,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
     public bool TutorialRunning()
     {
-        return current != 0 || !Singleton<NotificationManager>.Instance.queueEmpty;
+        return current != TutorialConstants.TUTORIAL_NONE || !Singleton<NotificationManager>.Instance.queueEmpty;
     }
 
     public int CurrentlyRunningTutorialId()
@@ -370,7 +370,7 @@ public class TutorialManager : Singleton<TutorialManager>
                     break;
             }
 
-            current = 0;
+            current = TutorialConstants.TUTORIAL_NONE;
 			Singleton<NotificationManager>.Instance.HideCurrentTutorialNotifications();
         }
 

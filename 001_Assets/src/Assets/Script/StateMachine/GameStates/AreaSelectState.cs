@@ -322,7 +322,7 @@ public class AreaSelectState : IState
 	public int Update( float delta )
 	{
 		if (!isNarrativeComplete)
-			return 0;
+			return GameStateType.None;
 		
 		if (IsPlayerMoved100m() || !IsPlayerInArea())
 		{
@@ -331,9 +331,9 @@ public class AreaSelectState : IState
 		}
 
 		if (isInitialized)
-			return (int)GameStateType.MapDownload;
+			return GameStateType.MapDownload;
 
-		return 0;
+		return GameStateType.None;
 	}
 
 	bool handleCancelDrag()

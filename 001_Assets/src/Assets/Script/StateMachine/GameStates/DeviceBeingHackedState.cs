@@ -40,7 +40,7 @@ public class DeviceBeingHackedState : IState
 	public int Update( float delta )
 	{
 		if ( mFinished )
-			return (int)GameStateType.MapDownload;
-		return 0;
+			return GameStateType.MapDownload;
+		return GameStateType.None;
 	}
 }

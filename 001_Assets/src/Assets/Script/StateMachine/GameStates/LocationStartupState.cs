@@ -35,10 +35,10 @@ public class LocationStartupState : IState
 	public int Update( float delta )
 	{
 		if ( isSuccess )
-			return (int)GameStateType.AppStartup;
+			return GameStateType.AppStartup;
 		if ( isError )
-			return (int)GameStateType.Dead;
-		return 0;
+			return GameStateType.Dead;
+		return GameStateType.None;
 	}
 
 }

@@ -124,10 +124,10 @@ public class MapDownloadState : IState
 	public int Update( float delta )
 	{
 		if (isNeedToSelectArea)
-			return (int)GameStateType.AreaSelect;
+			return GameStateType.AreaSelect;
         if (downloadingHadErrors || !isReadyToDownload)
         {
-			return 0;
+			return GameStateType.None;
         }
         if (!isDownloading)
         {
@@ -143,8 +143,8 @@ public class MapDownloadState : IState
             }
         }
 		if ( isInitialized )
-			return (int)GameStateType.ARNarrative;
-		return 0;
+			return GameStateType.ARNarrative;
+		return GameStateType.None;
 	}
 
 	bool handleCancelDrag()

@@ -53,8 +53,8 @@ public class NoGyroWarningState : IState
 		}
 		else if ( mFinished )
 		{
-			return (int)GameStateType.LocationStartup;
+			return GameStateType.LocationStartup;
 		}
-		return 0;
+		return GameStateType.None;
 	}
 }

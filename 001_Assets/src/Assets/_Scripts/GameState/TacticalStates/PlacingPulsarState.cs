@@ -106,7 +106,7 @@ public class PlacingPulsarState : IState
 		Pulsar pulsarComponent = null;
 
 		if (mPlacementPulsar != null) {
-			pulsarComponent = (Pulsar)mPlacementPulsar.GetComponent<Pulsar>();
+			pulsarComponent = mPlacementPulsar.GetComponent<Pulsar>();
 		}
 
 		if (pulsarComponent != null) {
@@ -116,7 +116,7 @@ public class PlacingPulsarState : IState
 				pulsarComponent.Place();
 				mPlacementPulsar = null;
 
-				Singleton<Match>.Instance.ModifySupply(10);
+				Singleton<Match>.Instance.ModifySupply(Match.PULSAR_SUPPLY);
 
 				Singleton<PlayerDataManager>.Instance.ModifyStat(GameStatType.PULSARS_BUILT, 1);
 				isDone = true;
