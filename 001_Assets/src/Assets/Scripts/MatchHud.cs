@@ -155,7 +155,7 @@ public partial class MatchHud : MonoBehaviour
       mPlayTimeUpdateCurS -= 1f;
       if(Singleton<Match>.Instance.currentMatchDef.defId == 10)
       {
-        missionTime.text = Helpers.FormatTimeMinutesAndSeconds(Mathf.Max(0, 510 - Singleton<Match>.Instance.dataStats.ReadValue(GameStatType.MATCH_PLAYTIME)));
+        missionTime.text = Helpers.FormatTimeMinutesAndSeconds(Mathf.Max(0, Match.BOMB_MATCH_TIME - Singleton<Match>.Instance.dataStats.ReadValue(GameStatType.MATCH_PLAYTIME)));
       }
       else
       {
@@ -642,7 +642,7 @@ public partial class MatchHud : MonoBehaviour
   
   private void CheckNotEnoughSupply()
   {
-    if (!Singleton<Match>.Instance.EnoughSupply(10))
+    if (!Singleton<Match>.Instance.EnoughSupply(Match.PULSAR_SUPPLY))
     {
       NotEnoughSupply();
     }
@@ -652,7 +652,7 @@ public partial class MatchHud : MonoBehaviour
   {
 		if (!Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.TUTORIAL_SALVAGE_PULSAR_COMPLETE) && Singleton<Match>.Instance.currentMatchDef.defId > 1)
 		{
-			Singleton<TutorialManager>.Instance.StartTutorial(5);
+			Singleton<TutorialManager>.Instance.StartTutorial(TutorialConstants.TUTORIAL_SALVAGE_PULSAR);
 		}
 
     mSupplyBarTween.Restart();

@@ -232,7 +232,7 @@ public class PopupArrayLoadOut : PopupBase
         }
         else
         {
-            SetSelectedArray(12);
+            SetSelectedArray((int)DefEdcArray.EdcArrayTypes.Gnat);
         }
 
         EnsureFullyVisible(mSelectedListItem, AUTO_SCROLL_TWEEN_DURATION);

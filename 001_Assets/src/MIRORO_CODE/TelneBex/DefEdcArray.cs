@@ -44,7 +44,7 @@ public class DefEdcArray : DefBase
 
 	public float dps { 
 		get {
-			if (this.defId == 10) // Merlin dps is based on duration of effect (Spark plug)
+			if (this.defId == (int)EdcArrayTypes.Merlin) // Merlin dps is based on duration of effect (Spark plug)
 			{
 				return this.damage * (1f / this.attackDelay) * maxTargets * (MERLIN_BASE_EFFECT_DURATION + UpgradeAmount(EdcArrayUpgradeType.EffectDuration)); 
 			}

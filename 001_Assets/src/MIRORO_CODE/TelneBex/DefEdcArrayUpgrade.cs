@@ -35,7 +35,7 @@ public class DefEdcArrayUpgrade : DefBase
 			case EdcArrayUpgradeType.Heal:
 				if( !Constants.RELEASE_BUILD )	// keep hidden for now.
 				{
-					edcArrayDps *= (float)(bonus + edcArrayDef.damage)/(float)edcArrayDef.damage;
+					edcArrayDps *= (bonus + edcArrayDef.damage)/(float)edcArrayDef.damage;
 					showDps = true;
 				}
 				break;
@@ -51,9 +51,8 @@ public class DefEdcArrayUpgrade : DefBase
 			case EdcArrayUpgradeType.EffectDuration:		// currently affects Merlin only.
 				if( !Constants.RELEASE_BUILD )	// keep hidden for now.
 				{
-					var MERLIN_BASE_EFFECT_DURATION = 3.0f;
-					float baseEffectDuration = MERLIN_BASE_EFFECT_DURATION + edcArrayDef.UpgradeAmount(EdcArrayUpgradeType.EffectDuration);					
-					edcArrayDps *= (float)(bonus + baseEffectDuration) / (float)baseEffectDuration;
+					float baseEffectDuration = DefEdcArray.MERLIN_BASE_EFFECT_DURATION + edcArrayDef.UpgradeAmount(EdcArrayUpgradeType.EffectDuration);					
+					edcArrayDps *= (bonus + baseEffectDuration) / baseEffectDuration;
 					showDps = true;
 				}
 				break;

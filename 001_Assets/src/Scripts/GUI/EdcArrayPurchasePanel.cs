@@ -82,7 +82,7 @@ public class EdcArrayPurchasePanel : RadialPanel
 
 	void HandlePurchaseClicked(tk2dUIItem obj)
 	{
-		if (!Singleton<Match>.Instance.EnoughSupply(3))
+		if (!Singleton<Match>.Instance.EnoughSupply(Match.ARRAY_SUPPLY))
 		{
 			MatchHud.TriggerNotEnoughSupply();
 		}

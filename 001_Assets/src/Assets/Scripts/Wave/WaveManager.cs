@@ -122,11 +122,11 @@ public class WaveManager : MonoBehaviour
 			if (spawnSet != null && spawnSet.Count > 0)
 			{
 
-				var ghastSpawners = spawnSet.FindAll(x => x.enemyDefId == 6);
+				var harvesterSpawners = spawnSet.FindAll(x => x.enemyDefId == (int)Navitas.Harvester);
 
-				spawnSet.RemoveAll(x => x.enemyDefId == 6);
+				spawnSet.RemoveAll(x => x.enemyDefId == (int)Navitas.Harvester);
 
-				foreach (var spawner in ghastSpawners)
+				foreach (var spawner in harvesterSpawners)
 				{
 					spawnSet.Insert(0, spawner);
 				}

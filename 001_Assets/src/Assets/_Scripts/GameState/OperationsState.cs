@@ -24,7 +24,7 @@ public class OperationsState : IState
 		GameStateMachine.Instance.mainCamera.enabled = true;
 
 		Singleton<LocationService>.Instance.playerMarker.gameObject.SetActive(true);
-		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * 15;
+		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * ClandestineMap.PlayerMarkerScaleInOperationState;
 
 		DataMatch lastMatch = Singleton<PlayerDataManager>.Instance.GetMatchData(1);
 		if(lastMatch.isComplete) {

@@ -200,7 +200,7 @@ public class Match : Singleton<Match>
 				PlayerDataManager.Instance.ModifyStat(GameStatType.MATCH_PLAYTIME, Mathf.FloorToInt(mSecondTick));
 				mSecondTick = mSecondTick - Mathf.Floor(mSecondTick);
 
-				if (currentMatchDef.defId == PULSAR_SUPPLY && dataStats.ReadValue(GameStatType.MATCH_PLAYTIME) == BOMB_MATCH_TIME + 1)
+				if (currentMatchDef.defId == 10 && dataStats.ReadValue(GameStatType.MATCH_PLAYTIME) == BOMB_MATCH_TIME + 1)
 				{
 					InputManager.Instance.SetInputActive(false);
 					BlowUpBomb();
@@ -580,7 +580,7 @@ public class Match : Singleton<Match>
 		// PreLoad pulsars & arrays
 		foreach (DefEdcArray defEdcArray in PlayerDataManager.Instance.GetEquippedEdcArrayDefs())
 		{	
-			PoolManager.Pools["Arrays"]._PoolOptions[defEdcArray.defId - 1].preLoad = PULSAR_SUPPLY;
+			PoolManager.Pools["Arrays"]._PoolOptions[defEdcArray.defId - 1].preLoad = 10;
 		}
 		PoolManager.Pools["Arrays"].PreLoad();
 		mPulsarPool = PoolManager.PulsarPool;
@@ -781,8 +781,8 @@ public class Match : Singleton<Match>
 
 	public void GiveInfiniteAE()
 	{
-		maxAuricEnergy = 99999;
-		ModifyAuricEnergy(99999);
+		maxAuricEnergy = MatchEffects.INFINITY;
+		ModifyAuricEnergy(MatchEffects.INFINITY);
 	}
 
 	public void GiveInfinitePulsarHealth()
@@ -1133,7 +1133,7 @@ public class Match : Singleton<Match>
 		// I know it's a hack, but otherwise it's hard to set up the lerp animation to the dialog, and make it only DO something, so it doesn't ALSO do it whenever someone just goes to the details popup.
 		if (narrative.Length > 0)
 		{
-			if (currentMatchDef.defId == PULSAR_SUPPLY || currentMatchDef.defId == 8) // Kytu, or Point-0
+			if (currentMatchDef.defId == 10 || currentMatchDef.defId == 8) // Kytu, or Point-0
 			{
 				narrative[0].transform.DOMoveY(400f, 4f);
 				narrative[0].GetComponentInChildren<ParticleSystem>().Play();
@@ -1154,7 +1154,7 @@ public class Match : Singleton<Match>
 		if (narrative.Length > 0)
 		{
 			narrative[0].transform.DOKill();
-			narrative[0].transform.SetPositionY(BASE_PING_INTERVAL);
+			narrative[0].transform.SetPositionY(10f);
 			narrative[0].GetComponentInChildren<ParticleSystem>().Stop();
 		}
 	}
@@ -1362,7 +1362,7 @@ public class Match : Singleton<Match>
 		// Record the stats
 		if (delta > 0)
 		{
-			if (delta != 99999) // don't record our cheat mode. 
+			if (delta != MatchEffects.INFINITY) // don't record our cheat mode. 
 			{
 				PlayerDataManager.Instance.ModifyStat(GameStatType.AE_EARNED, delta);
 			}

@@ -120,38 +120,38 @@ public class _GUI_Compass : MonoBehaviour
         ///Calculate relativ position of the different directions based on current viewing angle
 
 
-        if (angleY < 180F)
+        if (angleY < half_circle)
         {
-            angleY_Correction_N = (0.0F - angleY) * Aspect_Ratio_Horizontal;
-            angleY_Correction_S = (180.0F - angleY) * Aspect_Ratio_Horizontal;
+            angleY_Correction_N = (no_circle - angleY) * Aspect_Ratio_Horizontal;
+            angleY_Correction_S = (half_circle - angleY) * Aspect_Ratio_Horizontal;
 
         }
         else
         {
-            angleY_Correction_N = (0.0F - (angleY - 360.0F)) * Aspect_Ratio_Horizontal;
-            angleY_Correction_S = (-180.0F - (angleY - 360.0F)) * Aspect_Ratio_Horizontal;
+            angleY_Correction_N = (no_circle - (angleY - full_circle)) * Aspect_Ratio_Horizontal;
+            angleY_Correction_S = (-half_circle - (angleY - full_circle)) * Aspect_Ratio_Horizontal;
 
         }
 		
-		if (angleY < 270F)
+		if (angleY < three_quarter_circle)
         {
-            angleY_Correction_O = (90.0F - angleY) * Aspect_Ratio_Horizontal;
+            angleY_Correction_O = (one_quarter_circle - angleY) * Aspect_Ratio_Horizontal;
 
         }
         else
         {
-            angleY_Correction_O = (90.0F - (angleY - 360.0F)) * Aspect_Ratio_Horizontal;
+            angleY_Correction_O = (one_quarter_circle - (angleY - full_circle)) * Aspect_Ratio_Horizontal;
 
         }
 		
-		if (angleY < 90F)
+		if (angleY < one_quarter_circle)
         {
-            angleY_Correction_W = (-90.0F - angleY) * Aspect_Ratio_Horizontal;
+            angleY_Correction_W = (-one_quarter_circle - angleY) * Aspect_Ratio_Horizontal;
 
         }
         else
         {
-            angleY_Correction_W = (-90.0F - (angleY - 360.0F)) * Aspect_Ratio_Horizontal;
+            angleY_Correction_W = (-one_quarter_circle - (angleY - full_circle)) * Aspect_Ratio_Horizontal;
 
 
         }
@@ -275,10 +275,10 @@ public class _GUI_Compass : MonoBehaviour
 
                 //compass circle left to right //360 degrees cut off
                 //Target 180
-                if (_compass[i].getAtan_DEG() < 180F)
+                if (_compass[i].getAtan_DEG() < half_circle)
                 {
                     //Player left
-                    if (P_y < 180F)
+                    if (P_y < half_circle)
                     {
                         float angleY_Correction = (-P_y + _compass[i].getAtan_DEG()) * Aspect_Ratio_Horizontal;
 
@@ -297,12 +297,12 @@ public class _GUI_Compass : MonoBehaviour
                         }
                     }
                     //Player right
-                    if (P_y >= 180F)
+                    if (P_y >= half_circle)
                     {
 
-                        float angleY_Correction = (-P_y + _compass[i].getAtan_DEG() + 360) * Aspect_Ratio_Horizontal;
+                        float angleY_Correction = (-P_y + _compass[i].getAtan_DEG() + full_circle) * Aspect_Ratio_Horizontal;
 
-                        if (angleY_Correction > 270 * Aspect_Ratio_Horizontal)
+                        if (angleY_Correction > three_quarter_circle * Aspect_Ratio_Horizontal)
                         {
                             angleY_Correction = (-P_y + _compass[i].getAtan_DEG()) * Aspect_Ratio_Horizontal;
 
@@ -310,7 +310,7 @@ public class _GUI_Compass : MonoBehaviour
 
 
 
-                        if (angleY_Correction < 270 * Aspect_Ratio_Horizontal)
+                        if (angleY_Correction < three_quarter_circle * Aspect_Ratio_Horizontal)
                             if (angleY_Correction >= -Compass_Width * 0.5F + 0.5f * Icon_Width + Compass_Border_Indent
                                 && angleY_Correction <= Compass_Width * 0.5F - 0.5f * Icon_Width - Compass_Border_Indent)
                             {
@@ -333,12 +333,12 @@ public class _GUI_Compass : MonoBehaviour
 
                 //compass circle right to left
                 //Target 180
-                if (_compass[i].getAtan_DEG() >= 180F)
+                if (_compass[i].getAtan_DEG() >= half_circle)
                 {
                     //Player left
-                    if (P_y < 180F)
+                    if (P_y < half_circle)
                     {
-                        if (_compass[i].getAtan_DEG() <= 270F)
+                        if (_compass[i].getAtan_DEG() <= three_quarter_circle)
                         {
                             float angleY_Correction = (-P_y + _compass[i].getAtan_DEG()) * Aspect_Ratio_Horizontal;
 
@@ -355,9 +355,9 @@ public class _GUI_Compass : MonoBehaviour
                                     _compass[i].getTARGET());
                             }
                         }
-                        if (_compass[i].getAtan_DEG() > 270F)
+                        if (_compass[i].getAtan_DEG() > three_quarter_circle)
                         {
-                            float angleY_Correction = (-P_y + _compass[i].getAtan_DEG() - 360) * Aspect_Ratio_Horizontal;
+                            float angleY_Correction = (-P_y + _compass[i].getAtan_DEG() - full_circle) * Aspect_Ratio_Horizontal;
 
                             if (angleY_Correction >= -Compass_Width * 0.5F + 0.5f * Icon_Width + Compass_Border_Indent
                                 && angleY_Correction <= Compass_Width * 0.5F - 0.5f * Icon_Width - Compass_Border_Indent)
@@ -368,7 +368,7 @@ public class _GUI_Compass : MonoBehaviour
 
                     }
                     //Player right
-                    if (P_y >= 180F)
+                    if (P_y >= half_circle)
                     {
 
 

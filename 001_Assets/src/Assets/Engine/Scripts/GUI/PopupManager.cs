@@ -95,7 +95,7 @@ public class PopupManager : PersistentSingleton<PopupManager>
         mDarknessOverlay = clone.GetComponent<tk2dSlicedSprite>();
         mDarknessOverlay.dimensions = new Vector2(mCamera.ScreenExtents.width + 4.0f, mCamera.ScreenExtents.height + 4.0f);
         mDarknessOverlay.SortingOrder = -5;
-        mDarknessOverlay.transform.position = new Vector3(POPUP_Z_POSITION, POPUP_Z_POSITION, POPUP_DARKNESS_OVERLAY_Z_POSITION);
+        mDarknessOverlay.transform.position = new Vector3(-2f, -2f, POPUP_DARKNESS_OVERLAY_Z_POSITION);
         mDarknessOverlay.gameObject.SetActive(false);
     }
 
@@ -107,7 +107,7 @@ public class PopupManager : PersistentSingleton<PopupManager>
         mTiledBackground = clone.GetComponent<tk2dTiledSprite>();
         mTiledBackground.dimensions = new Vector2(mCamera.ScreenExtents.width + 4.0f, mCamera.ScreenExtents.height + 4.0f);
         mTiledBackground.SortingOrder = -5;
-        mTiledBackground.transform.position = new Vector3(POPUP_Z_POSITION, POPUP_Z_POSITION, -0.5f);
+        mTiledBackground.transform.position = new Vector3(-2f, -2f, -0.5f);
         mTiledBackground.gameObject.SetActive(false);
     }
 

@@ -58,7 +58,7 @@ public class AreaSelectState : IState
 		Singleton<DragMap>.Instance.OnCancelDrag = handleCancelDrag;
 		Singleton<ClandestineMap>.Instance.OnAtlasExists ();
 		Singleton<LocationService>.Instance.playerMarker.gameObject.SetActive (true);
-		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * 100f;
+		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * ClandestineMap.PlayerMarkerScaleInAreaSelectState;
 		OnConfirmClicked += HandleConfirmClicked;
 		Singleton<GameManager>.Instance.ShowAreaSelectHud();
 

@@ -19,7 +19,7 @@ public class ARState : IState
 
 		Singleton<LocationService>.Instance.playerMarkerYOffset = ClandestineMap.PlayerMarkerYOffsetARState;
 		Singleton<LocationService>.Instance.SetPlayerMarkerYOffset();
-		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * 4;
+		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * ClandestineMap.PlayerMarkerScaleInARState;
 	}
 	
 	public void Exit() {
@@ -31,9 +31,9 @@ public class ARState : IState
 
 		SwitchViewMode(ViewModeType.Map);
 
-		Singleton<LocationService>.Instance.playerMarkerYOffset = 0;
+		Singleton<LocationService>.Instance.playerMarkerYOffset = ClandestineMap.PlayerMarkerYOffsetRegular;
 		Singleton<LocationService>.Instance.SetPlayerMarkerYOffset();
-		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * 4;
+		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * ClandestineMap.PlayerMarkerScaleInTacticalState;
 	}
 	
 	public int Update(float delta) {

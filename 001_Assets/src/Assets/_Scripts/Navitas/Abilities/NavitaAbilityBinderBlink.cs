@@ -66,7 +66,7 @@ public class NavitaAbilityBinderBlink : NavitaTimedAbility
                 }
 
 
-                if (toBlink.IsAlive() && toBlink.defId != 1)
+                if (toBlink.IsAlive() && toBlink.defId != (int)DefNavita.NavitaTypes.Binder)
                 {
                     toBlink.SetVisible(false, false);
                     toBlink.routeAnimator.mRouteIndex = mNavita.routeAnimator.mRouteIndex;

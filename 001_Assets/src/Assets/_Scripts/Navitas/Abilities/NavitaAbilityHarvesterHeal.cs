@@ -21,7 +21,7 @@ public class NavitaAbilityHarvesterHeal : NavitaTimedAbility
             if (PoolManager.NavitaPool.ContainsKey(element.name))
             {
                 var toHeal = PoolManager.NavitaPool[element.name];
-                if (toHeal.IsAlive() && !toHeal.IsFullHp() && toHeal.defId != 6)
+                if (toHeal.IsAlive() && !toHeal.IsFullHp() && toHeal.defId != (int)Navitas.Harvester)
                 {
                     toHeal.ModifyHp(mNavita.HarvesterHealHpPerSecond);
                     toHeal.ShowHealAnimation();

@@ -55,7 +55,7 @@ public class GameSave
 	private void InitEdcArrayData()
 	{
 		this.equippedEdcArrays = new List<int>();
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < PlayerDataManager.MAX_EDC_ARRAY_SLOTS; i++)
 		{
 			this.equippedEdcArrays.Add(-1);
 		}
@@ -148,7 +148,7 @@ public class GameSave
 	public void MaxOutEverything()
 	{
 		this.nanos = 99999;
-		this.edcArraySlotsUnlocked = 4;
+		this.edcArraySlotsUnlocked = PlayerDataManager.MAX_EDC_ARRAY_SLOTS;
 		foreach (DataEdcArray current in this.EdcArrayData.Values)
 		{
 			if (current.edcArrayDef.displayOrder > 0)

@@ -245,7 +245,7 @@ public class NavitaRangeTrigger : MonoBehaviour
                 {
                     mNavita.animationNotifier.OnFireEvent2 += FireAnimationFinished;
                     mNavita.actorAnimator.SetTrigger(NavitaAnimationNames.Fire2);
-                    if (mNavita.defId == 3)
+                    if (mNavita.defId == (int)Navitas.Scourger)
                     {
                         this.CallActionDelayed(PlayScourgerSound, 1.75f);
                     }
@@ -321,7 +321,7 @@ public class NavitaRangeTrigger : MonoBehaviour
         proj.target = target;
         PlayFireSound();
         proj.instantiator = gameObject;
-        if (mNavita.defId == 3)
+        if (mNavita.defId == (int)Navitas.Scourger)
         {
             proj.impactSoundEffectString = "navita_3_ability_2_impact";
         }

@@ -85,7 +85,7 @@ public class ReconTargetReticule : GuiBase {
             if (hitNavita is NavitaPortal) {
                 hitNavita.TakeDamage((hitNavita.maxHp * (0.005f)));
             } else {
-                if (hitNavita is Navita && ((Navita)hitNavita).defId == 3) {
+                if (hitNavita is Navita && ((Navita)hitNavita).defId == (int)Navitas.Scourger) {
                     hitNavita.TakeDamage((hitNavita.maxHp * (0.5f)));
                 } else {
                     hitNavita.TakeDamage((hitNavita.maxHp));
@@ -100,7 +100,7 @@ public class ReconTargetReticule : GuiBase {
 
     void FireReconAbilityTwo() {
         if (reconAbilityArmed && navitaTargeted) {
-            Singleton<Match>.Instance.StartFlashbangBarrage(7);
+            Singleton<Match>.Instance.StartFlashbangBarrage(RECON_ABILITY_TWO_NUM_PROJECTILES);
             ReconAbilityUsed(2);
             reconAbilityArmed = false;
             this.CallActionDelayed(RearmStrike, 10f);
@@ -113,8 +113,8 @@ public class ReconTargetReticule : GuiBase {
             Singleton<Match>.Instance.StrikeMissileBarrage(hitNavita);
             ReconAbilityUsed(3);
             reconAbilityArmed = false;
-            this.CallActionDelayed(RearmStrike, RECON_ABILITY_TWO_STUN_DURATION);
-            DOTween.To(() => cooldownTimeRemaining, x => cooldownTimeRemaining = x, 0.0f, RECON_ABILITY_TWO_STUN_DURATION).ChangeStartValue(RECON_ABILITY_TWO_STUN_DURATION, -1).Play().SetEase(Ease.Linear);
+            this.CallActionDelayed(RearmStrike, 20f);
+            DOTween.To(() => cooldownTimeRemaining, x => cooldownTimeRemaining = x, 0.0f, 20f).ChangeStartValue(20f, -1).Play().SetEase(Ease.Linear);
         }
     }
 
