@@ -426,7 +426,7 @@ public partial class MatchHud : MonoBehaviour
 
 			Singleton<Match>.Instance.Pause();
 			
-			DialogDataThreeButtons doubleData = new DialogDataThreeButtons(
+			DialogDataThreeButtons pauseDialogData = new DialogDataThreeButtons(
           Localization.Get("MatchObjectives_" + Singleton<Match>.Instance.currentMatchDef.defId), 
 				new EventManager.VoidDelegate(QuitMatchYesClicked), 
 				new EventManager.VoidDelegate(QuitMatchRestartClicked), 
@@ -435,9 +435,9 @@ public partial class MatchHud : MonoBehaviour
 				Localization.Get("DialogMatchPausedRestart"), 
 				Localization.Get("DialogMatchPausedResume"));
 
-			doubleData.transitionType = UiTransitionType.None;
+			pauseDialogData.transitionType = UiTransitionType.None;
 
-      Singleton<ModalDialogManager>.Instance.ShowDialog<DialogThreeButtons>("Match HUD Pause Button Clicked", doubleData, true, 0.7f);
+      Singleton<ModalDialogManager>.Instance.ShowDialog<DialogThreeButtons>("Match HUD Pause Button Clicked", pauseDialogData, true, 0.7f);
 		}
 	}
 
@@ -500,15 +500,13 @@ public partial class MatchHud : MonoBehaviour
     {
       if (mArReady)																									// ar  ready, make the clipped sprite not visible
       {
-        Rect rect = new Rect();
-        rect = goToArButton.cooldownClippedSprite.ClipRect;
+        Rect rect = goToArButton.cooldownClippedSprite.ClipRect;
         rect.y = -1.0f;
         goToArButton.cooldownClippedSprite.ClipRect = rect;
       }
       else																													// ar not ready, update the clipped sprite size
       {
-        Rect rect = new Rect();
-        rect = goToArButton.cooldownClippedSprite.ClipRect;
+        Rect rect = goToArButton.cooldownClippedSprite.ClipRect;
         rect.y = Mathf.Lerp(-1f, 0f, (AR_COOLDOWN_SECONDS - mArCooldown) / AR_COOLDOWN_SECONDS);
         goToArButton.cooldownClippedSprite.ClipRect = rect;
       }

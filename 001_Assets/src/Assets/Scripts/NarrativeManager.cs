@@ -130,9 +130,9 @@ public class NarrativeManager : Singleton<NarrativeManager>
 		}
 	}
 
-	public static void ShowBlock(int operation, int mission, NarrativeTriggerType narrativeType, NarrativeDismissType dismissType, System.Action callbackOnComplete = null, bool firstTime = false)
+	public static void ShowBlock(int operation, int mission, NarrativeTriggerType triggerType, NarrativeDismissType dismissType, System.Action callbackOnComplete = null, bool firstTime = false)
 	{
-		var blockSuffix = string.Format("O{0}_M{1}_{2}", operation, mission, narrativeType);
+		var blockSuffix = string.Format("O{0}_M{1}_{2}", operation, mission, triggerType);
 
 		if (Constants.ALWAYS_SHOW_AFTER_MATCH_NARRATIVE)
 		{
@@ -151,16 +151,16 @@ public class NarrativeManager : Singleton<NarrativeManager>
 		ShowBlock(blockSuffix, dismissType, callbackOnComplete);
 	}
 
-	public static void ShowTutorialBlock(int tutorialNumber, NarrativeTriggerType narrativeType, NarrativeDismissType dismissType, bool clickDismissable = false)
+	public static void ShowTutorialBlock(int tutorialNumber, NarrativeTriggerType triggerType, NarrativeDismissType dismissType, bool clickDismissable = false)
 	{
 		Session.Log("Tutorial started: " + tutorialNumber);
 		
-		var str = ("TUTORIAL" + tutorialNumber + "_" + narrativeType);
+		var localizationKey = ("TUTORIAL" + tutorialNumber + "_" + triggerType);
 	
 		var templateObject = Resources.Load("TutorialNotification") as GameObject;
 		var newObject = GameObject.Instantiate(templateObject) as GameObject;
 
-		var message = new DialogueSegment(str);
+		var message = new DialogueSegment(localizationKey);
 		var notification = newObject.GetComponent<TutorialNotification>();
 		notification.clickDismissable = clickDismissable;
 

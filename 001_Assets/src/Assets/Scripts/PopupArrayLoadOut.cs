@@ -309,18 +309,18 @@ public class PopupArrayLoadOut : PopupBase
         for (int i = 0; i < slotsDefId.Count; i++)
         {
             // instantiate a slot
-            GameObject edcArray = Instantiate(arraySlotPrefab) as GameObject;
-            edcArray.transform.parent = currentLoadoutTransform;
-            edcArray.transform.position = new Vector3(0, 0, ARRAY_LOADOUT_BUTTONS_Z_POSITION);
+            GameObject slotObject = Instantiate(arraySlotPrefab) as GameObject;
+            slotObject.transform.parent = currentLoadoutTransform;
+            slotObject.transform.position = new Vector3(0, 0, ARRAY_LOADOUT_BUTTONS_Z_POSITION);
 
-            EdcArrayButtonOperations script = edcArray.GetComponent<EdcArrayButtonOperations>();
+            EdcArrayButtonOperations script = slotObject.GetComponent<EdcArrayButtonOperations>();
             script.AddClickEvent(EdcArrayButtonClicked);
             mLoadoutSlots.Add(script);
 
             // position it at prefab width * i
             float width = script.GetWidth();
-            edcArray.transform.SetLocalPositionY(0);
-            edcArray.transform.SetLocalPositionX(i*width);
+            slotObject.transform.SetLocalPositionY(0);
+            slotObject.transform.SetLocalPositionX(i*width);
 
             if (slotsDefId[i] != -1) // if equipped in this slot
             {

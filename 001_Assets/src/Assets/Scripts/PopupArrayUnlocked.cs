@@ -38,13 +38,13 @@ public class PopupArrayUnlocked : PopupBase
 
         DefEdcArray.EdcArrayDetails details = DefEdcArray.GetDetails(data.defEdcArray.defId);
 
-        string json = Localization.Get("PopupArrayUnlockedText");
-        json = json.Replace("[edcArrayName]", details.name + string.Empty);
-        json += "\n\n";
-        json += details.description;
-        json += "\n\n";
-        json += Localization.Get("EdcArrayDescUnlocked_" + data.defEdcArray.defId);
-        detailsText.text = json;
+        string detailsString = Localization.Get("PopupArrayUnlockedText");
+        detailsString = detailsString.Replace("[edcArrayName]", details.name + string.Empty);
+        detailsString += "\n\n";
+        detailsString += details.description;
+        detailsString += "\n\n";
+        detailsString += Localization.Get("EdcArrayDescUnlocked_" + data.defEdcArray.defId);
+        detailsText.text = detailsString;
         titleText.text = Localization.Get("PopupArrayUnlockedTitle");
         buttonContinueText.text = Localization.Get("PopupArrayUnlockedContinue");
         edcArrayIcon.SetSprite(data.defEdcArray.iconName);

@@ -141,9 +141,9 @@ public class Projectile : MonoBehaviour
 		}
 
 		time += 0.2f * Time.deltaTime;
-		float timerp = time * Speed;
-		Vector3 newPos = Vector3.Lerp(startPos, endPos, timerp);
-		changeInHeight = lobHeight * Mathf.Sin(Mathf.Clamp01(timerp) * Mathf.PI);
+		float flightProgress = time * Speed;
+		Vector3 newPos = Vector3.Lerp(startPos, endPos, flightProgress);
+		changeInHeight = lobHeight * Mathf.Sin(Mathf.Clamp01(flightProgress) * Mathf.PI);
 		newPos.y += changeInHeight;
 
 		if (newPos != transform.position) 
@@ -369,17 +369,17 @@ public class Projectile : MonoBehaviour
 
 	private void ExplosionDamage(float distance, IDamageable target)
 	{
-		float modifier = Mathf.Lerp(damage, 0.0f, distance / explosion.radius);
-		if (modifier > 0.0f)
+		float falloffDamage = Mathf.Lerp(damage, 0.0f, distance / explosion.radius);
+		if (falloffDamage > 0.0f)
 		{
 			// Portals take less damage from explosion damage than Navitas do. Keeps portals alive a bit longer.
 			if (target is NavitaPortal)
 			{
-				target.TakeDamage(modifier * 0.5f);
+				target.TakeDamage(falloffDamage * 0.5f);
 			}
 			else
 			{
-				target.TakeDamage(modifier);
+				target.TakeDamage(falloffDamage);
 
 				// Data Collection: number of Navitas affected by recon abilities
 				if (projectileType == ProjectileType.STRIKE_MISSILE)
@@ -412,8 +412,8 @@ public class Projectile : MonoBehaviour
 
 	private void HandleSloth()
 	{
-		GameObject explosionGO = Instantiate(slow.fx, transform.position, UnityEngine.Quaternion.identity) as GameObject;
-		NavitaPassiveEffect navitaPassiveEffect = explosionGO.GetComponentInChildren<NavitaPassiveEffect>();
+		GameObject slowFx = Instantiate(slow.fx, transform.position, UnityEngine.Quaternion.identity) as GameObject;
+		NavitaPassiveEffect navitaPassiveEffect = slowFx.GetComponentInChildren<NavitaPassiveEffect>();
 		if (navitaPassiveEffect != null)
 		{
 			navitaPassiveEffect.CreateBuff(BuffType.MoveSpeed, -(slow.factor + firingEdcArrayDef.UpgradeAmount(EdcArrayUpgradeType.SlowPercent)), null);
@@ -421,7 +421,7 @@ public class Projectile : MonoBehaviour
 			navitaPassiveEffect.Activate(slow.radius);
 		}
 
-		Destroy(explosionGO, slow.time + firingEdcArrayDef.UpgradeAmount(EdcArrayUpgradeType.EffectDuration));
+		Destroy(slowFx, slow.time + firingEdcArrayDef.UpgradeAmount(EdcArrayUpgradeType.EffectDuration));
 	}
 
 	private void ArAbilityStun()
@@ -460,8 +460,8 @@ public class Projectile : MonoBehaviour
 	{
 		if (damageOverTime.fx)
 		{
-			GameObject explosionGO = Instantiate(damageOverTime.fx, transform.position, UnityEngine.Quaternion.identity) as GameObject;
-			Destroy(explosionGO, damageOverTime.time);
+			GameObject damageOverTimeFx = Instantiate(damageOverTime.fx, transform.position, UnityEngine.Quaternion.identity) as GameObject;
+			Destroy(damageOverTimeFx, damageOverTime.time);
 		}
 
 		List<Collider> targets = new List<Collider>();

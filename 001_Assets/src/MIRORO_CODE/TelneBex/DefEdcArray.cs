@@ -147,8 +147,7 @@ public class DefEdcArray : DefBase
 	{
 		string text = Localization.Get("BuffDescription");
 		text = text.Replace("[buff]", Localization.Get("EdcArrayDetailsBuff_" + edcBuffType));
-		BuffType buffType = (BuffType)edcBuffType;
-		switch (buffType)
+		switch ((BuffType)edcBuffType)
 		{
 			case BuffType.None:
 			case BuffType.MoveSpeed:

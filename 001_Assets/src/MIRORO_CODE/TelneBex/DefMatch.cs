@@ -47,8 +47,7 @@ public class DefMatch : DefBase
 			return null;
 		}
 
-		DefMatch retVal = Singleton<DefDataManager>.Instance.GetMatchDef(defId+1);
-		return retVal;
+		return Singleton<DefDataManager>.Instance.GetMatchDef(defId+1);
 	}
 
 	public string name { get { return Localization.Get("Mission") + " " + missionDef.defId + "-" + missionSubNumber; } }

@@ -56,8 +56,7 @@ public class DefNavita : DefBase
 	{
 		string text = Localization.Get("BuffDescription");
 		text = text.Replace("[buff]", Localization.Get("EdcArrayDetailsBuff_" + buffType));
-		BuffType type = (BuffType)buffType;
-		switch (type)
+		switch ((BuffType)buffType)
 		{
 			case BuffType.None:
 			case BuffType.MoveSpeed:

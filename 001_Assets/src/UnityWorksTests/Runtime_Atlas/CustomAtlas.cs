@@ -40,18 +40,18 @@ public class CustomAtlas {
 		Texture2D[] textures = new Texture2D[atlasSprites.Count];
 		string[] names = new string[atlasSprites.Count];
 
-		int maxX = int.MaxValue;
-		int maxY = int.MaxValue;
+		int minX = int.MaxValue;
+		int minY = int.MaxValue;
 
 		for (int i = 0; i < atlasSprites.Count; i++) {
 			atlasSprites[i].y = - atlasSprites[i].y;
 
-			if (atlasSprites[i].x < maxX) {
-				maxX = atlasSprites[i].x;
+			if (atlasSprites[i].x < minX) {
+				minX = atlasSprites[i].x;
 			}
 
-			if (atlasSprites[i].y < maxY) {
-				maxY = atlasSprites[i].y;
+			if (atlasSprites[i].y < minY) {
+				minY = atlasSprites[i].y;
 			}
 
 			names[i] = atlasSprites[i].name;
@@ -59,8 +59,8 @@ public class CustomAtlas {
 		}
 
 		for (int i = 0; i < atlasSprites.Count; i++) {
-			atlasSprites[i].x -= maxX;
-			atlasSprites[i].y -= maxY;
+			atlasSprites[i].x -= minX;
+			atlasSprites[i].y -= minY;
 		}
 
 		CreateAtlas(textures, names, atlasSprites);

@@ -681,16 +681,16 @@ public class PlayerDataManager : PersistentSingleton<PlayerDataManager>
 
 	public int GetNumberOfUpgradesEquipped()
 	{
-		int num = 0;
+		int numUpgrades = 0;
 
 		List<DefEdcArray> arrays = GetEquippedEdcArrayDefs();
 
 		foreach (DefEdcArray def in arrays)
 		{
-			num = num + def.GetNumUpgradesPurchased();
+			numUpgrades = numUpgrades + def.GetNumUpgradesPurchased();
 		}
 
-		return num;
+		return numUpgrades;
 	}
 	
 	//Return the array data for a given array def ID

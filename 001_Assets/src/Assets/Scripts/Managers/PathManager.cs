@@ -48,18 +48,18 @@ public class PathManager : Singleton<PathManager>
 
     public string GetWaypointName()
     {
-        string temp = string.Empty;
+        string waypointName = string.Empty;
 
         int count = waypointCount++;
 
         for (; count >= 26; count -= 26)
         {
-            temp += (char) (65 + count%26);
+            waypointName += (char) (65 + count%26);
         }
 
-        temp += (char) (65 + count%26);
+        waypointName += (char) (65 + count%26);
 
-        return temp;
+        return waypointName;
     }
 
     public void Ensure(Path path)
@@ -108,28 +108,28 @@ public class PathManager : Singleton<PathManager>
         string name = node.Attribute("name").Value;
         string ownerName = node.Attribute("owner").Value;
 
-        Waypoint temp = Waypoint.CreateWaypoint(name, PathHelpers.FindObject<Path>(ownerName));
+        Waypoint waypoint = Waypoint.CreateWaypoint(name, PathHelpers.FindObject<Path>(ownerName));
 
         float x = float.Parse(node.Attribute("posX").Value, CultureInfo.InvariantCulture);
         float y = float.Parse(node.Attribute("posY").Value, CultureInfo.InvariantCulture);
         float z = float.Parse(node.Attribute("posZ").Value, CultureInfo.InvariantCulture);
 
-        temp.Position = new Vector3(x, y, z);
+        waypoint.Position = new Vector3(x, y, z);
 
-        temp.isCrimp = false;
+        waypoint.isCrimp = false;
 
         if (node.Attribute("isCrimp") != null)
         {
-            bool.TryParse(node.Attribute("isCrimp").Value, out temp.isCrimp);
+            bool.TryParse(node.Attribute("isCrimp").Value, out waypoint.isCrimp);
         }
 
-        return temp;
+        return waypoint;
     }
 
     public static void LinkWaypoint(XElement node)
     {
-        string pathName = node.Attribute("name").Value;
-        Waypoint path = PathHelpers.FindObject<Waypoint>(pathName);
+        string name = node.Attribute("name").Value;
+        Waypoint waypoint = PathHelpers.FindObject<Waypoint>(name);
 
         IEnumerator<XElement> xElements = node.Elements().GetEnumerator();
 
@@ -141,11 +141,11 @@ public class PathManager : Singleton<PathManager>
 
             if (nextNode.Name == "Incoming")
             {
-                path.AddIn(PathHelpers.FindObject<Waypoint>(waypointName));
+                waypoint.AddIn(PathHelpers.FindObject<Waypoint>(waypointName));
             }
             else if (nextNode.Name == "Outgoing")
             {
-                path.AddOut(PathHelpers.FindObject<Waypoint>(waypointName));
+                waypoint.AddOut(PathHelpers.FindObject<Waypoint>(waypointName));
             }
         }
     }

@@ -245,8 +245,8 @@ public class MatchActor : MonoBehaviour, IDamageable, IDefData
 
         if (buffType == BuffType.MaxHp && mBuffStats.Get(BuffType.MaxHp) == 0.0f) // else RecalculateStats kept the health's percentage
         {
-            float baseHpAfterBuffRemoval = curHp - curHp * (1.0f / (1.0f + buffValue));
-            ModifyHp(-baseHpAfterBuffRemoval);
+            float hpFromBuff = curHp - curHp * (1.0f / (1.0f + buffValue));
+            ModifyHp(-hpFromBuff);
         }
 
         UpdateHealthBar();

@@ -106,18 +106,18 @@ public partial class OperationsHud : MonoBehaviour
     
     void UpdateVisibleButtonsForTutorial()
     {
-        var hideActionButtons = true;
+        var showActionButtons = true;
         if (Singleton<PlayerDataManager>.Instance.GetMatchData(1).isComplete == false)
         {
-            hideActionButtons = false;
+            showActionButtons = false;
         }
         
-        editLoadoutButton.gameObject.SetActive(hideActionButtons);
-        gameStatsButton.gameObject.SetActive(hideActionButtons);
-        operationsButtonsContainer.gameObject.SetActive(hideActionButtons);
+        editLoadoutButton.gameObject.SetActive(showActionButtons);
+        gameStatsButton.gameObject.SetActive(showActionButtons);
+        operationsButtonsContainer.gameObject.SetActive(showActionButtons);
         
         backToSaveSelectButton.gameObject.SetActive(true);
-        nanosTextMesh.transform.parent.gameObject.SetActive(hideActionButtons);
+        nanosTextMesh.transform.parent.gameObject.SetActive(showActionButtons);
     }
     
     void BackToSaveSelectClicked()
@@ -181,16 +181,16 @@ public partial class OperationsHud : MonoBehaviour
             OperationSelectButton previousButton = null;
             foreach(var mission in Singleton<Operations>.Instance.missions)
             {
-                var newObj = Resources.Load("OperationSelectButton") as GameObject;
-                var mNewButton = operationsButtonsContainer.InstantiateAsChild(newObj);
-                mNewButton.transform.SetLocalPositionX(counter * 35f - 105f);
+                var buttonPrefab = Resources.Load("OperationSelectButton") as GameObject;
+                var newButton = operationsButtonsContainer.InstantiateAsChild(buttonPrefab);
+                newButton.transform.SetLocalPositionX(counter * 35f - 105f);
                 var opMission = mission.GetComponent<OperationsMission>();
-                mNewButton.GetComponent<OperationSelectButton>().opMission =opMission;
-                mNewButton.GetComponent<OperationSelectButton>().numberTextMesh.text = opMission.missionNumber.ToString();
+                newButton.GetComponent<OperationSelectButton>().opMission =opMission;
+                newButton.GetComponent<OperationSelectButton>().numberTextMesh.text = opMission.missionNumber.ToString();
                 
                 if(!opMission.isUnlocked)
                 {
-                    mNewButton.GetComponent<OperationSelectButton>().SetLockedSprite();
+                    newButton.GetComponent<OperationSelectButton>().SetLockedSprite();
                     if(shouldBeGreen && previousButton != null)
                     {
                         previousButton.GetComponentInChildren<tk2dSprite>().color = Color.green;
@@ -202,7 +202,7 @@ public partial class OperationsHud : MonoBehaviour
                     shouldBeGreen = true;
                 }    
                 
-                previousButton = mNewButton.GetComponent<OperationSelectButton>();
+                previousButton = newButton.GetComponent<OperationSelectButton>();
                 counter++;
             }
             

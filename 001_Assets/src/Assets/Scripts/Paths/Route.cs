@@ -103,9 +103,9 @@ public class Route
         {
             if (Waypoints[i].isCurveStartPoint && !Waypoints[i + 1].isCurveEndPoint)
             {
-                Vector3[] temp = Waypoints[i + 1].GetCurvePoints(Waypoints[i], false);
+                Vector3[] curvePoints = Waypoints[i + 1].GetCurvePoints(Waypoints[i], false);
 
-                smoothPathPoints.AddRange(temp);
+                smoothPathPoints.AddRange(curvePoints);
 
                 while (!Waypoints[i + 1].isCurveEndPoint)
                     ++i;
@@ -145,15 +145,15 @@ public class Route
 
     public override string ToString()
     {
-        string temp = string.Empty;
+        string routeText = string.Empty;
 
         Waypoints.RemoveAll(item => item == null);
 
         for (int i = 0; i < Waypoints.Count; i++)
         {
-            temp += (i > 0 ? "->" : string.Empty) + Waypoints[i].name;
+            routeText += (i > 0 ? "->" : string.Empty) + Waypoints[i].name;
         }
 
-        return temp;
+        return routeText;
     }
 }

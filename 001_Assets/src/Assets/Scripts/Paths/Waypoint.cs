@@ -58,14 +58,14 @@ public class Waypoint : MonoBehaviour
     {
         get
         {
-            Waypoint temp = this;
+            Waypoint current = this;
 
-            while (!temp.isCurveEndPoint)
+            while (!current.isCurveEndPoint)
             {
-                temp = temp.Next;
+                current = current.Next;
             }
 
-            return temp;
+            return current;
         }
     }
 
@@ -160,19 +160,19 @@ public class Waypoint : MonoBehaviour
         }
     }
 
-    private void RemoveIn(Waypoint newWaypoint)
+    private void RemoveIn(Waypoint waypoint)
     {
-        if (Incoming.Contains(newWaypoint))
+        if (Incoming.Contains(waypoint))
         {
-            Incoming.Remove(newWaypoint);
+            Incoming.Remove(waypoint);
         }
     }
 
-    private void RemoveOut(Waypoint newWaypoint)
+    private void RemoveOut(Waypoint waypoint)
     {
-        if (Outgoing.Contains(newWaypoint))
+        if (Outgoing.Contains(waypoint))
         {
-            Outgoing.Remove(newWaypoint);
+            Outgoing.Remove(waypoint);
         }
     }
 
@@ -187,18 +187,18 @@ public class Waypoint : MonoBehaviour
     {
         route.Waypoints.Add(this);
 
-        foreach (Waypoint loop in Outgoing)
+        foreach (Waypoint outgoing in Outgoing)
         {
             if (isFork)
             {
-                if (!route.InRoute(this, loop))
+                if (!route.InRoute(this, outgoing))
                 {
-                    loop.CalculateRoute(path, Route.Copy(route));
+                    outgoing.CalculateRoute(path, Route.Copy(route));
                 }
             }
-            else if (!route.InRoute(this, loop))
+            else if (!route.InRoute(this, outgoing))
             {
-                loop.CalculateRoute(path, route);
+                outgoing.CalculateRoute(path, route);
             }
         }
 
@@ -218,21 +218,21 @@ public class Waypoint : MonoBehaviour
         {
             List<Vector3> pathData = new List<Vector3>();
 
-            Waypoint temp;
+            Waypoint current;
 
             pathData.Add(curveStart.Position);
             pathData.Add(Position);
 
-            temp = this;
+            current = this;
 
-            while (!temp.isCurveEndPoint)
+            while (!current.isCurveEndPoint)
             {
-                pathData.Add(temp.Position);
+                pathData.Add(current.Position);
 
-                temp = temp.Next;
+                current = current.Next;
             }
 
-            pathData.Add(temp.Position);
+            pathData.Add(current.Position);
 
             curvePoints = Curver.MakeSmoothCurve(pathData.ToArray(), PathManager.Instance.smoothness);
         }

@@ -175,7 +175,7 @@ public class SelectedPulsarState : IState
         if (Singleton<Match>.Instance.SelectedEdcArray != null)
         {
             TriggerSetSelectedEdcArrayPanel(Singleton<Match>.Instance.SelectedEdcArray);
-            EventManager.TriggerShowEdcArrayDetails(true, Singleton<Match>.Instance.SelectedEdcArray.defId, PositionIsOnRight(Singleton<Match>.Instance.SelectedEdcArray.transform.position), Singleton<Match>.Instance.SelectedEdcArray.BuffStats);
+            EventManager.TriggerShowEdcArrayDetails(true, Singleton<Match>.Instance.SelectedEdcArray.defId, PositionIsOnLeft(Singleton<Match>.Instance.SelectedEdcArray.transform.position), Singleton<Match>.Instance.SelectedEdcArray.BuffStats);
             UpdateSellGui();
         }
 
@@ -230,7 +230,7 @@ public class SelectedPulsarState : IState
         }
     }
 
-	bool PositionIsOnRight(Vector3 pos)
+	bool PositionIsOnLeft(Vector3 pos)
 	{
         return (Camera.main.WorldToScreenPoint(pos).x < Camera.main.pixelWidth / 2);
 	}
@@ -425,7 +425,7 @@ public class SelectedPulsarState : IState
 
     public void CreateEdcArray(EdcArrayButton edcArrayButton)
     {
-        int clickedButton = edcArrayButton.Index;
+        int buttonIndex = edcArrayButton.Index;
 
         if (!Singleton<Match>.Instance.SelectedGrid || !Singleton<Match>.Instance.EnoughAuricEnergy(edcArrayButton.aeCost))
         {
@@ -435,7 +435,7 @@ public class SelectedPulsarState : IState
         if (edcArrayButton.State == EdcArrayButtonState.Active ||
             edcArrayButton.State == EdcArrayButtonState.Unselected)
         {
-            InstantiateEdcArray(clickedButton);
+            InstantiateEdcArray(buttonIndex);
         }
 
         if (mPlacementEdcArray != null)
@@ -444,7 +444,7 @@ public class SelectedPulsarState : IState
             mPlacementEdcArray.SetRangeIndicatorVisibility(true);
             mPlacementEdcArray.SetPreviewVisual();
 
-            EventManager.TriggerShowEdcArrayDetails(true, mPlacementEdcArray.defId, PositionIsOnRight(Singleton<Match>.Instance.SelectedGrid.transform.position), null);
+            EventManager.TriggerShowEdcArrayDetails(true, mPlacementEdcArray.defId, PositionIsOnLeft(Singleton<Match>.Instance.SelectedGrid.transform.position), null);
         }
 
 
@@ -474,10 +474,8 @@ public class SelectedPulsarState : IState
         CancelSelection(false);
     }
 
-    public void InstantiateEdcArray(int clickedButton)
+    public void InstantiateEdcArray(int index)
     {
-        int index = clickedButton;
-
         if(mPlacementEdcArray != null)
         {
             PoolManager.RemoveEdcArrayFromPool(mPlacementEdcArray);
@@ -594,7 +592,7 @@ public class SelectedPulsarState : IState
         var edcArray = Singleton<Match>.Instance.SelectedEdcArray;
         if (edcArray != null)
         {
-            EventManager.TriggerShowEdcArrayDetails(true, edcArray.defId, PositionIsOnRight(edcArray.transform.position), edcArray.BuffStats);
+            EventManager.TriggerShowEdcArrayDetails(true, edcArray.defId, PositionIsOnLeft(edcArray.transform.position), edcArray.BuffStats);
         }
     }
 

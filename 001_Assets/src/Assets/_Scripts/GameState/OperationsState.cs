@@ -26,8 +26,8 @@ public class OperationsState : IState
 		Singleton<LocationService>.Instance.playerMarker.gameObject.SetActive(true);
 		Singleton<LocationService>.Instance.playerMarker.localScale = Vector3.one * ClandestineMap.PlayerMarkerScaleInOperationState;
 
-		DataMatch lastMatch = Singleton<PlayerDataManager>.Instance.GetMatchData(1);
-		if(lastMatch.isComplete) {
+		DataMatch firstMatch = Singleton<PlayerDataManager>.Instance.GetMatchData(1);
+		if(firstMatch.isComplete) {
 			Singleton<GameManager>.Instance.AllowDeviceSleep(true);
 		}
 

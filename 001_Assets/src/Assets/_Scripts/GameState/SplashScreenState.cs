@@ -10,10 +10,10 @@ public class SplashScreenState : IState
 	}
 
 	public void Enter( StateMachine runner ) {
-		runner.CallActionDelayed(isDone, SPLASH_DURATION);
+		runner.CallActionDelayed(SplashFinished, SPLASH_DURATION);
 	}
 	
-	void isDone() {
+	void SplashFinished() {
 		isInitialized = true;
 	}
 

@@ -53,13 +53,13 @@ public class TestState : IState
 		
 		/////////// Complete all missions and matches
 		match1 = Singleton<PlayerDataManager>.Instance.GetMatchData(1);
-		match1.SetCompleted(0, GameStateType.None);		// Complete match 1 'NORMAL' victory
+		match1.SetCompleted(0, 0);		// Complete match 1 'NORMAL' victory
 		DataMission mission1Data = match1.GetMissionData();
-		match1.SetCompleted(0, GameStateType.None);
+		match1.SetCompleted(0, 0);
 		match1 = match1.UnlockNextMatch();				// Move to match 2, updates missionData
-		match1.SetCompleted(0, GameStateType.None);		// Complete match 2
+		match1.SetCompleted(0, 0);		// Complete match 2
 		match1 = match1.UnlockNextMatch();				// Move to match 3, updates missionData
-		match1.SetCompleted(0, GameStateType.None);		// Complete match 3
+		match1.SetCompleted(0, 0);		// Complete match 3
 		match1 = match1.UnlockNextMatch();				// Move to next mission
 	}
 }

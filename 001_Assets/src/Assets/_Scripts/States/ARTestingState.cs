@@ -21,12 +21,12 @@ public class ARTestingState : IState
         testObjects.Add(CreateSphere(Vector3.forward * -5f, Color.green));
         testObjects.Add(CreateSphere(Vector3.right * 5f, Color.blue));
         testObjects.Add(CreateSphere(Vector3.right * -5f, Color.yellow));
-        GameObject movingAline = CreateSphere(Vector3.forward * 5f, Color.red);
-        PingPongMover mover = movingAline.AddComponent<PingPongMover>();
+        GameObject movingSphere = CreateSphere(Vector3.forward * 5f, Color.red);
+        PingPongMover mover = movingSphere.AddComponent<PingPongMover>();
         mover.offset = Vector3.up * 5f;
-        movingAline.SetActive(false);
-        movingAline.SetActive(true);
-        testObjects.Add(movingAline);
+        movingSphere.SetActive(false);
+        movingSphere.SetActive(true);
+        testObjects.Add(movingSphere);
     }
 
     private static GameObject CreateSphere(Vector3 offset, Color color)

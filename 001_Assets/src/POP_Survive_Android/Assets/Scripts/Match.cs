@@ -23,7 +23,7 @@ public class Match : Singleton<Match>
 	// Match Intelligence Events
 	public delegate void PlayerHpModified(int delta, int curHp, int maxHp);
 	public delegate void AuricEnergyModified(int delta, int curAuricEnergy, int maxAuricEnergy);
-	public delegate void SupplyModified(int delta, int curAuricEnergy, int maxAuricEnergy);
+	public delegate void SupplyModified(int delta, int curSupply, int maxSupply);
 	public delegate void MatchEnded(bool playerWon);
 
 	public static event EventManager.VoidDelegate OnMatchStarted;
@@ -120,8 +120,8 @@ public class Match : Singleton<Match>
 			for (int i = 0; i < NAVITA_PING_POOL_SIZE; i++)
 			{
 				GameObject PingPrefab = Resources.Load("NavitaPing") as GameObject;
-				GameObject goPingPrefab = Instantiate(PingPrefab) as GameObject;
-				NavitaPing ping = goPingPrefab.GetComponent<NavitaPing>();
+				GameObject pingObject = Instantiate(PingPrefab) as GameObject;
+				NavitaPing ping = pingObject.GetComponent<NavitaPing>();
 				ping.gameObject.transform.SetParent(navitaPingParent.transform);
 				mNavitaPingPool.Add(ping);
 			}
@@ -549,8 +549,8 @@ public class Match : Singleton<Match>
 
 	public bool IsPlayerOutOfRange()
 	{
-		int rango = Mathf.RoundToInt(Vector3.Distance(Vector3.zero, LocationService.Instance.playerMarker.transform.position));
-		if (rango > GameManager.AR_RANGE)
+		int distance = Mathf.RoundToInt(Vector3.Distance(Vector3.zero, LocationService.Instance.playerMarker.transform.position));
+		if (distance > GameManager.AR_RANGE)
 			return true;
 		else
 			return false;
@@ -987,10 +987,10 @@ public class Match : Singleton<Match>
 			currentMatchDef.matchData.CompletedMatchOnDifficulty(currentDifficulty);
 		}
 
-		CreatePulsarButton[] outlineButton = FindObjectsOfType(typeof(CreatePulsarButton)) as CreatePulsarButton[];
-		if (outlineButton.Length > 0)
+		CreatePulsarButton[] createPulsarButtons = FindObjectsOfType(typeof(CreatePulsarButton)) as CreatePulsarButton[];
+		if (createPulsarButtons.Length > 0)
 		{
-			outlineButton[0].toggleButton.IsOn = false;
+			createPulsarButtons[0].toggleButton.IsOn = false;
 		}
 
 		matchRunning = false;
@@ -1438,15 +1438,15 @@ public class Match : Singleton<Match>
 	{
 		DefNavita navitaDef = DefDataManager.Instance.GetNavitaDef(defId);
 		List<Navita> createdNavita = new List<Navita>();
-		GameObject navitaPrefab = PoolManager.Pools["Enemies"].Spawn(navitaDef.prefab, position, Quaternion.identity);
-		if (navitaPrefab == null)
+		GameObject navitaObject = PoolManager.Pools["Enemies"].Spawn(navitaDef.prefab, position, Quaternion.identity);
+		if (navitaObject == null)
 		{
 			navitaOverSpawnMultiplier *= OVERSPAWN_COMPOUND_FACTOR;
 			EventManager.TriggerShowReminderMessage(Localization.Get("LeecherPowerIncreasing"));
 			return createdNavita;
 		}
 
-		Navita navita = navitaPrefab.GetComponent<Navita>();
+		Navita navita = navitaObject.GetComponent<Navita>();
 		
 		navita.currentRank = rankId;
 
@@ -1569,14 +1569,14 @@ public class Match : Singleton<Match>
 
 		if (visibleNavita.Count > 0)
 		{
-			foreach (Navita brick in visibleNavita)
+			foreach (Navita navita in visibleNavita)
 			{
-				if (Vector3.Distance(brick.transform.position, Camera.main.transform.position) <= GameManager.AR_CULL_RANGE)
+				if (Vector3.Distance(navita.transform.position, Camera.main.transform.position) <= GameManager.AR_CULL_RANGE)
 				{
-					maxX = Mathf.Max(maxX, brick.transform.position.x);
-					minX = Mathf.Min(minX, brick.transform.position.x);
-					maxZ = Mathf.Max(maxZ, brick.transform.position.z);
-					minZ = Mathf.Min(minZ, brick.transform.position.z);
+					maxX = Mathf.Max(maxX, navita.transform.position.x);
+					minX = Mathf.Min(minX, navita.transform.position.x);
+					maxZ = Mathf.Max(maxZ, navita.transform.position.z);
+					minZ = Mathf.Min(minZ, navita.transform.position.z);
 				}
 			}
 			if (minX > maxX)
@@ -1697,17 +1697,17 @@ public class Match : Singleton<Match>
 
 	public int GetNumNavitaAlive(int defId)
 	{
-		int num = 0;
+		int numAlive = 0;
 
 		foreach (Navita navita in PoolManager.NavitaPool.Values)
 		{
 			if (navita.IsAlive() && navita.defId == defId)
 			{
-				num++;
+				numAlive++;
 			}
 		}
 
-		return num;
+		return numAlive;
 	}
 	private float matchEndPathAlpha;
 

@@ -5,8 +5,8 @@ public class DeviceCameraTexture : MonoBehaviour {
 		if (WebCamTexture.devices.Length == 0) {
 			Debug.LogError("No camera device found.");
 		} else {
-			string devs = WebCamTexture.devices[0].name;
-			WebCamTexture wct = new WebCamTexture(devs, 640, 320, 60);
+			string deviceName = WebCamTexture.devices[0].name;
+			WebCamTexture wct = new WebCamTexture(deviceName, 640, 320, 60);
 			wct.Play();
 			GetComponent<Renderer>().material.mainTexture = wct;
 		}

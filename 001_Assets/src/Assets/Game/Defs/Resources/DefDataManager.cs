@@ -529,7 +529,7 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 						++column;
 						continue;
 					}
-					string cellType = ( string )dataElement.Attribute( docNamespace + "Type" ).Value; // String, Number, Boolean
+					string cellType = dataElement.Attribute( docNamespace + "Type" ).Value; // String, Number, Boolean
 
 					if( row == 0 )
 					{
@@ -720,7 +720,7 @@ public class DefDataManager : PersistentSingleton<DefDataManager>
 			string propertyName = dataCells.ElementAt( 0 ).Value;
 
 			XElement dataElement = dataCells.ElementAt( 1 ).Element( docNamespace + "Data" );
-			string cellType = ( string )dataElement.Attribute( docNamespace + "Type" ).Value; // String, Number, Boolean
+			string cellType = dataElement.Attribute( docNamespace + "Type" ).Value; // String, Number, Boolean
 
 			System.Object value = ParseValue( dataCells.ElementAt( 1 ).Value, cellType, propertyName );
 

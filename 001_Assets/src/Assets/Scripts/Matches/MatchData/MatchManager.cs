@@ -314,8 +314,8 @@ public class MatchManager:Singleton<MatchManager>
     public static bool MatchFileExists(string fileName)
     {
         string shortFileName = System.IO.Path.GetFileNameWithoutExtension(fileName);
-        TextAsset text = Resources.Load(shortFileName) as TextAsset;
-        if(text == null)
+        TextAsset matchAsset = Resources.Load(shortFileName) as TextAsset;
+        if(matchAsset == null)
         {
             return false;
         }else{
@@ -327,8 +327,8 @@ public class MatchManager:Singleton<MatchManager>
     {
         string fullPathAndFileName = matchesPath + fileName;
         string shortFileName = System.IO.Path.GetFileNameWithoutExtension(fileName);
-        TextAsset text = Resources.Load(shortFileName) as TextAsset;
-        XDocument doc = XDocument.Parse(text.text);
+        TextAsset matchAsset = Resources.Load(shortFileName) as TextAsset;
+        XDocument doc = XDocument.Parse(matchAsset.text);
         
         GameObject root = new GameObject(System.IO.Path.GetFileName(shortFileName));
         MatchManager instance = root.AddComponent<MatchManager>();
@@ -364,8 +364,8 @@ public class MatchManager:Singleton<MatchManager>
     public static void CreateNewPath(MatchManager instance, Vector3 portalLocation)
     {
         portalLocation.y = 0;
-        string shortFileName = "Portal" + instance.Portals.Count;
-        GameObject portalRoot = new GameObject(shortFileName + " Root");
+        string portalName = "Portal" + instance.Portals.Count;
+        GameObject portalRoot = new GameObject(portalName + " Root");
         portalRoot.transform.parent = instance.gameObject.transform;
         GameObject portal = Instantiate(Resources.Load(NavitaPortalPrefabName) as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
         portal.transform.parent = portalRoot.transform;
@@ -476,8 +476,8 @@ public class MatchManager:Singleton<MatchManager>
         var xPaths = doc.Element("Elements").Element("Paths").Elements("Path");
         foreach (var xPath in xPaths)
         {
-            string shortFileName = "Portal" + instance.Portals.Count;
-            GameObject portalRoot = new GameObject(shortFileName + " Root");
+            string portalName = "Portal" + instance.Portals.Count;
+            GameObject portalRoot = new GameObject(portalName + " Root");
             portalRoot.transform.parent = matchRoot.transform;
             GameObject portal = Instantiate(Resources.Load(NavitaPortalPrefabName), Vector3.zero, Quaternion.identity) as GameObject;
             portal.transform.parent = portalRoot.transform;
@@ -493,7 +493,7 @@ public class MatchManager:Singleton<MatchManager>
             instance.Portals.Add(navitaPortal);
             navitaPortal.EnsureWaveManager();
             
-            XElement xWaves = xPath.Element("Waves") as XElement;
+            XElement xWaves = xPath.Element("Waves");
             foreach (var xWave in xWaves.Elements())
             {
                 //make sure all modern match files use WaveNumbers, for upgrading purposes
@@ -508,12 +508,12 @@ public class MatchManager:Singleton<MatchManager>
                     {
                         spawner.enemyDefId = int.Parse(xSpawner.Attribute("NavitaDefId").Value);
                     }else{
-                        string def = xSpawner.Attribute("NavitaPrefabName").Value;
-                        foreach(var data in Singleton<DefDataManager>.Instance.GetNavitaDefs())
+                        string prefabName = xSpawner.Attribute("NavitaPrefabName").Value;
+                        foreach(var navitaDef in Singleton<DefDataManager>.Instance.GetNavitaDefs())
                         {
-                            if(data.prefabName == def)
+                            if(navitaDef.prefabName == prefabName)
                             {
-                                spawner.enemyDefId = data.defId;
+                                spawner.enemyDefId = navitaDef.defId;
                                 break;
                             }
                         }

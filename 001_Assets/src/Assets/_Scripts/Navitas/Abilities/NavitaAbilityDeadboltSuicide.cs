@@ -113,8 +113,8 @@ public class NavitaAbilityDeadboltSuicide : NavitaAbility
 
     void FireDeadboltProjectile(MatchActor target)
     {
-        GameObject spawnedNavita = PoolManager.Pools["Projectiles"].Spawn(projectilePrefab, transform.position, Quaternion.identity);
-        Projectile spawnedProjectile = spawnedNavita.GetComponent<Projectile>();
+        GameObject projectileObject = PoolManager.Pools["Projectiles"].Spawn(projectilePrefab, transform.position, Quaternion.identity);
+        Projectile spawnedProjectile = projectileObject.GetComponent<Projectile>();
         spawnedProjectile.targetMode = Projectile.TargetMode.edc;
         spawnedProjectile.damage = mNavita.DeadboltSuicideDamage;
         spawnedProjectile.target = target;

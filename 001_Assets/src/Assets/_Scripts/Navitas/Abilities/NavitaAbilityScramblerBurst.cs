@@ -31,8 +31,8 @@ public class NavitaAbilityScramblerBurst : NavitaAbility
     void Burst()
     {
         mNavita.actorAnimator.SetTrigger(NavitaAnimationNames.Burst);
-        GameObject spawnedNavita = PoolManager.Pools["Projectiles"].Spawn(burstProjectile, transform.position, Quaternion.identity);
-        Projectile spawnedProjectile = spawnedNavita.GetComponent<Projectile>();
+        GameObject projectileObject = PoolManager.Pools["Projectiles"].Spawn(burstProjectile, transform.position, Quaternion.identity);
+        Projectile spawnedProjectile = projectileObject.GetComponent<Projectile>();
         MasterAudio.PlaySound3DAtVector3(mNavita.navitaDef.soundNameAbility2, transform.position);
         spawnedProjectile.targetMode = Projectile.TargetMode.edc;
         spawnedProjectile.damage = mNavita.ScramblerBurstDamage;

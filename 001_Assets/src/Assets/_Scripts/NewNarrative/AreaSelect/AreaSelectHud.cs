@@ -39,13 +39,13 @@ public class AreaSelectHud : MonoBehaviour
 
 	private void ConfirmSelectionClicked()
 	{
-		string ts = Localization.Get("DialogFlagLocation");
+		string dialogText = Localization.Get("DialogFlagLocation");
 		if (flaggedLocation)
 		{
-			ts = Localization.Get("DialogAreaSelect");
+			dialogText = Localization.Get("DialogAreaSelect");
 		}
 		flaggedLocation = true;
-		DialogDataTwoButtons data = new DialogDataTwoButtons(ts, null, AreaSelectState.TriggerConfirmClicked, Localization.Get("ButtonNo"), Localization.Get("ButtonYes"), true);
+		DialogDataTwoButtons data = new DialogDataTwoButtons(dialogText, null, AreaSelectState.TriggerConfirmClicked, Localization.Get("ButtonNo"), Localization.Get("ButtonYes"), true);
 		Singleton<ModalDialogManager>.Instance.ShowDialog<DialogTwoButtons>("Confirm Flag Location Dialog", data, true, 0.7f);
 	}
 

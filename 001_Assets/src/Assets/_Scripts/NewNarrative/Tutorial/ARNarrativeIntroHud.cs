@@ -29,7 +29,7 @@ public class ARNarrativeIntroHud : MonoBehaviour
 
 	protected virtual void LocateObjects()
 	{
-		mCamera = base.gameObject.GetComponent<tk2dCamera>();
+		mCamera = gameObject.GetComponent<tk2dCamera>();
 		nuncioOffscreenIndicator.SetCamera(mCamera);
 		if (mCamera == null)
 		{
@@ -43,27 +43,27 @@ public class ARNarrativeIntroHud : MonoBehaviour
 
 	private void CleanupSelf()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private void Update()
 	{
-		float num = 60f;
+		float rotationSpeed = 60f;
 		if (Input.GetKey(KeyCode.UpArrow))
 		{
-			Camera.main.transform.rotation *= Quaternion.Euler(num * Time.deltaTime, 0f, 0f);
+			Camera.main.transform.rotation *= Quaternion.Euler(rotationSpeed * Time.deltaTime, 0f, 0f);
 		}
 		if (Input.GetKey(KeyCode.DownArrow))
 		{
-			Camera.main.transform.rotation *= Quaternion.Euler((0f - num) * Time.deltaTime, 0f, 0f);
+			Camera.main.transform.rotation *= Quaternion.Euler((0f - rotationSpeed) * Time.deltaTime, 0f, 0f);
 		}
 		if (Input.GetKey(KeyCode.RightArrow))
 		{
-			Camera.main.transform.rotation *= Quaternion.Euler(0f, num * Time.deltaTime, 0f);
+			Camera.main.transform.rotation *= Quaternion.Euler(0f, rotationSpeed * Time.deltaTime, 0f);
 		}
 		if (Input.GetKey(KeyCode.LeftArrow))
 		{
-			Camera.main.transform.rotation *= Quaternion.Euler(0f, (0f - num) * Time.deltaTime, 0f);
+			Camera.main.transform.rotation *= Quaternion.Euler(0f, (0f - rotationSpeed) * Time.deltaTime, 0f);
 		}
 	}
 

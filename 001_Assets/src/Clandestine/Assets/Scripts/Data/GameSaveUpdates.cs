@@ -8,13 +8,13 @@ public static class GameSaveUpdates
 	{
 		if (accountData.saveFileVersion < updateToVersionNumber)
 		{
-			Type typeFromHandle = typeof(GameSaveUpdates);
-			foreach (GameSave current in gameSaves)
+			Type updatesType = typeof(GameSaveUpdates);
+			foreach (GameSave gameSave in gameSaves)
 			{
 				for (int i = accountData.saveFileVersion; i < updateToVersionNumber; i++)
 				{
 					string name = string.Format("UpdateTo{0}", i + 1);
-					MethodInfo method = typeFromHandle.GetMethod(name);
+					MethodInfo method = updatesType.GetMethod(name);
 					if (method == null)
 					{
 						Debug.LogError("GameSaveUpdates - attempting to update from version [{0}] to version [{1}] but no function exists to handle that update", accountData.saveFileVersion, updateToVersionNumber);
@@ -22,7 +22,7 @@ public static class GameSaveUpdates
 					}
 					method.Invoke(null, new object[]
 					{
-						current
+						gameSave
 					});
 				}
 			}

@@ -8,9 +8,9 @@ public class DialogLoadingScreen : DialogBase
 	public override void SetData(IGuiData data)
 	{
 		base.SetData(data);
-		DialogLoadingScreenData spinningDialogData = (DialogLoadingScreenData)data;
-		caption.text = spinningDialogData.text;
-	    Set(spinningDialogData.value);
+		DialogLoadingScreenData loadingScreenData = (DialogLoadingScreenData)data;
+		caption.text = loadingScreenData.text;
+	    Set(loadingScreenData.value);
 	}
 
 

@@ -72,7 +72,7 @@ public class OffscreenIndicator : GuiBase
             PositionOffscreenIndicator();
 
             if(this.overrideZ)
-                this.transform.transform.SetLocalPositionZ(15);
+                this.transform.SetLocalPositionZ(15);
 
 
             RotateDirectionalArrow();
@@ -150,9 +150,9 @@ public class OffscreenIndicator : GuiBase
         Vector3 playerPos = Match.GetGroundCameraPosition();
         Vector3 newRotation = this.directionalArrow.transform.rotation.eulerAngles;
 
-        Vector3 on = playerPos - this.followTransform.position;
+        Vector3 targetToPlayer = playerPos - this.followTransform.position;
 
-        float degreeFromPlayerToZero = this.SignedAngleBetween(on, Vector3.right, Vector3.up) + 90;
+        float degreeFromPlayerToZero = this.SignedAngleBetween(targetToPlayer, Vector3.right, Vector3.up) + 90;
 
 
         newRotation.z = degreeFromPlayerToZero;

@@ -41,8 +41,8 @@ public class OutOfRangeArIndicator : GuiBase
     {
         float deviceCompassOffset = -Input.compass.trueHeading;
 
-        Vector3 on = (Vector3.zero - this.currentPlayerPosition).normalized;
-        float degreeFromPlayerToZero = MathHelpers.SignedAngle(Vector3.forward, on);
+        Vector3 toPointZero = (Vector3.zero - this.currentPlayerPosition).normalized;
+        float degreeFromPlayerToZero = MathHelpers.SignedAngle(Vector3.forward, toPointZero);
 
         float dest = 360 - (deviceCompassOffset + degreeFromPlayerToZero);
         this.compassOnZAngle = Mathf.LerpAngle(this.compassOnZAngle, dest, Time.deltaTime * 2f);

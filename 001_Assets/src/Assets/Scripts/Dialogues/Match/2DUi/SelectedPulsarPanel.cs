@@ -132,10 +132,10 @@ public class SelectedPulsarPanel : RadialPanel
             float spriteWidth = this.repairButton.DisabledSprite.GetWidth();
 
             float buttonWidth = spriteWidth * 1.3f;
-            float repairIconHalf = this.repairButton.DisabledSprite.GetHeight();
+            float repairIconHeight = this.repairButton.DisabledSprite.GetHeight();
 
             button.transform.SetLocalPositionX(i * buttonWidth - buttonWidth / 2);
-            button.transform.SetLocalPositionY(repairIconHalf * 1.5f);
+            button.transform.SetLocalPositionY(repairIconHeight * 1.5f);
         }
 
         this.aggroButton.SetActive(false);

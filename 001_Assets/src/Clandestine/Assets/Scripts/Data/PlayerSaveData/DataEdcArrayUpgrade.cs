@@ -18,12 +18,12 @@ public class DataEdcArrayUpgrade
 
 	public float GetTotalBonus()
 	{
-		float num = 0f;
+		float totalBonus = 0f;
 		for (int i = 0; i < this.numPurchased; i++)
 		{
-			num += this.edcArrayUpgradeDef.GetBonus(i);
+			totalBonus += this.edcArrayUpgradeDef.GetBonus(i);
 		}
-		return num;
+		return totalBonus;
 	}
 
 	public DefEdcArrayUpgrade edcArrayUpgradeDef

@@ -110,20 +110,19 @@ public class DataMatch
 		if (this.matchDefId == 7 && !Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.RECON_ABILITY_TWO_UNLOCKED))
 		{
 			Singleton<PlayerDataManager>.Instance.SetFlag(FlagType.RECON_ABILITY_TWO_UNLOCKED);
-			PopupDataReconAbilityUnlocked data2 = new PopupDataReconAbilityUnlocked(2);
-			Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupReconAbilityUnlocked>(data2, true, 0.9f);
+			PopupDataReconAbilityUnlocked data = new PopupDataReconAbilityUnlocked(2);
+			Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupReconAbilityUnlocked>(data, true, 0.9f);
 		}
 		if (this.matchDefId == 13 && !Singleton<PlayerDataManager>.Instance.FlagIsSet(FlagType.RECON_ABILITY_THREE_UNLOCKED))
 		{
 			Singleton<PlayerDataManager>.Instance.SetFlag(FlagType.RECON_ABILITY_THREE_UNLOCKED);
-			PopupDataReconAbilityUnlocked data3 = new PopupDataReconAbilityUnlocked(3);
-			Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupReconAbilityUnlocked>(data3, true, 0.9f);
+			PopupDataReconAbilityUnlocked data = new PopupDataReconAbilityUnlocked(3);
+			Singleton<PopupManager>.Instance.ShowPopupOnStack<PopupReconAbilityUnlocked>(data, true, 0.9f);
 		}
 	}
 
 	public DataMatch UnlockNextMatch()
 	{
-		DataMatch result;
 		if (Singleton<DefDataManager>.Instance.MatchDefExists(this.matchDefId + 1))
 		{
 			DefMatch nextMatchDef = this.matchDef.GetNextMatchDef();
@@ -136,13 +135,12 @@ public class DataMatch
 			{
 				missionData.isUnlocked = true;
 			}
-			result = nextMatchDef.matchData;
+			return nextMatchDef.matchData;
 		}
 		else
 		{
-			result = this;
+			return this;
 		}
-		return result;
 	}
 
 	public void CompletedMatchOnDifficulty(int currentDifficulty)
@@ -158,24 +156,24 @@ public class DataMatch
 
 	private void UpdateMissionsCompletedOnDifficulty(int difficulty)
 	{
-		int num = 0;
-		foreach (DefMatch current in Singleton<DefDataManager>.Instance.GetMatchDefs())
+		int matchesCompleted = 0;
+		foreach (DefMatch def in Singleton<DefDataManager>.Instance.GetMatchDefs())
 		{
-			if (current.matchData.highestCompletedDifficulty >= difficulty)
+			if (def.matchData.highestCompletedDifficulty >= difficulty)
 			{
-				num++;
+				matchesCompleted++;
 			}
 		}
 		switch (difficulty)
 		{
 		case 1:
-			Singleton<PlayerDataManager>.Instance.ModifyStatIfLarger(GameStatType.MISSIONS_COMPLETED_EASY, num);
+			Singleton<PlayerDataManager>.Instance.ModifyStatIfLarger(GameStatType.MISSIONS_COMPLETED_EASY, matchesCompleted);
 			break;
 		case 2:
-			Singleton<PlayerDataManager>.Instance.ModifyStatIfLarger(GameStatType.MISSIONS_COMPLETED_MEDIUM, num);
+			Singleton<PlayerDataManager>.Instance.ModifyStatIfLarger(GameStatType.MISSIONS_COMPLETED_MEDIUM, matchesCompleted);
 			break;
 		case 3:
-			Singleton<PlayerDataManager>.Instance.ModifyStatIfLarger(GameStatType.MISSIONS_COMPLETED_HARD, num);
+			Singleton<PlayerDataManager>.Instance.ModifyStatIfLarger(GameStatType.MISSIONS_COMPLETED_HARD, matchesCompleted);
 			break;
 		}
 	}

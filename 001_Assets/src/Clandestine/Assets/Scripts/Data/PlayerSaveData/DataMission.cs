@@ -82,8 +82,8 @@ public class DataMission
 			{
 				while (enumerator.MoveNext())
 				{
-					DefMatch current = enumerator.Current;
-					this.mMatches.Add(current.matchData);
+					DefMatch matchDef = enumerator.Current;
+					this.mMatches.Add(matchDef.matchData);
 				}
 			}
 		}
@@ -97,7 +97,7 @@ public class DataMission
 			{
 				this.CacheMatchData();
 			}
-			int num = 0;
+			int numComplete = 0;
 			IEnumerator enumerator = this.mMatches.GetEnumerator();
 			try
 			{
@@ -106,7 +106,7 @@ public class DataMission
 					DataMatch dataMatch = (DataMatch)enumerator.Current;
 					if (dataMatch.isComplete)
 					{
-						num++;
+						numComplete++;
 					}
 				}
 			}
@@ -118,7 +118,7 @@ public class DataMission
 					disposable.Dispose();
 				}
 			}
-			return num;
+			return numComplete;
 		}
 	}
 

@@ -26,40 +26,33 @@ public class DataStats
 
 	public bool WriteValueIfSmaller(GameStatType statType, int value)
 	{
-		bool result;
 		if (value < this.Data[(int)statType])
 		{
 			this.Data[(int)statType] = value;
-			result = true;
+			return true;
 		}
 		else
 		{
-			result = false;
+			return false;
 		}
-		return result;
 	}
 
 	public bool WriteValueIfLarger(GameStatType statType, int value)
 	{
-		bool result;
 		if (value > this.Data[(int)statType])
 		{
 			this.Data[(int)statType] = value;
-			result = true;
+			return true;
 		}
 		else
 		{
-			result = false;
+			return false;
 		}
-		return result;
 	}
 
 	public void ModifyValue(GameStatType statType, int delta)
 	{
-		Dictionary<int, int> data = this.Data;
-		int key = (int)statType;
-		int num = data[key];
-		data[key] = num + delta;
+		this.Data[(int)statType] += delta;
 	}
 
 	public int ReadValue(GameStatType statType)

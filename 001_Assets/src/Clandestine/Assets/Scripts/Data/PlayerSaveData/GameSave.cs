@@ -64,10 +64,10 @@ public class GameSave
 		{
 			while (enumerator.MoveNext())
 			{
-				DefEdcArray current = enumerator.Current;
+				DefEdcArray edcArrayDef = enumerator.Current;
 				DataEdcArray dataEdcArray = new DataEdcArray();
-				dataEdcArray.Init(current.defId, false, current.startsUnlocked);
-				this.EdcArrayData.Add(current.defId, dataEdcArray);
+				dataEdcArray.Init(edcArrayDef.defId, false, edcArrayDef.startsUnlocked);
+				this.EdcArrayData.Add(edcArrayDef.defId, dataEdcArray);
 			}
 		}
 	}
@@ -79,10 +79,10 @@ public class GameSave
 		{
 			while (enumerator.MoveNext())
 			{
-				DefMission current = enumerator.Current;
+				DefMission missionDef = enumerator.Current;
 				DataMission dataMission = new DataMission();
-				dataMission.Init(current.defId, current.defId == 1);
-				this.MissionData.Add(current.defId, dataMission);
+				dataMission.Init(missionDef.defId, missionDef.defId == 1);
+				this.MissionData.Add(missionDef.defId, dataMission);
 			}
 		}
 	}
@@ -94,10 +94,10 @@ public class GameSave
 		{
 			while (enumerator.MoveNext())
 			{
-				DefMatch current = enumerator.Current;
+				DefMatch matchDef = enumerator.Current;
 				DataMatch dataMatch = new DataMatch();
-				dataMatch.Init(current.defId, current.missionDef.defId, current.defId == 1);
-				this.MatchData.Add(current.defId, dataMatch);
+				dataMatch.Init(matchDef.defId, matchDef.missionDef.defId, matchDef.defId == 1);
+				this.MatchData.Add(matchDef.defId, dataMatch);
 			}
 		}
 	}
@@ -109,15 +109,15 @@ public class GameSave
 		{
 			while (enumerator.MoveNext())
 			{
-				DefAchievement current = enumerator.Current;
+				DefAchievement achievementDef = enumerator.Current;
 				DataAchievement dataAchievement = new DataAchievement();
-				if (current.isUsed)
+				if (achievementDef.isUsed)
 				{
-					dataAchievement.Init(current.defId, false, false);
+					dataAchievement.Init(achievementDef.defId, false, false);
 				}
 				else
 				{
-					dataAchievement.Init(current.defId, true, false);
+					dataAchievement.Init(achievementDef.defId, true, false);
 				}
 				this.AchievementData.Add(dataAchievement);
 			}
@@ -132,14 +132,14 @@ public class GameSave
 	{
 		get
 		{
-			DataMatch dataMatch = null;
-			foreach (DataMatch current in this.MatchData.Values)
+			DataMatch previousMatch = null;
+			foreach (DataMatch match in this.MatchData.Values)
 			{
-				if (!current.isUnlocked && dataMatch != null && dataMatch.isUnlocked)
+				if (!match.isUnlocked && previousMatch != null && previousMatch.isUnlocked)
 				{
-					return dataMatch.matchDef.shortName;
+					return previousMatch.matchDef.shortName;
 				}
-				dataMatch = current;
+				previousMatch = match;
 			}
 			return Localization.Get("Cleared");
 		}
@@ -149,22 +149,22 @@ public class GameSave
 	{
 		this.nanos = 99999;
 		this.edcArraySlotsUnlocked = PlayerDataManager.MAX_EDC_ARRAY_SLOTS;
-		foreach (DataEdcArray current in this.EdcArrayData.Values)
+		foreach (DataEdcArray edcArray in this.EdcArrayData.Values)
 		{
-			if (current.edcArrayDef.displayOrder > 0)
+			if (edcArray.edcArrayDef.displayOrder > 0)
 			{
-				current.isUnlocked = true;
+				edcArray.isUnlocked = true;
 			}
 		}
-		foreach (DataMatch current2 in this.MatchData.Values)
+		foreach (DataMatch match in this.MatchData.Values)
 		{
-			current2.isUnlocked = true;
-			current2.isComplete = true;
+			match.isUnlocked = true;
+			match.isComplete = true;
 		}
-		foreach (DataMission current3 in this.MissionData.Values)
+		foreach (DataMission mission in this.MissionData.Values)
 		{
-			current3.isUnlocked = true;
-			current3.isComplete = true;
+			mission.isUnlocked = true;
+			mission.isComplete = true;
 		}
 		this.flags[FlagType.RECON_ABILITY_ONE_UNLOCKED] = true;
 		this.flags[FlagType.RECON_ABILITY_TWO_UNLOCKED] = true;

@@ -71,9 +71,9 @@ public class ArrayUpgradeComponent : MonoBehaviour {
         upgradeLabel.text = mEdcArrayUpgradeDef.name;
 
         if (mEdcArrayUpgradeDef.SoldOut()) {
-            Color enabledColor = new Color(0.25f, 0.25f, 0.25f);
+            Color disabledColor = new Color(0.25f, 0.25f, 0.25f);
             upDownButton.enabled = false;
-            mUpgradeButtonUpSprite.SetColor(enabledColor);
+            mUpgradeButtonUpSprite.SetColor(disabledColor);
             upgradeBonusValueLabel.gameObject.SetActive(false);
             upgradeButton.gameObject.SetActive(false);
             upgradeButtonSoldOutLabel.gameObject.SetActive(true);
@@ -93,9 +93,9 @@ public class ArrayUpgradeComponent : MonoBehaviour {
                 upDownButton.enabled = true;
                 mUpgradeButtonUpSprite.SetColor(MatchColors.ClandestineCyan);
             } else {
-                Color enabledColor = new Color(0.25f, 0.25f, 0.25f);
+                Color disabledColor = new Color(0.25f, 0.25f, 0.25f);
                 upDownButton.enabled = false;
-                mUpgradeButtonUpSprite.SetColor(enabledColor);
+                mUpgradeButtonUpSprite.SetColor(disabledColor);
             }
 
             upgradeTicker.ChangeLevel(mEdcArrayupgradeData.numPurchased + 1);

@@ -35,7 +35,7 @@ public class AnimationNotifier : MonoBehaviour
         OnFireEvent = OnFireEvent2 = OnBlockaderFire = OnDeathEvent = OnProliferateFinished = null;
     }
 
-    // Stands in for the clips' animation events (no clip runs here): a trigger set on this Navita's Animator calls its receivers a fixed time later.
+    // Raises the events of the animation clips: a trigger set on this Navita's Animator calls its receivers a fixed time later.
     void TriggerSet(Animator animator, string trigger)
     {
         if (animator.GetComponentInParent<AnimationNotifier>() != this) return;

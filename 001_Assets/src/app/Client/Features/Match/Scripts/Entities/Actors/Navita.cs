@@ -10,13 +10,13 @@ public partial class Navita : MatchActor
     public bool lerpPositions = true;
     public int defId;
 
-    private float time;
+    private float mLastHitTime;
 
     bool mInPulsarRadius;
     bool mVisible;
     bool mShowInRangeIndicator;
     int mCurrentRank = 1;
-    bool harvesterSpeedBoostBuff = false;
+    bool mHarvesterSpeedBoostActive = false;
     float mHarvesterSpeedBoostValue;
     int mStunCount;
 
@@ -284,7 +284,7 @@ public partial class Navita : MatchActor
         mDamageOverTimeTick = 0f;
         mDamageRemainder = 0f;
 
-        harvesterSpeedBoostBuff = false;
+        mHarvesterSpeedBoostActive = false;
 
         if (passiveEffectRangeRenderer != null)
         {
@@ -493,7 +493,7 @@ public partial class Navita : MatchActor
             Singleton<PlayerDataManager>.Instance.ModifyStat(GameStatType.NAVITA_KILLED, 1);
         }
 
-        if (IsAlive() && Time.time > time + 2)
+        if (IsAlive() && Time.time > mLastHitTime + 2)
         {
             OnHit();
         }
@@ -798,8 +798,7 @@ public partial class Navita : MatchActor
             if (Vector3.Distance(transform.position, mNewPos) > 1)
             {
                 transform.LookAt(mNewPos);
-                Vector3 newPos = mNewPos;
-                transform.position = Vector3.MoveTowards(this.transform.position, newPos, Time.deltaTime * 5f);
+                transform.position = Vector3.MoveTowards(transform.position, mNewPos, Time.deltaTime * 5f);
             }
             else
             {
@@ -818,7 +817,7 @@ public partial class Navita : MatchActor
     }
     void OnHit()
     {
-        time = Time.time;
+        mLastHitTime = Time.time;
     }
 
     public void ShowHealAnimation()
@@ -839,9 +838,9 @@ public partial class Navita : MatchActor
 
     public void ApplyHarvesterSpeedBoost(float buffValue, float duration)
     {
-        if (harvesterSpeedBoostBuff == false)
+        if (mHarvesterSpeedBoostActive == false)
         {
-            harvesterSpeedBoostBuff = true;
+            mHarvesterSpeedBoostActive = true;
             mHarvesterSpeedBoostValue = buffValue;
             ApplyBuff(BuffType.MoveSpeed, buffValue);
         }
@@ -865,7 +864,7 @@ public partial class Navita : MatchActor
             yield return new WaitForSeconds(buff.duration);
         }
 
-        harvesterSpeedBoostBuff = false;
+        mHarvesterSpeedBoostActive = false;
         RemoveBuff(BuffType.MoveSpeed, buff.buffValue);
     }
 
