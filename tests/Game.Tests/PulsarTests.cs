@@ -103,7 +103,7 @@ public class PulsarTests : GameTest
 		Assert.False(b.actorAnimator.GetBool("Dead"));
 		Assert.Equal(MatchColors.PulsarOuterRingPowered, Ring(c));
 
-		b.ReturnToPool(); // as StatePerEdcArray.SellPulsar salvages
+		b.ReturnToPool(); // as SelectedPulsarState.SellPulsar salvages
 		EventManager.TriggerPulsarDisabled();
 		Assert.False(b.gameObject.activeSelf);
 		Assert.DoesNotContain(b, PoolManager.PulsarPool);
