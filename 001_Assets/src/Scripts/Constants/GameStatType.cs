@@ -4,18 +4,14 @@ public static class GameStatTypeWrapper
 
 	public static string FormatValueForDisplay(GameStatType statType, int value)
 	{
-		string result;
 		switch (statType)
 		{
 		case GameStatType.APP_TIME:
 		case GameStatType.MATCH_PLAYTIME:
-			result = Helpers.FormatTimeHoursMinutesAndSeconds(value);
-			break;
+			return Helpers.FormatTimeHoursMinutesAndSeconds(value);
 		default:
-			result = value.ToString();
-			break;
+			return value.ToString();
 		}
-		return result;
 	}
 }
 

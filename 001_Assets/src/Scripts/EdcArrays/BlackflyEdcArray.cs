@@ -14,11 +14,11 @@ public class BlackflyEdcArray : EdcArray
 	public override void LocateObjects()
 	{
 		base.LocateObjects();
-		baseMinRange = 26f;
+		baseMinRange = DefEdcArray.BLACKFLY_BASE_MIN_RANGE;
 		minRangeIndicator = GetComponentInChildren<EdcArrayRangeIndicator2>();
-		Vector3 temp = minRangeIndicator.gameObject.transform.localPosition;
-		temp.y = Singleton<DefDataManager>.Instance.matchConstants.NavitaVerticalOffset - Singleton<DefDataManager>.Instance.matchConstants.PulsarVerticalOffset;
-		minRangeIndicator.gameObject.transform.localPosition = temp;
+		Vector3 indicatorPosition = minRangeIndicator.gameObject.transform.localPosition;
+		indicatorPosition.y = Singleton<DefDataManager>.Instance.matchConstants.NavitaVerticalOffset - Singleton<DefDataManager>.Instance.matchConstants.PulsarVerticalOffset;
+		minRangeIndicator.gameObject.transform.localPosition = indicatorPosition;
 	}
 
 	public override void Reset()

@@ -66,11 +66,9 @@ public class MatchSelectedPanel : PopupBase
 		base.SetData(dialogData);
 		MatchSelectedData data = dialogData as MatchSelectedData;
 			
-		tk2dTextMesh tempOneText = buttonOne.GetComponentInChildren<tk2dTextMesh>();
-		tempOneText.text = data.buttonOneText;
-		tk2dTextMesh tempTwoText = buttonTwo.GetComponentInChildren<tk2dTextMesh>();
+		buttonOne.GetComponentInChildren<tk2dTextMesh>().text = data.buttonOneText;
 
-		tempTwoText.text = data.buttonTwoText;
+		buttonTwo.GetComponentInChildren<tk2dTextMesh>().text = data.buttonTwoText;
 
 		string textToSet = data.titleText.Replace (@"\n", "\n");
 		titleTextMesh.text = textToSet;
@@ -258,7 +256,7 @@ public class MatchSelectedPanel : PopupBase
 			// Only Alter multiplier and match difficulty if currently in a mission with difficulty
 			if (difficultyToggle.activeInHierarchy)
 			{
-				WaveManager.strengthMultiplier = 1.0f + 0.6f * difficultyIndex;
+				WaveManager.strengthMultiplier = 1.0f + Match.DIFFICULTY_INCREASE * difficultyIndex;
 				Match.currentDifficulty = difficultyIndex + 1;
 			}
 			else

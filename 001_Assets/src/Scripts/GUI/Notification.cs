@@ -38,10 +38,10 @@ public class Notification : MonoBehaviour
 
 	public void CalculateSize()
 	{
-		Vector3 mMax = layout.GetMaxBounds();
-		Vector3 mMin = layout.GetMinBounds();
+		Vector3 max = layout.GetMaxBounds();
+		Vector3 min = layout.GetMinBounds();
 		
-		Width = mMax.x - mMin.x;
-		Height = mMax.y - mMin.y;	
+		Width = max.x - min.x;
+		Height = max.y - min.y;	
 	}
 }

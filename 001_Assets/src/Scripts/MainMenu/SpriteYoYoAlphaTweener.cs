@@ -3,7 +3,7 @@ using DG.Tweening;
 
 public class SpriteYoYoAlphaTweener : MonoBehaviour {
 	public tk2dBaseSprite yoyoSprite;
-	private Tweener xTween;
+	private Tweener alphaTween;
 	public float tweenMinAlpha = 0;
 	public float tweenMaxAlpha = 1f;
 	public float duration = 1f;
@@ -13,16 +13,16 @@ public class SpriteYoYoAlphaTweener : MonoBehaviour {
 		currColor = yoyoSprite.color;
 		currColor.a = tweenMaxAlpha;
 		yoyoSprite.color = currColor;
-		if(xTween == null) {
-			xTween = DOTween.To(() => currAlpha, x => currAlpha = x, tweenMinAlpha, duration)
+		if(alphaTween == null) {
+			alphaTween = DOTween.To(() => currAlpha, x => currAlpha = x, tweenMinAlpha, duration)
 				.SetEase(ease)
 				.SetLoops(-1, LoopType.Yoyo)
 				.ChangeStartValue(tweenMaxAlpha)
 				.OnUpdate(UpdateColor);
 		}
 		
-		xTween.Restart();
-		xTween.Play();
+		alphaTween.Restart();
+		alphaTween.Play();
 	}
 	
 	Color currColor = Color.white;
@@ -37,7 +37,7 @@ public class SpriteYoYoAlphaTweener : MonoBehaviour {
 	void OnDisable() {
 		currColor.a = 1;
 		yoyoSprite.color = currColor;
-		xTween.Kill();
-		xTween = null;
+		alphaTween.Kill();
+		alphaTween = null;
 	}
 }

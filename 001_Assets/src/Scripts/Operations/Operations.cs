@@ -98,14 +98,14 @@ public class Operations : Singleton<Operations> {
 			foreach (GameObject go in missions) {
 				OperationsMission om = go.GetComponentInChildren<OperationsMission> ();
 				if (om != null) {
-					if (om.missionDef.missionType == 2) {
+					if (om.missionDef.missionType == (int)MissionType.ECOS) {
 						return om.transform.position;
 					}
 				}
 			}
 		}
 
-		return new Vector3 (0f, 0f, 0f);
+		return Vector3.zero;
 	}
 	
 	private void Update() {
@@ -449,12 +449,12 @@ public class Operations : Singleton<Operations> {
 		// only want the middle of the screen
 		Ray ray = Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0));
 		
-		float hit;
-		if (plane.Raycast(ray, out hit)) {
-			return ray.GetPoint(hit);
+		float distance;
+		if (plane.Raycast(ray, out distance)) {
+			return ray.GetPoint(distance);
 		}
 		
-		return new Vector3(0, 0, 0);
+		return Vector3.zero;
 	}
 
 	private void StartSelectedMatch() {

@@ -48,7 +48,7 @@ public class OperationsMission : MonoBehaviour
 		
 		clonePos.y += 3;
 
-		if (missionDef.missionType == 1) {
+		if (missionDef.missionType == (int)MissionType.CommandCenter) {
 			//special case for CC
 			int index = Singleton<PlayerDataManager>.Instance.highestUnlockedMatchData.matchDefId - 1;
 			int newIndex = index;

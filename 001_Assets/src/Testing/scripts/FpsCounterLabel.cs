@@ -5,7 +5,7 @@ public class FpsCounterLabel : MonoBehaviour
     public float updateInterval = 0.5f;
     private Color displayColor = Color.white;
     private string displayText = string.Empty;
-    private float mAccumulatedFrames = 0.0f;
+    private float mAccumulatedFps = 0.0f;
     private int mFrames = 0;
     private float mTimeLeft = 0.0f;
     private bool isShowing = true;
@@ -44,16 +44,15 @@ public class FpsCounterLabel : MonoBehaviour
             return;
         
         mTimeLeft -= Time.deltaTime;
-        mAccumulatedFrames += Time.deltaTime <= 0 ? 0.0f : (Time.timeScale / Time.deltaTime);
+        mAccumulatedFps += Time.deltaTime <= 0 ? 0.0f : (Time.timeScale / Time.deltaTime);
         ++mFrames;
 
         // Interval ended - update GUI text and start new interval
         if( mTimeLeft <= 0.0 )
         {
             // Display whole frames per second
-            float fps = mAccumulatedFrames / mFrames;
-            string format = System.String.Format("FPS: {0:F0}", fps);
-            displayText = format;
+            float fps = mAccumulatedFps / mFrames;
+            displayText = System.String.Format("FPS: {0:F0}", fps);
             
             if(fps < 10)
                 displayColor = Color.red;
@@ -63,7 +62,7 @@ public class FpsCounterLabel : MonoBehaviour
                 displayColor = Color.green;
 
             mTimeLeft = updateInterval;
-            mAccumulatedFrames = 0.0f;
+            mAccumulatedFps = 0.0f;
             mFrames = 0;
         }
     }

@@ -39,8 +39,8 @@ public class DialogThreeButtons : DialogBase
         buttonTwo.GetComponentInChildren<tk2dTextMesh>().text = data.buttonTwoText;
         buttonThree.GetComponentInChildren<tk2dTextMesh>().text = data.buttonThreeText;
         
-        string textPreB = data.text.Replace("\\n", "\n");
-        var ct = new ColoredText(textPreB);
+        string dialogText = data.text.Replace("\\n", "\n");
+        var ct = new ColoredText(dialogText);
 
         dialogTextMesh.inlineStyling = ct.textWasColored;
         dialogTextMesh.text = ct.finalText;

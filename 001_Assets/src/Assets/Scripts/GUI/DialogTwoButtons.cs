@@ -34,8 +34,8 @@ public class DialogTwoButtons : DialogBase
         buttonOne.GetComponentInChildren<tk2dTextMesh>().text = data.buttonOneText;
         buttonTwo.GetComponentInChildren<tk2dTextMesh>().text = data.buttonTwoText;
 
-        string textPreB = data.text.Replace("\\n", "\n");
-        var ct = new ColoredText(textPreB);
+        string dialogText = data.text.Replace("\\n", "\n");
+        var ct = new ColoredText(dialogText);
 
         dialogTextMesh.inlineStyling = ct.textWasColored;
         dialogTextMesh.text = ct.finalText;

@@ -34,9 +34,9 @@ public class DialogTwoButtonsRetro : DialogBase
         buttonOne.GetComponentInChildren<tk2dTextMesh>().text = data.buttonOneText;
         buttonTwo.GetComponentInChildren<tk2dTextMesh>().text = data.buttonTwoText;
 
-        string textPreB = data.text.Replace("\\n", "\n");
+        string dialogText = data.text.Replace("\\n", "\n");
 
-        dialogTextMesh.text = textPreB;
+        dialogTextMesh.text = dialogText;
 
         if (data.centered)
             dialog.transform.position = new Vector3(mCamera.ScreenExtents.width/2f, mCamera.ScreenExtents.height/2f, dialog.transform.position.z);

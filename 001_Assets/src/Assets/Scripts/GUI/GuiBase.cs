@@ -28,7 +28,7 @@ public class GuiBase : MonoBehaviour, IGui
     public static IGui Create(Type controlType, IGuiData data)
     {
         GameObject original = Resources.Load(data.prefabName) as GameObject;
-        GameObject uiElement = global::UnityEngine.Object.Instantiate(original) as GameObject;
+        GameObject uiElement = UnityEngine.Object.Instantiate(original) as GameObject;
 
         IGui control = (IGui)uiElement.GetComponent(controlType);
 
@@ -40,7 +40,7 @@ public class GuiBase : MonoBehaviour, IGui
     public static T Create<T>(IGuiData data) where T : GuiBase
     {
         GameObject original = Resources.Load(data.prefabName) as GameObject;
-        GameObject uiElement = global::UnityEngine.Object.Instantiate(original) as GameObject;
+        GameObject uiElement = UnityEngine.Object.Instantiate(original) as GameObject;
 
         T control = uiElement.GetComponent<T>();
 
@@ -59,17 +59,17 @@ public class GuiBase : MonoBehaviour, IGui
         SetFollowPosition(mCamera, guiElement.transform, worldPosition);
     }
 
-    public static void SetFollowPosition(tk2dCamera cam, Transform obj, Vector3 worldPosition)
+    public static void SetFollowPosition(tk2dCamera cam, Transform target, Vector3 worldPosition)
     {
         Vector3 viewportPoint = ScreenHelper.WorldToNormalizedViewportPoint(Camera.main, worldPosition);
-        obj.position = cam.ScreenCamera.ViewportToWorldPoint(viewportPoint);
+        target.position = cam.ScreenCamera.ViewportToWorldPoint(viewportPoint);
     }
 
-    public static void SetFollowPosition(tk2dCamera cam, Transform obj, Vector3 worldPosition, Vector3 screenOffset)
+    public static void SetFollowPosition(tk2dCamera cam, Transform target, Vector3 worldPosition, Vector3 screenOffset)
     {
         Vector3 viewportPoint = ScreenHelper.WorldToNormalizedViewportPoint(Camera.main, worldPosition);
-        obj.position = cam.ScreenCamera.ViewportToWorldPoint(viewportPoint);
-        obj.localPosition += screenOffset;
+        target.position = cam.ScreenCamera.ViewportToWorldPoint(viewportPoint);
+        target.localPosition += screenOffset;
     }
 
     public void CenterOnScreen()

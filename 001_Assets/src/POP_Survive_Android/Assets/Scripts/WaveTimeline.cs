@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The match's wave timeline display: Match holds a field of it but never sets or uses it.
+// The match's wave timeline display.
 public class WaveTimeline : MonoBehaviour
 {
 }

@@ -237,11 +237,10 @@ public class PopupArrayUpgrade : PopupBase
             Destroy(icon.gameObject);
         }
 
-        GameObject obj = edcArrayIconTransform.InstantiateAsChild(edcArrayButtonPrefab);
+        GameObject iconObject = edcArrayIconTransform.InstantiateAsChild(edcArrayButtonPrefab);
 
-        DefEdcArray def = mEdcArrayDef;
-        EdcArrayIcon edcArrayIcon = obj.GetComponent<EdcArrayIcon>();
-        edcArrayIcon.SetEdcArrayDef(def);
+        EdcArrayIcon edcArrayIcon = iconObject.GetComponent<EdcArrayIcon>();
+        edcArrayIcon.SetEdcArrayDef(mEdcArrayDef);
     }
 
     void UpdateArrayModel()

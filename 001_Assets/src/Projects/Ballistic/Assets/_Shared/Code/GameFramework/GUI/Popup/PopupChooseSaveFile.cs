@@ -13,7 +13,7 @@ public class PopupChooseSaveFile : PopupBase
     {
         mSaveFileSlots = new List<SaveFileSlot>();
 
-        for (int i = 1; i <= 3; i++)
+        for (int i = 1; i <= PlayerDataManager.NUM_SAVE_SLOTS; i++)
         {
             Transform slotTransform = transform.FindChild("Bg/SaveSlot" + i);
             SaveFileSlot saveFileSlot = slotTransform.GetComponent<SaveFileSlot>();

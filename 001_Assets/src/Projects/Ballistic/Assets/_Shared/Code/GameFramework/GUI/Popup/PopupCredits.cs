@@ -18,8 +18,8 @@ public class PopupCredits : PopupBase
     {
         base.SetData(popupData);
 
-        float newWidth = 60f;
-        boxCollider.size = new Vector3(popupWidth - newWidth, popupHeight, 0.1f);
+        float colliderWidthInset = 60f;
+        boxCollider.size = new Vector3(popupWidth - colliderWidthInset, popupHeight, 0.1f);
         boxCollider.center = new Vector3(0f, 0f, 0f);
 
         CalculateScrollBounds();
